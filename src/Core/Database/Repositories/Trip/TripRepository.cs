@@ -1,0 +1,46 @@
+using System.Linq.Expressions;
+using Logbook.MAUI.Core.Database.Models;
+using Logbook.MAUI.Core.Database.Repositories.Common;
+
+namespace Logbook.MAUI.Core.Database.Repositories.Trip
+{
+    public class TripRepository : DriverDependentRepository<Models.Trip>, ITripRepository
+    {
+        private ILogbookDatabase _database;
+
+        /// <summary>
+        /// Saves by ItemGuid: an existing row with the same ItemGuid is overwritten instead of
+        /// duplicated. Returns null after tracking any failure.
+        /// </summary>
+        public override async Task<Models.Trip> AddAsync(Models.Trip tripItem)
+        {
+            try
+            {
+                var dbConnection = await _database.GetDbConnectionAsync();
+                // Stamped on every save, updates included, in device local time, so an update
+                // replaces the first creation time.
+                tripItem.CreatedDate = DateTime.Now;
+
+                var existingItem = await dbConnection.FindAsync<Models.Trip>(t => t.ItemGuid == tripItem.ItemGuid);
+                if (existingItem == null)
+                {
+                    await dbConnection.InsertAsync(tripItem);
+                }
+                else
+                {
+                    // UpdateAsync finds its row by primary key, so the stored Id must be copied or
+                    // no row would change.
+                    tripItem.Id = existingItem.Id;
+                    await dbConnection.UpdateAsync(tripItem);
+                }
+
+                return tripItem;
+            }
+            catch (Exception ex)
+            {
+                TrackException(nameof(AddAsync), ex);
+                return null;
+            }
+        }
+    }
+}

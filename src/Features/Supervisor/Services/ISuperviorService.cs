@@ -1,0 +1,14 @@
+using Logbook.MAUI.Features.Supervisor.Models;
+namespace Logbook.MAUI.Features.Supervisor.Services;
+
+public interface ISuperviorService
+{
+    Task<List<SupervisorDTO>> GetSupervisorsAsync();
+    Task DeleteSupervisorAsync(SupervisorDTO supervisor);
+    /// <summary>
+    /// DeleteSupervisorAsync returns nothing, so this check is the only answer before deleting.
+    /// </summary>
+    Task<bool> CanDeleteSupervisor(SupervisorDTO supervisor);
+    Task UpdateSupervisorFavourite(SupervisorDTO supervisorDTO);
+    Task SetDrivingSchoolNameAndLicenceStateEmptyString();
+}

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Logbook.MAUI.Tests")]
+[assembly: InternalsVisibleTo("DynamicProxyGenAssembly2")]
