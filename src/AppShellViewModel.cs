@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using Logbook.MAUI.Core.Constants;
 using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;

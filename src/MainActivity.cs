@@ -39,8 +39,8 @@ namespace Logbook.MAUI
             if ((int)Build.VERSION.SdkInt >= 35)
             {
                 // Set the status bar color
-                BarUtils.SetStatusBarColor(this, Microsoft.Maui.Graphics.Color.FromRgb(0, 60, 106).ToAndroid());
-                BarUtils.AddTransparentNavigationBar(Window, Microsoft.Maui.Graphics.Color.FromRgb(0, 60, 106).ToAndroid(), false);
+                BarUtils.SetStatusBarColor(this, Microsoft.Maui.Graphics.Color.FromRgb(0, 60, 106).ToPlatform());
+                BarUtils.AddTransparentNavigationBar(Window, Microsoft.Maui.Graphics.Color.FromRgb(0, 60, 106).ToPlatform(), false);
             }
         }
 

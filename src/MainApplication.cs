@@ -30,7 +30,7 @@ namespace Logbook.MAUI
                 FirebaseApp.InitializeApp(this);
 
             // The Java binding expects a Java Boolean, not a C# bool.
-            FirebaseCrashlytics.Instance.SetCrashlyticsCollectionEnabled(new Boolean(true));
+            FirebaseCrashlytics.Instance.SetCrashlyticsCollectionEnabled(new Java.Lang.Boolean(true));
         }
 
         protected override MauiApp CreateMauiApp() => MauiProgram.CreateMauiApp();

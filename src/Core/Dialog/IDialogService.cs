@@ -1,4 +1,3 @@
-using Plugin.Maui.SegmentedControl;
 using System;
 
 namespace Logbook.MAUI.Core.Dialog;

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content;
 using Microsoft.Maui.ApplicationModel;
 using Logbook.MAUI.Core.Synchronisation.Services;
+using Application = Android.App.Application;
 
 namespace Logbook.MAUI.Droid.Background
 {

@@ -1,6 +1,5 @@
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
-using Logbook.MAUI.Extensions;
 using Logbook.MAUI.UI.Controls;
 using Microsoft.Maui.Handlers;
 using View = Android.Views.View;

@@ -8,7 +8,7 @@ using MAUIApplication = Microsoft.Maui.Controls.Application;
 using Logbook.MAUI.Core.Dialog;
 using Android.Graphics;
 using Logbook.MAUI.UI;
-using Microsoft.Maui.Controls.Compatibility.Platform.Android;
+using Microsoft.Maui.Platform;
 using AndroidX.Core.Content;
 using Android.Views;
 using AView = Android.Views.View;
@@ -167,8 +167,8 @@ public class ActionSheetServiceDroid : IActionSheetService
             textView.Text = _items[position];
 
             textView.SetTextColor(_redTextIndices.Contains(position)
-                ? Colors.DeleteRedColour.ToAndroid()
-                : Colors.Black.ToAndroid());
+                ? Colors.DeleteRedColour.ToPlatform()
+                : Colors.Black.ToPlatform());
 
             return view;
         }

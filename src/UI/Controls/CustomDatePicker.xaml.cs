@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+#if ANDROID
 using Android.App;
 using Android.Content;
+#endif
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -169,6 +171,7 @@ public partial class CustomDatePicker : ContentView
 
     private async void OnLabelTapped(object? sender, EventArgs e)
     {
+#if ANDROID
         DatePickerDialog? datePickerDialog;
         Activity? activity = Platform.CurrentActivity;
 
@@ -212,6 +215,7 @@ public partial class CustomDatePicker : ContentView
             var platformFormEntry = HiddenDatePicker.Handler as IDatePickerHandler;
             platformFormEntry?.PlatformView.PerformClick();
         }
+#endif
     }
 
     /// <summary>
@@ -229,7 +233,7 @@ public partial class CustomDatePicker : ContentView
     /// </summary>
     private void OnDateSelected(object sender, DateChangedEventArgs e)
     {
-        Date = e.NewDate;
+        Date = e.NewDate.Value;
         DateSelected?.Invoke(this, e);
     }
 

@@ -4,7 +4,7 @@ namespace Logbook.MAUI.Core.Database.Models;
 /// Rows exchanged with the server; ItemGuid identifies an item across devices, while Id is local
 /// only.
 /// </summary>
-public interface ISyncable
+public interface ISyncable : IPersistable
 {
     int Id { get; set; }
     bool HasSyncOccured { get; set; }

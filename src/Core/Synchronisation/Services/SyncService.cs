@@ -31,7 +31,7 @@ public class SyncService : ISyncService
     private ISecureStorageService _secureStorageService;
     private IPreferenceService _preferenceService;
     private IRepository<ManualAdjustment> _manualAdjustmentRepository;
-    private IRepository<Profile> _profileRepository;
+    private IRepository<Core.Database.Models.Profile> _profileRepository;
     private IDriverDependentRepository<TripValidation> _tripValidationRepository;
     private IDriverDependentRepository<Supervisor> _supervisorRepository;
     private IDriverDependentRepository<Vehicle> _vehicleRepository;
@@ -46,7 +46,7 @@ public class SyncService : ISyncService
         ISecureStorageService secureStorageService,
         IPreferenceService preferenceService,
         IRepository<ManualAdjustment> manualAdjustmentRepository,
-        IRepository<Profile> profileRepository,
+        IRepository<Core.Database.Models.Profile> profileRepository,
         IDriverDependentRepository<TripValidation> tripValidationRepository,
         IDriverDependentRepository<Supervisor> supervisorRepository,
         IDriverDependentRepository<Vehicle> vehicleRepository,

@@ -17,9 +17,9 @@ public class LogbookService : ILogbookService
     private readonly ILogbookApi _logbookApi;
     private readonly ISyncService _syncService;
     private readonly ISecureStorageService _secureStorageService;
-    private readonly IDriverDependentRepository<Trip> _tripRepository;
+    private readonly IDriverDependentRepository<Core.Database.Models.Trip> _tripRepository;
     private readonly IRepository<ManualAdjustment> _manualAdjustmentRepository;
-    private readonly IRepository<Profile> _profileRepository;
+    private readonly IRepository<Core.Database.Models.Profile> _profileRepository;
     private readonly IRepository<LogbookLock> _logbookLockRepository;
     private readonly IPreferenceService _preferenceService;
     private readonly IMessengerService _messengerService;
@@ -27,9 +27,9 @@ public class LogbookService : ILogbookService
     public LogbookService(ILogbookApi logbookApi,
         ISyncService syncService,
         ISecureStorageService secureStorageService,
-        IDriverDependentRepository<Trip> tripRepository,
+        IDriverDependentRepository<Core.Database.Models.Trip> tripRepository,
         IRepository<ManualAdjustment> manualAdjustmentRepository,
-        IRepository<Profile> profileRepository,
+        IRepository<Core.Database.Models.Profile> profileRepository,
         IRepository<LogbookLock> logbookLockRepository,
         IPreferenceService preferenceService,
         IMessengerService messengerService)

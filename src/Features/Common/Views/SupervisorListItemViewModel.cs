@@ -74,7 +74,7 @@ public partial class SupervisorListItemViewModel : BaseContentViewModel
             return;
         }
 
-        await NavigationService.NavigateToAsync("AddSupervisorPage", true, new()
+        await NavigationService.NavigateToAsync("AddSupervisorPage", true, new Dictionary<string, object>
         {
             { "supervisorGuid", Supervisor.ItemGuid },
             { "selectSupervisor", SelectSupervisor },

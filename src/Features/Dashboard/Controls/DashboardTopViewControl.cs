@@ -96,7 +96,7 @@ public class DashboardTopViewControl : Grid
 
             newView.GestureRecognizers.Add(tapGestureRecogniser);
 
-            Add(newView, i, 0);
+            this.Add(newView, i, 0);
         }
     }
 

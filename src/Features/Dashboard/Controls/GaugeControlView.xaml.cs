@@ -1,4 +1,4 @@
-using Logbook.MAUI.UI;
+using Colors = Logbook.MAUI.UI.Colors;
 
 namespace Logbook.MAUI.Features.Dashboard.Controls;
 

@@ -1,4 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
+using Logbook.MAUI.Core.FileSystem;
+using Logbook.MAUI.Core.Logging;
 using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Pages;
 using System.Diagnostics.CodeAnalysis;
@@ -9,6 +11,13 @@ public partial class DashboardSubmitWarningPageViewModel : BaseWebPageViewModel,
 {
     private readonly INavigationService _navigationService;
     private string _pageToNavigateTo;
+
+    public DashboardSubmitWarningPageViewModel(INavigationService navigationService,
+        IFileSystemService fileSystemService, ILoggingService loggingService)
+        : base(navigationService, fileSystemService, loggingService)
+    {
+        _navigationService = navigationService;
+    }
 
     /// <summary>
     /// Called when the page appears.

@@ -2,6 +2,7 @@ using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Device;
 using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Messenger;
+using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Pages;
 using Logbook.MAUI.Features.Login.Resources;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -12,6 +13,7 @@ using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Core.Messenger.Messages;
 using Logbook.MAUI.Core.Synchronisation.Services;
 using Logbook.MAUI.Features.Common.Resources;
+using Logbook.MAUI.Features.Common.Services;
 using Logbook.MAUI.Features.Login.Models;
 using Logbook.MAUI.Features.Login.Services;
 using Refit;
@@ -22,6 +24,8 @@ namespace Logbook.MAUI.Features.Login.Pages;
 /// LoginPageViewModel - viewmodel associated with LoginPage, used to perform login functionality along with Accepting terms and forgot password.
 /// </summary>
 public partial class LoginPageViewModel(
+    INavigationService navigationService,
+    ILogbookService logbookService,
     IAlertService alertService,
     IPreferenceService preferenceService,
     IAuthService authService,
@@ -30,10 +34,10 @@ public partial class LoginPageViewModel(
     ISecureStorageService secureStorageService,
     ISyncService syncService,
     IMessengerService messengerService,
-    IRepository<Profile> profileRepository,
+    IRepository<Core.Database.Models.Profile> profileRepository,
     IRepository<TermsAcceptance> termsAcceptanceRepository
     )
-    : CommonPageViewModel
+    : CommonPageViewModel(navigationService, logbookService, messengerService, alertService)
 {
     /// <summary>
     /// Gets a value indicating whether this instance is login form valid.
@@ -209,7 +213,7 @@ public partial class LoginPageViewModel(
 
                 if (userProfile == null)
                 {
-                    await profileRepository.AddAsync(new Profile()
+                    await profileRepository.AddAsync(new Core.Database.Models.Profile()
                     {
                         ItemGuid = loginResponse.UserId,
                         FirstName = loginResponse.Firstname,

@@ -6,8 +6,9 @@ using Logbook.MAUI.Core.Device;
 using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
-using Logbook.MAUI.Core.Tasks;
+#if ANDROID
 using Logbook.MAUI.Droid.Background;
+#endif
 using Logbook.MAUI.Features.Login.Models;
 
 namespace Logbook.MAUI.Features.Login.Services;
@@ -25,21 +26,21 @@ public class AuthService : IAuthService
     private readonly IMessengerService messengerService;
     private readonly IRepository<LogbookLock> logbookLockRepository;
     private readonly IRepository<ManualAdjustment> manualAdjustmentRepository;
-    private readonly IRepository<Profile> profileRepository;
+    private readonly IRepository<Core.Database.Models.Profile> profileRepository;
     private readonly IDriverDependentRepository<TripValidation> tripValidationRepository;
-    private readonly IDriverDependentRepository<Supervisor> supervisorRepository;
-    private readonly IDriverDependentRepository<Vehicle> vehicleRepository;
-    private readonly IDriverDependentRepository<Trip> tripRepository;
+    private readonly IDriverDependentRepository<Core.Database.Models.Supervisor> supervisorRepository;
+    private readonly IDriverDependentRepository<Core.Database.Models.Vehicle> vehicleRepository;
+    private readonly IDriverDependentRepository<Core.Database.Models.Trip> tripRepository;
 
     public AuthService(ILogbookApi logbookApi, ISecureStorageService secureStorageService,
                        IPreferenceService preferenceService, IDeviceService deviceService, IMessengerService messengerService,
                        IRepository<LogbookLock> logbookLockRepository,
                        IRepository<ManualAdjustment> manualAdjustmentRepository,
-                       IRepository<Profile> profileRepository,
+                       IRepository<Core.Database.Models.Profile> profileRepository,
                        IDriverDependentRepository<TripValidation> tripValidationRepository,
-                       IDriverDependentRepository<Supervisor> supervisorRepository,
-                       IDriverDependentRepository<Vehicle> vehicleRepository,
-                       IDriverDependentRepository<Trip> tripRepository)
+                       IDriverDependentRepository<Core.Database.Models.Supervisor> supervisorRepository,
+                       IDriverDependentRepository<Core.Database.Models.Vehicle> vehicleRepository,
+                       IDriverDependentRepository<Core.Database.Models.Trip> tripRepository)
     {
         this.logbookApi = logbookApi;
         this.secureStorageService = secureStorageService;
@@ -96,7 +97,9 @@ public class AuthService : IAuthService
         // Ensure background polling is disabled before destructive operations
         await this.deviceService.RunAsBackgroundSafeTaskAsync(() =>
         {
+#if ANDROID
             SyncHelper.EnsureBackgroundServicePollingDisabled();
+#endif
             return Task.CompletedTask;
         });
 

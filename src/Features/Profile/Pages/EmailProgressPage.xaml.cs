@@ -8,6 +8,8 @@ using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Dialog;
+using Logbook.MAUI.Core.Messenger;
+using Logbook.MAUI.Features.Common.Services;
 
 namespace Logbook.MAUI.Features.Profile.Pages;
 
@@ -17,6 +19,17 @@ public partial class EmailProgressPageViewModel : CommonPageViewModel
     readonly IProfileService _profileSvc;
     readonly IDialogService _dialogSvc;
     readonly IAlertService _alertSvc;
+
+    public EmailProgressPageViewModel(INavigationService navigationService, IProfileService profileService,
+        IDialogService dialogService, IAlertService alertService, ILogbookService logbookService,
+        IMessengerService messengerService)
+        : base(navigationService, logbookService, messengerService, alertService)
+    {
+        _navigationSvc = navigationService;
+        _profileSvc = profileService;
+        _dialogSvc = dialogService;
+        _alertSvc = alertService;
+    }
 
     [ObservableProperty]
     string _password;

@@ -19,6 +19,17 @@ namespace Logbook.MAUI.Features.Profile.Pages
         private readonly IAlertService _alertService;
         private readonly IDialogService _dialogService;
 
+        public ProfileChangePasswordPageViewModel(INavigationService navigationService, IProfileService profileService,
+            IAlertService alertService, IDialogService dialogService, Common.Services.ILogbookService logbookService,
+            Core.Messenger.IMessengerService messengerService)
+            : base(navigationService, logbookService, messengerService, alertService)
+        {
+            _navigationService = navigationService;
+            _profileService = profileService;
+            _alertService = alertService;
+            _dialogService = dialogService;
+        }
+
         /// <summary>
         /// Raising IsButtonEnabled here makes the view re-read it, and so re-run validation, on
         /// every edit of either password.
@@ -78,7 +89,7 @@ namespace Logbook.MAUI.Features.Profile.Pages
                     if (isSuccess)
                     {
                         //Pop to Profile Page
-                        await _navigationService.NavigateToAsync("///" + nameof(ProfilePage), animated: false);
+                        await _navigationService.NavigateToAsync("///" + nameof(ProfilePage), animate: false);
                         //Show Success Alert
                         await _alertService.ShowAlertAsync(
                             Resources.ProfileResources.ChangePasswordSuccessTitle,

@@ -24,6 +24,16 @@ public partial class ChangeHoursFormViewModel : BaseContentViewModel
 
     #endregion
 
+    public ChangeHoursFormViewModel(INavigationService navigationService, ISecureStorageService secureStorageService,
+        IProfileService profileService, IAlertService alertService)
+        : base(navigationService)
+    {
+        _navigationService = navigationService;
+        _secureStorageService = secureStorageService;
+        _profileService = profileService;
+        _alertService = alertService;
+    }
+
     #region observables
 
     [ObservableProperty]

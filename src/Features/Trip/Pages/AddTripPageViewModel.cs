@@ -171,7 +171,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
                 // Navigation is forced onto the UI thread, since this may continue off it after
                 // the gate wait.
-                await MainThread.InvokeOnMainThreadAsync(async () =>
+                await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
                     await NavigationService.NavigateToAsync("TimedTripPage");
                 });

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -9,6 +8,7 @@ using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
 using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Pages;
+using Logbook.MAUI.Features.Common.Services;
 using Logbook.MAUI.Features.Common.Views;
 using Logbook.MAUI.Features.Supervisor.Resources;
 using Logbook.MAUI.Features.Supervisor.Services;
@@ -27,6 +27,16 @@ public partial class SelectSupervisorPageViewModel : BaseSupervisorListViewModel
     private ISuperviorService _supervisorService;
 
     private IMessengerService _messengerService;
+
+    public SelectSupervisorPageViewModel(INavigationService navigationService, IAlertService alertService,
+        ISuperviorService supervisorService, IMessengerService messengerService, ILogbookService logbookService)
+        : base(supervisorService, navigationService, logbookService, messengerService, alertService)
+    {
+        _navigationService = navigationService;
+        _alertService = alertService;
+        _supervisorService = supervisorService;
+        _messengerService = messengerService;
+    }
 
     public List<string> TabItemTexts => [SupervisorResources.TabAllSupervisors,
                                          SupervisorResources.TabDriverTrainers];
@@ -55,8 +65,8 @@ public partial class SelectSupervisorPageViewModel : BaseSupervisorListViewModel
     [RelayCommand]
     private async Task NavigateToSuperVisorInfo()
     {
-        await NavigationService.NavigateToAsync("AddSupervisorInfoPage", animated: true,
-            payload: new Dictionary<string, object> { { "selectSupervisor", true } });
+        await NavigationService.NavigateToAsync("AddSupervisorInfoPage", animate: true,
+            routeParameters: new Dictionary<string, object> { { "selectSupervisor", true } });
     }
 
     [RelayCommand]

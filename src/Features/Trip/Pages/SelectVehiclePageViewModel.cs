@@ -4,7 +4,9 @@ using CommunityToolkit.Mvvm.Messaging;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
+using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Pages;
+using Logbook.MAUI.Features.Common.Services;
 using Logbook.MAUI.Features.Common.Views;
 using Logbook.MAUI.Features.Trip.Services;
 using Logbook.MAUI.Features.Vehicle.Models;
@@ -24,6 +26,17 @@ public partial class SelectVehiclePageViewModel : BaseVehicleListViewModel
     private readonly IMessengerService _messengerService;
 
     #endregion
+
+    public SelectVehiclePageViewModel(INavigationService navigationService, IAddTripService addTripService,
+        IAlertService alertService, IVehicleService vehicleService, IMessengerService messengerService,
+        ILogbookService logbookService)
+        : base(vehicleService, navigationService, logbookService, messengerService, alertService)
+    {
+        _addTripService = addTripService;
+        _alertService = alertService;
+        _vehicleService = vehicleService;
+        _messengerService = messengerService;
+    }
 
     #region Life Cycle
 

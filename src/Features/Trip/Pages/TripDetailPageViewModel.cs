@@ -7,9 +7,11 @@ using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
+using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Core.Timer;
 using Logbook.MAUI.Features.Common.Pages;
 using Logbook.MAUI.Features.Common.Resources;
+using Logbook.MAUI.Features.Common.Services;
 using Logbook.MAUI.Features.Supervisor.Models;
 using Logbook.MAUI.Features.Trip.Helpers;
 using Logbook.MAUI.Features.Trip.Models;
@@ -34,6 +36,31 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private CancellationTokenSource? _validationCts;
         private string _pageToNavigate = string.Empty;
         private TripDTO _exitingTrip;
+        private readonly TaskCompletionSource _tripLoaded = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public TripDetailPageViewModel(
+            INavigationService navigationService,
+            ILogbookService logbookService,
+            IMessengerService messengerService,
+            IAlertService alertService,
+            IAddTripService addTripService,
+            IPreferenceService preferenceService,
+            IActionSheetService actionSheetService,
+            IDialogService dialogService,
+            ITripValidationService tripValidationService,
+            ITimerService timerService,
+            ITripStateStorage tripStateStorage) : base(navigationService, logbookService, messengerService, alertService)
+        {
+            _addTripService = addTripService;
+            _preferenceService = preferenceService;
+            _actionSheetService = actionSheetService;
+            _dialogService = dialogService;
+            _alertService = alertService;
+            _messengerService = messengerService;
+            _tripValidationService = tripValidationService;
+            _timerService = timerService;
+            _tripStateStorage = tripStateStorage;
+        }
 
         [ObservableProperty]
         private TripDTO _tripItem;
@@ -170,6 +197,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
             // Setup email trip event display
             RequireEmailSend = TripItem.Completed && (TripItem.Rejected || TripItem.Validated);
+            _tripLoaded.TrySetResult();
 
             // Only setup dates and times for 'new' unsaved trips
             if (IsUpdating) return;
@@ -195,14 +223,14 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private async Task NavigateToSelectSupervisor()
         {
             if (IsLogbookLocked) return;
-            await NavigationService.NavigateToAsync("SelectSupervisorPage", useShell: true);
+            await NavigationService.NavigateToAsync("SelectSupervisorPage");
         }
 
         [RelayCommand]
         private async Task NavigateToSelectVehicle()
         {
             if (IsLogbookLocked) return;
-            await NavigationService.NavigateToAsync("SelectVehiclePage", useShell: true);
+            await NavigationService.NavigateToAsync("SelectVehiclePage");
         }
 
         [RelayCommand]
@@ -340,7 +368,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             // The "///" prefix is Shell absolute routing. It replaces the navigation stack instead
             // of pushing onto it.
             var destination = "///DashboardPage";
-            await NavigationService.NavigateToAsync(destination, useShell: true);
+            await NavigationService.NavigateToAsync(destination);
         }
 
         protected override void OnUserLogout(object sender, LogoutMessage message)
@@ -351,6 +379,8 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
         private async Task InitData()
         {
+            // A trip loaded by guid arrives after the page is shown; the fields below need it.
+            await _tripLoaded.Task;
             UseOdometerInput = _preferenceService.UseOdometerInput;
 
             // For older trips saved as zero
@@ -411,7 +441,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             _tripInitialised = false;
 
             var destination = "///DashboardPage";
-            await NavigationService.NavigateToAsync(destination, useShell: true);
+            await NavigationService.NavigateToAsync(destination);
         }
 
         private void RaisedDateTimeDependentPropertyChanged()

@@ -9,6 +9,7 @@ using Logbook.MAUI.Core.Messenger.Messages;
 using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Models;
 using Logbook.MAUI.Features.Common.Pages;
+using Logbook.MAUI.Features.Common.Services;
 using Logbook.MAUI.Features.Vehicle.Models;
 using Logbook.MAUI.Features.Vehicle.Services;
 using Microsoft.Maui.Controls;
@@ -24,6 +25,17 @@ public partial class AddVehicleViewModel : CommonPageViewModel, IQueryAttributab
     private bool _isSelectVehicle;
 
     private string _pageToNavigate;
+
+    public AddVehicleViewModel(INavigationService navigationService, IAddVehicleService addVehicleService,
+        ISecureStorageService secureStorageService, IMessengerService messengerService,
+        ILogbookService logbookService, IAlertService alertService)
+        : base(navigationService, logbookService, messengerService, alertService)
+    {
+        _navigationService = navigationService;
+        _addVehicleService = addVehicleService;
+        _secureStorageService = secureStorageService;
+        _messengerService = messengerService;
+    }
 
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(IsButtonEnabled))]

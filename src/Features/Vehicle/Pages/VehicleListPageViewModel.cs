@@ -12,7 +12,6 @@ using Logbook.MAUI.Features.Common.Services;
 using Logbook.MAUI.Features.Common.Views;
 using Logbook.MAUI.Features.Vehicle.Resources;
 using Logbook.MAUI.Features.Vehicle.Services;
-using Logbook.MAUI.Features.Vehicle.Views;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace Logbook.MAUI.Features.Vehicle.Pages;

@@ -31,10 +31,11 @@ namespace Logbook.MAUI.Features.Vehicle.Services
                 localVehicle = _mapper.Map<Core.Database.Models.Vehicle>(vehicle);
             else
             {
-                // For an existing vehicle only the plate and name are overwritten, so favourite
-                // and sync fields already stored are kept.
+                // For an existing vehicle only the plate and name are overwritten, so the favourite
+                // already stored is kept; the row is marked unsynced so the edit is sent.
                 localVehicle.NumberPlate = vehicle.NumberPlate;
                 localVehicle.Name = vehicle.Name;
+                localVehicle.HasSyncOccured = false;
             }
 
             await _vehicleRepository.UpsertAsync(localVehicle);

@@ -2,7 +2,6 @@ using AutoMapper;
 using Logbook.MAUI.Core.Database.Models;
 using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Essentials;
-using Logbook.MAUI.Core.Extentions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
 using Logbook.MAUI.Features.Vehicle.Models;
@@ -12,13 +11,13 @@ namespace Logbook.MAUI.Features.Vehicle.Services
     public class VehicleService : IVehicleService
     {
         private IDriverDependentRepository<Core.Database.Models.Vehicle> _vehicleRepository;
-        private IDriverDependentRepository<Trip> _tripRepository;
+        private IDriverDependentRepository<Core.Database.Models.Trip> _tripRepository;
         private readonly IMapper _mapper;
         private readonly ISecureStorageService _secureStorageService;
         private readonly IMessengerService _messenger;
 
         public VehicleService(IDriverDependentRepository<Core.Database.Models.Vehicle> vehicleRepository,
-            IDriverDependentRepository<Trip> tripRepository,
+            IDriverDependentRepository<Core.Database.Models.Trip> tripRepository,
             IMapper mapper,
             ISecureStorageService secureStorageService,
             IMessengerService messenger)

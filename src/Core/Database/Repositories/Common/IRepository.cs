@@ -17,7 +17,7 @@ public interface IRepository<T> where T: class, new()
 	/// repository.Query("select * from Customer", null);
 	/// repository.Query("select Date from Customer order by Date desc", null);
 	/// </example>
-	Task<List<T>> QueryAsync(string query, object[] args);
+	Task<List<T>> QueryAsync(string query, params object[] args);
 
 	/// <summary>
 	/// Scalars this query
@@ -27,6 +27,7 @@ public interface IRepository<T> where T: class, new()
 	/// repository.ScalarAsync("select count(*) from Customer", null);
 	/// </example>
 	Task<int> ScalarAsync(string query, params object[] props);
+	Task<TResult> ScalarAsync<TResult>(string query, params object[] props);
 
 	/// <summary>
 	/// Filters with a LINQ expression that SQLite-net translates to SQL.

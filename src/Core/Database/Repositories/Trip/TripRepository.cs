@@ -8,6 +8,8 @@ namespace Logbook.MAUI.Core.Database.Repositories.Trip
     {
         private ILogbookDatabase _database;
 
+        public TripRepository(ILogbookDatabase database, Logging.ILoggingService loggingService) : base(database, loggingService) => _database = database;
+
         /// <summary>
         /// Saves by ItemGuid: an existing row with the same ItemGuid is overwritten instead of
         /// duplicated. Returns null after tracking any failure.

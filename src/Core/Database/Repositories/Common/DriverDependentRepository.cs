@@ -1,0 +1,23 @@
+using Logbook.MAUI.Core.Logging;
+
+namespace Logbook.MAUI.Core.Database.Repositories.Common;
+
+/// <summary>
+/// A repository for a table with a DriverItemGuid column.
+/// </summary>
+public class DriverDependentRepository<T> : Repository<T>, IDriverDependentRepository<T> where T : class, new()
+{
+    private readonly ILogbookDatabase _logbookDatabase;
+
+    public DriverDependentRepository(ILogbookDatabase logbookDatabase, ILoggingService loggingService)
+        : base(logbookDatabase, loggingService)
+    {
+        _logbookDatabase = logbookDatabase;
+    }
+
+    public async Task DeleteDriverRecordsAsync(string driverItemGuid)
+    {
+        var connection = await _logbookDatabase.GetDbConnectionAsync();
+        await connection.ExecuteAsync($"DELETE FROM {typeof(T).Name} WHERE DriverItemGuid = ?", driverItemGuid);
+    }
+}

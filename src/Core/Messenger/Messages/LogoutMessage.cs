@@ -1,0 +1,8 @@
+namespace Logbook.MAUI.Core.Messenger.Messages;
+
+/// <summary>
+/// Sent when the user logs out.
+/// </summary>
+public class LogoutMessage
+{
+}

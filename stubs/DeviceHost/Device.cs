@@ -1,0 +1,173 @@
+// Stand-in for the Android device: builds the app through MauiProgram with this host's stand-ins
+// in place of the platform's, creates its window and sends the life-cycle calls Android sends.
+using Logbook.MAUI;
+using Logbook.MAUI.Core.Database.Services;
+using Logbook.MAUI.Core.Device;
+using Logbook.MAUI.Core.Dialog;
+using Logbook.MAUI.Core.Essentials;
+using Logbook.MAUI.Core.LifeCycle;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Devices.Sensors;
+using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Handlers;
+using Microsoft.Maui.Networking;
+using Microsoft.Maui.Storage;
+
+namespace DeviceHost;
+
+public sealed class Device : IDisposable
+{
+    public UiThread Ui { get; } = new();
+    public Screen Screen { get; } = new();
+    public HostConnectivity Connectivity { get; } = new();
+    public HostLocation Location { get; } = new();
+    public HostLifecycleService Lifecycle { get; } = new();
+    public MauiApp MauiApp { get; private set; }
+    public Window Window { get; private set; }
+    public string DataFolder { get; }
+
+    public Device(string dataFolder) => DataFolder = Directory.CreateDirectory(dataFolder).FullName;
+
+    /// <summary>Starts the app as Android does when the user opens it.</summary>
+    public void Start(Action<IServiceCollection> moreServices = null)
+    {
+        DispatcherProvider.SetCurrent(Ui);
+        Ui.Invoke(() =>
+        {
+            var preferences = new JsonFileStore(Path.Combine(DataFolder, "preferences.json"));
+            var secure = new JsonFileStore(Path.Combine(DataFolder, "securestorage.json"));
+            var files = new HostFileSystem(DataFolder);
+            var device = new HostDeviceInfo();
+            MauiApp = MauiProgram.CreateMauiApp(services =>
+            {
+                services.AddSingleton<IPreferences>(new HostPreferences(preferences));
+                services.AddSingleton<ISecureStorage>(new HostSecureStorage(secure));
+                services.AddSingleton<IConnectivity>(Connectivity);
+                services.AddSingleton<IGeolocation>(Location);
+                services.AddSingleton<IGeocoding>(Location);
+                services.AddSingleton<IBrowser>(new HostBrowser(Screen));
+                services.AddSingleton<IAppInfo>(new HostAppInfo());
+                services.AddSingleton<IDeviceInfo>(device);
+                services.AddSingleton<IDeviceDisplay>(device);
+                services.AddSingleton<IFileSystem>(files);
+                services.AddSingleton<IDatabaseService>(p => new HostDatabaseService(DataFolder, p.GetRequiredService<ISecureStorageService>()));
+                services.AddSingleton<IDeviceService, HostDeviceService>();
+                services.AddSingleton<IDialogService>(new HostDialogService(Screen));
+                services.AddSingleton<IActionSheetService>(new HostActionSheetService(Screen));
+                services.AddSingleton<IPlatformLifecycleService>(Lifecycle);
+                services.AddSingleton<ILocationService>(new HostLocationService(Screen));
+                services.AddSingleton<IAlertService>(new HostAlertService(Screen));
+                moreServices?.Invoke(services);
+            });
+
+            var context = new MauiContext(MauiApp.Services);
+            var application = MauiApp.Services.GetRequiredService<IApplication>();
+            Window = (Window)application.CreateWindow(new ActivationState(context));
+            var handler = new HostWindowHandler();
+            handler.SetMauiContext(context);
+            Window.Handler = handler;
+            Screen.Window = () => Window;
+            ((IWindow)Window).Created();
+            ((IWindow)Window).Activated();
+            ((IWindow)Window).Resumed();
+        });
+        Ui.WaitIdle();
+        Present();
+    }
+
+    /// <summary>
+    /// Shows the Shell's current content as Android's Shell renderer does: its page is built when
+    /// its section is displayed.
+    /// </summary>
+    void Present()
+    {
+        for (var i = 0; i < 5; i++)
+        {
+            var created = Ui.Invoke(() =>
+            {
+                if (Window?.Page is not Shell { CurrentItem.CurrentItem.CurrentItem: IShellContentController content } || content.Page != null)
+                    return false;
+                content.GetOrCreateContent();
+                return true;
+            });
+            if (!created) return;
+            Ui.WaitIdle();
+        }
+    }
+
+    /// <summary>Runs one screen command on the UI thread, waits for the app to settle and returns the screen.</summary>
+    public string Do(string command)
+    {
+        var parts = command.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        var verb = parts.ElementAtOrDefault(0)?.ToLowerInvariant();
+        var rest = parts.ElementAtOrDefault(1) ?? "";
+        string error = null;
+        Ui.Invoke(() =>
+        {
+            Screen.Render();
+            switch (verb)
+            {
+                case "tap": error = Screen.TapOn(rest); break;
+                case "type":
+                    var args = rest.Split(' ', 2);
+                    error = Screen.TypeInto(args[0], args.ElementAtOrDefault(1) ?? "");
+                    break;
+                case "answer": error = Screen.Answer(rest) ? null : $"no such answer: {rest}"; break;
+                case "back": Back(); break;
+                case "flyout": ((Shell)Window.Page).FlyoutIsPresented = true; break;
+                case "close": ((Shell)Window.Page).FlyoutIsPresented = false; break;
+                case "menu":
+                    ((Shell)Window.Page).FlyoutIsPresented = true;
+                    Screen.Render();
+                    error = Screen.TapOn(rest);
+                    break;
+                case "network": Connectivity.Online = rest.Trim() != "off"; break;
+                case "wait": break;
+                case "show": case null: break;
+                default: error = "commands: tap <n|text> | type <n|field> <text> | back | flyout | close | menu <title> | answer <button> | network on|off | wait <seconds> | show | quit"; break;
+            }
+        });
+        if (verb == "wait" && double.TryParse(rest, out var seconds))
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+        Ui.WaitIdle();
+        Present();
+        var screen = Ui.Invoke(Screen.Render);
+        return error == null ? screen : $"({error})\n{screen}";
+    }
+
+    void Back()
+    {
+        var popup = Mopups.Services.MopupService.Instance.PopupStack.LastOrDefault();
+        if (popup != null)
+        {
+            if (!popup.SendBackButtonPressed())
+                Mopups.Services.MopupService.Instance.PopAsync();
+            return;
+        }
+        ((IWindow)Window).BackButtonClicked();
+    }
+
+    /// <summary>Sends the app to the background as Android does when the user leaves it.</summary>
+    public void Dispose()
+    {
+        if (Window == null) return;
+        Ui.Invoke(() =>
+        {
+            ((IWindow)Window).Deactivated();
+            Lifecycle.Background?.Invoke();
+            ((IWindow)Window).Stopped();
+            ((IWindow)Window).Destroying();
+        });
+        Ui.WaitIdle(100, 3000);
+        (MauiApp as IDisposable)?.Dispose();
+        Window = null;
+    }
+
+    /// <summary>The window's handler carries the MauiContext, through which Shell builds its pages.</summary>
+    sealed class HostWindowHandler() : ElementHandler<IWindow, object>(ElementMapper)
+    {
+        protected override object CreatePlatformElement() => new();
+    }
+}

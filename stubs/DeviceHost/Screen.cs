@@ -1,0 +1,319 @@
+// Stand-in for the phone's screen: prints the page on top as text and turns typed commands into
+// the touches and keys Android would send. All behaviour stays in the app.
+using System.Collections;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Maui.Controls.Internals;
+
+namespace DeviceHost;
+
+public class Screen
+{
+    readonly List<string> _notices = new();
+    readonly List<string> _busy = new();
+    readonly List<(Element Element, Action Tap, Action<string> Type)> _targets = new();
+    readonly List<View> _keep = new();
+    Question _question;
+
+    public Func<Window> Window { get; set; }
+
+    record Question(string Kind, string Title, string Message, string[] Buttons, TaskCompletionSource<string> Answer);
+
+    public void Notice(string text) { lock (_notices) _notices.Add(text); }
+
+    public IDisposable ShowBusy(string message)
+    {
+        lock (_busy) _busy.Add(message);
+        return new Done(() => { lock (_busy) _busy.Remove(message); });
+    }
+
+    sealed class Done(Action action) : IDisposable { public void Dispose() => action(); }
+
+    public Task<string> Ask(string kind, string title, string message, string[] buttons)
+    {
+        var question = new Question(kind, title, message, buttons.Where(b => b != null).ToArray(),
+            new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously));
+        _question = question;
+        return question.Answer.Task;
+    }
+
+    /// <summary>The question (alert or action sheet) waiting for an answer, if any.</summary>
+    public string PendingQuestion => _question == null ? null : $"{_question.Title}\n{_question.Message}";
+
+    public bool Answer(string button)
+    {
+        var question = _question;
+        var chosen = question?.Buttons.FirstOrDefault(b => string.Equals(b, button, StringComparison.OrdinalIgnoreCase))
+                     ?? question?.Buttons.FirstOrDefault(b => b.Contains(button, StringComparison.OrdinalIgnoreCase));
+        if (chosen == null)
+            return false;
+        _question = null;
+        question.Answer.SetResult(chosen);
+        return true;
+    }
+
+    /// <summary>The page a user sees on top: a popup, a modal page or the Shell's page.</summary>
+    public Page TopPage
+    {
+        get
+        {
+            var popup = Mopups.Services.MopupService.Instance.PopupStack.LastOrDefault();
+            if (popup != null) return popup;
+            var root = Window()?.Page;
+            var modal = root?.Navigation.ModalStack.LastOrDefault();
+            if (modal != null) return modal is NavigationPage nav ? nav.CurrentPage : modal;
+            return root is Shell shell ? shell.CurrentPage : root;
+        }
+    }
+
+    public string Render()
+    {
+        _targets.Clear();
+        _keep.Clear();
+        var text = new StringBuilder();
+        lock (_notices)
+        {
+            foreach (var notice in _notices) text.AppendLine(notice);
+            _notices.Clear();
+        }
+        var shell = Window()?.Page as Shell;
+        if (shell is { FlyoutIsPresented: true })
+        {
+            text.AppendLine("=== menu ===");
+            if (shell.FlyoutHeader is View header) Walk(header, text, 1);
+            foreach (var item in shell.Items.Where(i => i.FlyoutItemIsVisible && i.IsVisible && i is FlyoutItem))
+            {
+                if (shell.ItemTemplate?.CreateContent() is View view)
+                {
+                    view.BindingContext = item;
+                    view.Parent = shell;
+                    _keep.Add(view);
+                    Walk(view, text, 1);
+                }
+                else AddTarget(item, text, 1, $"{item.Title}", () => shell.CurrentItem = item);
+            }
+        }
+        else
+        {
+            var page = TopPage;
+            text.AppendLine($"=== {page?.Title ?? page?.GetType().Name} ===");
+            if (page != null)
+            {
+                foreach (var item in page.ToolbarItems)
+                    AddTarget(item, text, 1, $"(toolbar) {item.Text}", () => ((IMenuItemController)item).Activate());
+                Walk(page, text, 1);
+            }
+        }
+        lock (_busy)
+            foreach (var busy in _busy) text.AppendLine($"(busy: {busy})");
+        if (_question != null)
+        {
+            text.AppendLine($"--- {_question.Kind}: {_question.Title} ---");
+            if (!string.IsNullOrEmpty(_question.Message)) text.AppendLine(_question.Message);
+            text.AppendLine("answer: " + string.Join(" | ", _question.Buttons));
+        }
+        return text.ToString();
+    }
+
+    void AddTarget(Element element, StringBuilder text, int depth, string line, Action tap = null, Action<string> type = null)
+    {
+        _targets.Add((element, tap, type));
+        text.Append(' ', depth * 2).AppendLine($"[{_targets.Count}] {line}");
+    }
+
+    static string TextOf(Label label) =>
+        label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+
+    void Walk(Element element, StringBuilder text, int depth)
+    {
+        if (element is VisualElement { IsVisible: false })
+            return;
+        var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+        Action tapAction = tap == null ? null : () => Tap(tap, (View)element);
+        switch (element)
+        {
+            case Label label:
+                var labelText = TextOf(label);
+                if (tapAction != null) AddTarget(label, text, depth, $"({labelText})", tapAction);
+                else if (!string.IsNullOrWhiteSpace(labelText)) text.Append(' ', depth * 2).AppendLine(labelText);
+                return;
+            case Button button:
+                AddTarget(button, text, depth, $"({button.Text ?? Describe(button.ImageSource)})", () => Press(button));
+                return;
+            case ImageButton imageButton:
+                AddTarget(imageButton, text, depth, $"({Describe(imageButton.Source)})", () => Press(imageButton));
+                return;
+            case Entry entry:
+                AddTarget(entry, text, depth, $"{entry.Placeholder}: \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"",
+                    tapAction ?? (() => entry.Focus()), v => entry.Text = v);
+                return;
+            case Editor editor:
+                AddTarget(editor, text, depth, $"{editor.Placeholder}: \"{editor.Text}\"", null, v => editor.Text = v);
+                return;
+            case DatePicker datePicker:
+                AddTarget(datePicker, text, depth, $"date: {datePicker.Date:dd/MM/yyyy}", tapAction, v => datePicker.Date = DateTime.Parse(v));
+                return;
+            case TimePicker timePicker:
+                AddTarget(timePicker, text, depth, $"time: {timePicker.Time:hh\\:mm}", tapAction, v => timePicker.Time = TimeSpan.Parse(v));
+                return;
+            case Picker picker:
+                var choices = picker.ItemsSource?.Cast<object>().Select(i => i?.ToString()).ToList() ?? picker.Items.ToList();
+                AddTarget(picker, text, depth, $"{picker.Title}: {picker.SelectedItem} (choices: {string.Join(" | ", choices)})", tapAction,
+                    v => picker.SelectedIndex = choices.FindIndex(i => string.Equals(i, v, StringComparison.OrdinalIgnoreCase)));
+                return;
+            case Switch toggle:
+                AddTarget(toggle, text, depth, $"switch {(toggle.IsToggled ? "on" : "off")}", () => toggle.IsToggled = !toggle.IsToggled);
+                return;
+            case CheckBox box:
+                AddTarget(box, text, depth, $"[{(box.IsChecked ? "x" : " ")}]", () => box.IsChecked = !box.IsChecked);
+                return;
+            case RadioButton radio:
+                AddTarget(radio, text, depth, $"({(radio.IsChecked ? "o" : " ")}) {radio.Content}", () => radio.IsChecked = true);
+                return;
+            case WebView web:
+                var html = (web.Source as HtmlWebViewSource)?.Html ?? (web.Source as UrlWebViewSource)?.Url ?? "";
+                foreach (var line in Regex.Replace(Regex.Replace(html, @"<(br|/p|/h\d|/li|/div)[^>]*>", "\n"), "<[^>]+>", "")
+                             .Split('\n').Select(l => System.Net.WebUtility.HtmlDecode(l).Trim()).Where(l => l.Length > 0))
+                    text.Append(' ', depth * 2).AppendLine(line);
+                return;
+            case ItemsView items:
+                WalkItems(items, text, depth);
+                return;
+            case ListView list:
+                WalkList(list, text, depth);
+                return;
+            case Image image when tapAction != null:
+                AddTarget(image, text, depth, $"({Describe(image.Source)})", tapAction);
+                return;
+        }
+        if (tapAction != null && element is View)
+        {
+            AddTarget(element, text, depth, "▸", tapAction);
+            depth++;
+        }
+        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
+            Walk(child, text, depth);
+    }
+
+    void WalkItems(ItemsView items, StringBuilder text, int depth)
+    {
+        if (items is StructuredItemsView { Header: View header }) Walk(header, text, depth);
+        var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+        if (source.Count == 0)
+        {
+            if (items.EmptyView is View emptyView) { emptyView.Parent ??= items; Walk(emptyView, text, depth); }
+            else if (items.EmptyView is string empty) text.Append(' ', depth * 2).AppendLine(empty);
+        }
+        var grouped = items is GroupableItemsView { IsGrouped: true } groupable ? groupable : null;
+        foreach (var item in source)
+        {
+            if (grouped != null)
+            {
+                if (grouped.GroupHeaderTemplate != null) Show(grouped.GroupHeaderTemplate, item, items, text, depth, null);
+                foreach (var child in (IEnumerable)item)
+                    ShowItem(items, child, text, depth);
+            }
+            else ShowItem(items, item, text, depth);
+        }
+    }
+
+    void ShowItem(ItemsView items, object item, StringBuilder text, int depth)
+    {
+        Action select = items is SelectableItemsView { SelectionMode: SelectionMode.Single } selectable
+            ? () => { selectable.SelectedItem = null; selectable.SelectedItem = item; }
+            : null;
+        Show(items.ItemTemplate, item, items, text, depth, select);
+    }
+
+    void Show(DataTemplate template, object item, Element parent, StringBuilder text, int depth, Action select)
+    {
+        if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, parent);
+        var content = template?.CreateContent();
+        var view = content as View ?? (content as ViewCell)?.View;
+        if (view == null)
+        {
+            if (select != null) AddTarget(parent, text, depth, $"• {item}", select);
+            else text.Append(' ', depth * 2).AppendLine($"• {item}");
+            return;
+        }
+        view.BindingContext = item;
+        view.Parent = parent;
+        _keep.Add(view);
+        if (select != null)
+        {
+            AddTarget(view, text, depth, "•", select);
+            depth++;
+        }
+        Walk(view, text, depth);
+    }
+
+    void WalkList(ListView list, StringBuilder text, int depth)
+    {
+        foreach (var item in list.ItemsSource?.Cast<object>() ?? [])
+            Show(list.ItemTemplate, item, list, text, depth, () => list.SelectedItem = item);
+    }
+
+    static string Describe(ImageSource source) => source switch
+    {
+        FileImageSource file => file.File,
+        FontImageSource font => "icon",
+        null => "button",
+        _ => source.GetType().Name
+    };
+
+    static void Press(IButton button)
+    {
+        button.Pressed();
+        button.Released();
+        button.Clicked();
+    }
+
+    static void Tap(TapGestureRecognizer tap, View view)
+    {
+        var send = typeof(TapGestureRecognizer).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(m => m.Name == "SendTapped");
+        if (send != null)
+            send.Invoke(tap, send.GetParameters().Select((p, i) => i == 0 ? (object)view : null).ToArray());
+        else if (tap.Command?.CanExecute(tap.CommandParameter) == true)
+            tap.Command.Execute(tap.CommandParameter);
+    }
+
+    (Element Element, Action Tap, Action<string> Type)? Find(string what, bool typing)
+    {
+        if (int.TryParse(what, out var index) && index >= 1 && index <= _targets.Count)
+            return _targets[index - 1];
+        var candidates = _targets.Where(t => typing ? t.Type != null : t.Tap != null).ToList();
+        string Name((Element Element, Action, Action<string>) t) => t.Element switch
+        {
+            Button b => b.Text, Label l => TextOf(l), Entry e => e.Placeholder, Editor ed => ed.Placeholder,
+            Picker p => p.Title, ToolbarItem ti => ti.Text, View v => string.Join(" ", Texts(v)), _ => null
+        };
+        return candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => string.Equals(Name(t.Value)?.Trim(), what, StringComparison.OrdinalIgnoreCase))
+               ?? candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => Name(t.Value)?.Contains(what, StringComparison.OrdinalIgnoreCase) == true);
+    }
+
+    static IEnumerable<string> Texts(Element element) => element switch
+    {
+        Label l => [TextOf(l)],
+        Button b => [b.Text],
+        _ => ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(Texts)
+    };
+
+    public string TapOn(string what)
+    {
+        var target = Find(what, false);
+        if (target?.Tap == null) return $"nothing to tap: {what}";
+        target.Value.Tap();
+        return null;
+    }
+
+    public string TypeInto(string what, string value)
+    {
+        var target = Find(what, true);
+        if (target?.Type == null) return $"no field: {what}";
+        target.Value.Type(value);
+        if (target.Value.Element is Entry entry) entry.SendCompleted();
+        return null;
+    }
+}
