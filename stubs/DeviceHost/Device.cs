@@ -7,6 +7,7 @@ using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Core.LifeCycle;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Animations;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
@@ -59,13 +60,17 @@ public sealed class Device : IDisposable
                 services.AddSingleton<IPlatformLifecycleService>(Lifecycle);
                 services.AddSingleton<ILocationService>(new HostLocationService(Screen));
                 services.AddSingleton<IAlertService>(new HostAlertService(Screen));
+                services.AddSingleton<IAnimationManager>(new AnimationManager(new UiTicker(Ui)));
                 moreServices?.Invoke(services);
             });
 
             var context = new MauiContext(MauiApp.Services);
             var application = MauiApp.Services.GetRequiredService<IApplication>();
+            var applicationHandler = new HostHandler<IApplication>();
+            applicationHandler.SetMauiContext(context);
+            ((Application)application).Handler = applicationHandler;
             Window = (Window)application.CreateWindow(new ActivationState(context));
-            var handler = new HostWindowHandler();
+            var handler = new HostHandler<IWindow>();
             handler.SetMauiContext(context);
             Window.Handler = handler;
             Screen.Window = () => Window;
@@ -165,8 +170,28 @@ public sealed class Device : IDisposable
         Window = null;
     }
 
-    /// <summary>The window's handler carries the MauiContext, through which Shell builds its pages.</summary>
-    sealed class HostWindowHandler() : ElementHandler<IWindow, object>(ElementMapper)
+    /// <summary>The screen's frame clock: animation frames run on the UI thread.</summary>
+    sealed class UiTicker(UiThread ui) : Ticker
+    {
+        IDispatcherTimer _timer;
+        public override bool IsRunning => _timer?.IsRunning == true;
+
+        public override void Start()
+        {
+            _timer ??= ui.CreateTimer();
+            _timer.Interval = TimeSpan.FromMilliseconds(1000.0 / MaxFps);
+            _timer.Tick += (_, _) => Fire?.Invoke();
+            _timer.Start();
+        }
+
+        public override void Stop() => _timer?.Stop();
+    }
+
+    /// <summary>
+    /// The application's and the window's handlers carry the MauiContext, through which Shell
+    /// builds its pages and animations find their clock.
+    /// </summary>
+    sealed class HostHandler<T>() : ElementHandler<T, object>(ElementMapper) where T : class, IElement
     {
         protected override object CreatePlatformElement() => new();
     }

@@ -12,5 +12,6 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 {
     if (line.Trim().Length == 0) continue;
     Console.WriteLine(device.Do(line));
+    if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null) device.Ui.Invoke(() => { var sh = device.Window.Page as Shell; Console.WriteLine($"DBG item={sh?.CurrentItem} cur={sh?.CurrentPage} loc={sh?.CurrentState?.Location}"); });
 }
 device.Dispose();

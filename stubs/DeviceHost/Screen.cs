@@ -145,7 +145,7 @@ public class Screen
                 AddTarget(imageButton, text, depth, $"({Describe(imageButton.Source)})", () => Press(imageButton));
                 return;
             case Entry entry:
-                AddTarget(entry, text, depth, $"{entry.Placeholder}: \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"",
+                AddTarget(entry, text, depth, $"{FieldName(entry)}: \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"",
                     tapAction ?? (() => entry.Focus()), v => entry.Text = v);
                 return;
             case Editor editor:
@@ -286,11 +286,23 @@ public class Screen
         var candidates = _targets.Where(t => typing ? t.Type != null : t.Tap != null).ToList();
         string Name((Element Element, Action, Action<string>) t) => t.Element switch
         {
-            Button b => b.Text, Label l => TextOf(l), Entry e => e.Placeholder, Editor ed => ed.Placeholder,
+            Button b => b.Text, Label l => TextOf(l), Entry e => FieldName(e), Editor ed => ed.Placeholder,
             Picker p => p.Title, ToolbarItem ti => ti.Text, View v => string.Join(" ", Texts(v)), _ => null
         };
         return candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => string.Equals(Name(t.Value)?.Trim(), what, StringComparison.OrdinalIgnoreCase))
                ?? candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => Name(t.Value)?.Contains(what, StringComparison.OrdinalIgnoreCase) == true);
+    }
+
+    /// <summary>An entry's placeholder, or the label beside it (a floating title).</summary>
+    static string FieldName(Entry entry)
+    {
+        if (!string.IsNullOrEmpty(entry.Placeholder)) return entry.Placeholder;
+        for (Element parent = entry.Parent; parent != null && parent is not Page; parent = parent.Parent)
+        {
+            var label = ((IVisualTreeElement)parent).GetVisualChildren().OfType<Label>().Select(TextOf).FirstOrDefault(t => !string.IsNullOrWhiteSpace(t));
+            if (label != null) return label;
+        }
+        return null;
     }
 
     static IEnumerable<string> Texts(Element element) => element switch

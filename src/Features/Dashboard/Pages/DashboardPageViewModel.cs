@@ -60,13 +60,14 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
     private string _gaugeHeadingText;
 
     /// <summary>
-    /// The gauge's scale: the total target, or the night target on the night total.
+    /// The gauge's scale: the total target, or the night target on the night total. Starts at the
+    /// default targets, as the gauge does.
     /// </summary>
     [ObservableProperty]
-    private double _requiredHours;
+    private double _requiredHours = 100;
 
     [ObservableProperty]
-    private double _requiredNightHours;
+    private double _requiredNightHours = 10;
 
     /// <summary>
     /// Whole hours and leftover minutes of the selected total, shown inside the gauge.

@@ -75,33 +75,6 @@ namespace Logbook.MAUI.Features.ForgotPassword.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the code from your email and choose a new password..
-        /// </summary>
-        public static string CodePageHeading {
-            get {
-                return ResourceManager.GetString("CodePageHeading", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Reset Password.
-        /// </summary>
-        public static string CodePageTitle {
-            get {
-                return ResourceManager.GetString("CodePageTitle", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Code.
-        /// </summary>
-        public static string CodePlaceholder {
-            get {
-                return ResourceManager.GetString("CodePlaceholder", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Please enter the code from your email..
         /// </summary>
         public static string CodeRequestMessage {
@@ -156,15 +129,6 @@ namespace Logbook.MAUI.Features.ForgotPassword.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to New Password.
-        /// </summary>
-        public static string NewPasswordPlaceholder {
-            get {
-                return ResourceManager.GetString("NewPasswordPlaceholder", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Forgot Password.
         /// </summary>
         public static string PageTitle {
@@ -197,15 +161,6 @@ namespace Logbook.MAUI.Features.ForgotPassword.Resources {
         public static string RequestCodeButton {
             get {
                 return ResourceManager.GetString("RequestCodeButton", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Reset Password.
-        /// </summary>
-        public static string ResetPasswordButton {
-            get {
-                return ResourceManager.GetString("ResetPasswordButton", resourceCulture);
             }
         }
         

@@ -111,38 +111,11 @@ namespace Logbook.MAUI.Features.Supervisor.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Driving School Name.
-        /// </summary>
-        public static string DrivingSchoolNameLabel {
-            get {
-                return ResourceManager.GetString("DrivingSchoolNameLabel", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Please enter the driving school name..
-        /// </summary>
-        public static string DrivingSchoolValidationMessage {
-            get {
-                return ResourceManager.GetString("DrivingSchoolValidationMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Email.
         /// </summary>
         public static string EmailLabel {
             get {
                 return ResourceManager.GetString("EmailLabel", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Please enter a valid email address..
-        /// </summary>
-        public static string EmailValidationMessage {
-            get {
-                return ResourceManager.GetString("EmailValidationMessage", resourceCulture);
             }
         }
         
@@ -156,15 +129,6 @@ namespace Logbook.MAUI.Features.Supervisor.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please enter the supervisor's first name..
-        /// </summary>
-        public static string FirstNameValidationMessage {
-            get {
-                return ResourceManager.GetString("FirstNameValidationMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Last Name.
         /// </summary>
         public static string LastNameLabel {
@@ -174,38 +138,11 @@ namespace Logbook.MAUI.Features.Supervisor.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please enter the supervisor's last name..
-        /// </summary>
-        public static string LastNameValidationMessage {
-            get {
-                return ResourceManager.GetString("LastNameValidationMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Licence Number.
         /// </summary>
         public static string LicenceNumberLabel {
             get {
                 return ResourceManager.GetString("LicenceNumberLabel", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Please select the state of issue..
-        /// </summary>
-        public static string LicenceStateValidationMessage {
-            get {
-                return ResourceManager.GetString("LicenceStateValidationMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Please enter a valid licence number..
-        /// </summary>
-        public static string LicenceValidationMessage {
-            get {
-                return ResourceManager.GetString("LicenceValidationMessage", resourceCulture);
             }
         }
         
@@ -251,15 +188,6 @@ namespace Logbook.MAUI.Features.Supervisor.Resources {
         public static string PageTitle {
             get {
                 return ResourceManager.GetString("PageTitle", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Please enter a valid mobile number..
-        /// </summary>
-        public static string PhoneValidationMessage {
-            get {
-                return ResourceManager.GetString("PhoneValidationMessage", resourceCulture);
             }
         }
         

@@ -1,0 +1,87 @@
+using DeviceHost;
+using Logbook.MAUI.Core.Settings.Models;
+using LogbookServer;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Device = DeviceHost.Device;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Logbook.MAUI.Tests;
+
+/// <summary>
+/// The app as a user runs it: the stand-in server in-process on a free loopback port and the app
+/// built through MauiProgram on the device host, with its own data folder.
+/// </summary>
+public sealed class AppHarness : IDisposable
+{
+    readonly WebApplication _server;
+    readonly bool _ownsServer;
+
+    public Accounts Accounts { get; }
+    public string ServerUrl { get; }
+    public Device Device { get; private set; }
+
+    public AppHarness(AppHarness serverOf = null)
+    {
+        if (serverOf != null)
+        {
+            Accounts = serverOf.Accounts;
+            ServerUrl = serverOf.ServerUrl;
+        }
+        else
+        {
+            Accounts = new Accounts { Log = TextWriter.Null };
+            _server = LogbookServerHost.Build(["--urls", "http://127.0.0.1:0"], Accounts);
+            _server.StartAsync().GetAwaiter().GetResult();
+            ServerUrl = _server.Urls.First();
+            _ownsServer = true;
+        }
+        Start(Path.Combine(Path.GetTempPath(), "logbook-tests", Guid.NewGuid().ToString("N")));
+    }
+
+    /// <summary>Starts the app on a device whose data folder is given (a restart keeps it).</summary>
+    public void Start(string dataFolder)
+    {
+        Mopups.Services.MopupService.Instance.PopupStack.ToList().ForEach(_ => Mopups.Services.MopupService.Instance.PopAsync());
+        Device = new Device(dataFolder);
+        Device.Start(services => services.AddSingleton<IAppSettings>(new AppSettings { ApiBaseUri = ServerUrl }));
+    }
+
+    /// <summary>Quits the app and opens it again on the same device.</summary>
+    public void Restart()
+    {
+        var folder = Device.DataFolder;
+        Device.Dispose();
+        Start(folder);
+    }
+
+    public string Do(string command) => Device.Do(command);
+
+    public T Get<T>() => Device.MauiApp.Services.GetRequiredService<T>();
+
+    /// <summary>Registers an account on the server directly, as if made on another phone.</summary>
+    public Account Register(string email = "ann@example.com", string password = "Secret123") =>
+        Accounts.Register(new Account
+        {
+            Id = Guid.NewGuid().ToString(), FirstName = "Ann", LastName = "Lee", Email = email, Password = password,
+            Mobile = "0412345678", Licence = "1234567", Dob = new DateTime(2008, 1, 2)
+        });
+
+    /// <summary>Logs in through the login page and passes the safety notice.</summary>
+    public string LogIn(string email = "ann@example.com", string password = "Secret123")
+    {
+        Do("tap Login");
+        Do($"type Email {email}");
+        Do($"type Password {password}");
+        Do("tap Login");
+        return Do("tap Continue");
+    }
+
+    public void Dispose()
+    {
+        Device?.Dispose();
+        if (_ownsServer)
+            _server.StopAsync().GetAwaiter().GetResult();
+    }
+}
