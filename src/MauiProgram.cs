@@ -22,6 +22,7 @@ using Logbook.MAUI.Features.Login.Services;
 using Logbook.MAUI.Features.Popups.Services;
 using Logbook.MAUI.Features.Profile.Pages;
 using Logbook.MAUI.Features.Profile.Services;
+using Logbook.MAUI.Features.Profile.Views;
 using Logbook.MAUI.Features.Register.Pages;
 using Logbook.MAUI.Features.Register.Services;
 using Logbook.MAUI.Features.StartUp.Pages;
@@ -141,7 +142,7 @@ public static class MauiProgram
         services.AddSingleton<IPopupNavigationService, PopupNavigationService>();
         services.AddSingleton<IProfileService, ProfileService>();
         services.AddSingleton<ISuperviorService, SupervisorService>();
-        services.AddSingleton<IAddSupervisorService, AddSupervisorService>();
+        services.AddTransient<IAddSupervisorService, AddSupervisorService>();
         services.AddSingleton<IVehicleService, VehicleService>();
         services.AddSingleton<IAddVehicleService, AddVehicleService>();
         services.AddSingleton<ITripService, TripService>();
@@ -179,6 +180,7 @@ public static class MauiProgram
         services.AddTransient<ProfilePage>().AddTransient<ProfilePageViewModel>();
         services.AddTransient<ProfileChangePasswordPage>().AddTransient<ProfileChangePasswordPageViewModel>();
         services.AddTransient<ChangeHoursPage>().AddTransient<ChangeHoursPageViewModel>();
+        services.AddTransient<ChangeHoursReasonViewModel>().AddTransient<ChangeHoursFormViewModel>();
         services.AddTransient<EmailProgressPage>().AddTransient<EmailProgressPageViewModel>();
         services.AddTransient<DeleteAccountPage>().AddTransient<DeleteAccountPageViewModel>();
 

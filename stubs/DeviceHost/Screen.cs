@@ -101,7 +101,7 @@ public class Screen
             if (page != null)
             {
                 foreach (var item in page.ToolbarItems)
-                    AddTarget(item, text, 1, $"(toolbar) {item.Text}", () => ((IMenuItemController)item).Activate());
+                    AddTarget(item, text, 1, $"(toolbar) {item.Text ?? Describe(item.IconImageSource)}", () => ((IMenuItemController)item).Activate());
                 Walk(page, text, 1);
             }
         }
@@ -127,7 +127,8 @@ public class Screen
 
     void Walk(Element element, StringBuilder text, int depth)
     {
-        if (element is VisualElement { IsVisible: false })
+        // A hidden date or time picker behind a label stands for the dialog that tapping the label opens.
+        if (element is VisualElement { IsVisible: false } and not (DatePicker or TimePicker))
             return;
         var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
         Action tapAction = tap == null ? null : () => Tap(tap, (View)element);
@@ -177,6 +178,10 @@ public class Screen
                              .Split('\n').Select(l => System.Net.WebUtility.HtmlDecode(l).Trim()).Where(l => l.Length > 0))
                     text.Append(' ', depth * 2).AppendLine(line);
                 return;
+            case SwipeView swipe:
+                foreach (var item in swipe.LeftItems.Concat(swipe.RightItems).OfType<SwipeItem>().Where(i => i.IsVisible))
+                    AddTarget(item, text, depth, $"(swipe) {item.Text}", () => ((Microsoft.Maui.ISwipeItem)item).OnInvoked());
+                break;
             case ItemsView items:
                 WalkItems(items, text, depth);
                 return;
@@ -216,6 +221,7 @@ public class Screen
             }
             else ShowItem(items, item, text, depth);
         }
+        if (items is StructuredItemsView { Footer: View footer }) Walk(footer, text, depth);
     }
 
     void ShowItem(ItemsView items, object item, StringBuilder text, int depth)
@@ -250,8 +256,10 @@ public class Screen
 
     void WalkList(ListView list, StringBuilder text, int depth)
     {
+        if (list.Header is View header) Walk(header, text, depth);
         foreach (var item in list.ItemsSource?.Cast<object>() ?? [])
             Show(list.ItemTemplate, item, list, text, depth, () => list.SelectedItem = item);
+        if (list.Footer is View footer) Walk(footer, text, depth);
     }
 
     static string Describe(ImageSource source) => source switch
@@ -287,7 +295,7 @@ public class Screen
         string Name((Element Element, Action, Action<string>) t) => t.Element switch
         {
             Button b => b.Text, Label l => TextOf(l), Entry e => FieldName(e), Editor ed => ed.Placeholder,
-            Picker p => p.Title, ToolbarItem ti => ti.Text, View v => string.Join(" ", Texts(v)), _ => null
+            Picker p => p.Title, ToolbarItem ti => ti.Text, SwipeItem si => si.Text, View v => string.Join(" ", Texts(v)), _ => null
         };
         return candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => string.Equals(Name(t.Value)?.Trim(), what, StringComparison.OrdinalIgnoreCase))
                ?? candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => Name(t.Value)?.Contains(what, StringComparison.OrdinalIgnoreCase) == true);

@@ -49,6 +49,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
 
     private HoursSummary _summary;
     private bool _isPopupShowing;
+    private bool _isSubmitting;
 
     [ObservableProperty]
     private int _selectedIndex;
@@ -351,6 +352,10 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
 
     private async Task ShowPopupAsync(Mopups.Pages.PopupPage popup)
     {
+        // Nothing pops up over a submission the driver has just confirmed.
+        if (_isSubmitting)
+            return;
+
         _isPopupShowing = true;
         popup.BindingContext = this;
         // Also covers a popup closed by a tap on its background.
@@ -458,6 +463,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
         }
 
         App.IsTryingToCompleteLogbook = false;
+        _isSubmitting = true;
 
         var confirmed = await _alertService.ShowConfirmationAsync(
             DashboardResources.ConifrmSubmitTitle,
@@ -465,7 +471,10 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
             CommonResources.Yes,
             DashboardResources.Cancel);
         if (!confirmed)
+        {
+            _isSubmitting = false;
             return;
+        }
 
         try
         {
@@ -491,6 +500,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
             await ShowExceptionError(DashboardResources.LogbookSubmitErrorMessage);
         }
 
+        _isSubmitting = false;
         await LoadDataAsync();
     }
 

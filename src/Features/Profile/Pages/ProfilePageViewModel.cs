@@ -147,6 +147,11 @@ public partial class ProfilePageViewModel : CommonPageViewModel
     /// </summary>
     partial void OnUseDodometerInputChanged(bool value) => _preferenceService.UseOdometerInput = value;
 
+    /// <summary>
+    /// The licence is checked and sent only when changed, as the stored profile may not hold one.
+    /// </summary>
+    private bool IsLicenceChanged => (Licence ?? string.Empty) != (_profile?.LicenceNumber ?? string.Empty);
+
     private bool IsValid()
     {
         var message = string.Empty;
@@ -160,7 +165,7 @@ public partial class ProfilePageViewModel : CommonPageViewModel
             message = ProfileResources.EmailMatchValidation;
         else if (!ValidationHelper.IsMobileValid(Phone))
             message = ProfileResources.MobileValidation;
-        else if (!ValidationHelper.IsLicenceValid(Licence))
+        else if (IsLicenceChanged && !ValidationHelper.IsLicenceValid(Licence))
             message = ProfileResources.LicenceValidation;
 
         ValidationMessage = message;
@@ -173,7 +178,7 @@ public partial class ProfilePageViewModel : CommonPageViewModel
         if (_profile == null || !IsValid())
             return;
 
-        var updateLicence = Licence != _profile.LicenceNumber;
+        var updateLicence = IsLicenceChanged;
         var updateDob = !HideDate && SelectedDate.Date != _profile.DOB.Date;
         var profile = new ProfileDTO
         {
@@ -183,7 +188,7 @@ public partial class ProfilePageViewModel : CommonPageViewModel
             LastName = LastName.Trim(),
             Email = Email.Trim(),
             Mobile = Phone.Trim(),
-            LicenceNumber = Licence.Trim(),
+            LicenceNumber = updateLicence ? Licence.Trim() : _profile.LicenceNumber,
             DOB = updateDob ? SelectedDate.Date : _profile.DOB,
             PreferredContactMethod = _profile.PreferredContactMethod,
             LogbookSubmitted = _profile.LogbookSubmitted

@@ -10,18 +10,13 @@ namespace Logbook.MAUI.Features.StartUp.Pages;
 
 /// <summary>
 /// First page at launch: sends a remembered driver to the dashboard and a returning one to the
-/// login page; everyone else chooses register or login here.
+/// login page; a new driver chooses register or login here.
 /// </summary>
 public partial class StartUpPageViewModel : BasePageViewModel
 {
     private readonly IPreferenceService _preferenceService;
     private readonly ISecureStorageService _secureStorageService;
     private readonly IDeviceInfoService _deviceInfoService;
-
-    /// <summary>
-    /// The launch check runs once, so going back to this page from the login page stays here.
-    /// </summary>
-    private bool _launchChecked;
 
     /// <summary>
     /// True until the launch check has decided to stay on this page, so the buttons never flash
@@ -49,11 +44,6 @@ public partial class StartUpPageViewModel : BasePageViewModel
     public override void OnAppearing()
     {
         base.OnAppearing();
-
-        if (_launchChecked)
-            return;
-
-        _launchChecked = true;
         CheckLaunchAsync().Forget();
     }
 
@@ -66,14 +56,14 @@ public partial class StartUpPageViewModel : BasePageViewModel
         {
             await NavigationService.NavigateToAsync("///DashboardPage");
         }
-        // A driver who has signed in on this phone before goes straight to sign-in, whose back
-        // button returns here.
+        // A driver who has used the app on this phone before goes straight to sign-in, which then
+        // shows no back button.
         else if (_preferenceService.UsedAppBefore == "yes")
         {
             await NavigationService.NavigateToAsync("///LoginPage");
         }
 
-        // Cleared after any redirect too, so the page shows when the driver comes back to it.
+        // Cleared after a redirect too, so the page shows if it is reached again later.
         IsPageLoading = false;
     }
 

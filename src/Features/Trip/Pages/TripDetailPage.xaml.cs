@@ -22,11 +22,18 @@ public partial class TripDetailPage : BaseContentPage
 
     /// <summary>
     /// The bound date is already updated when the picker reports it; the view model then works out
-    /// the duration and the night-time limit again.
+    /// the duration and the night-time limit again. The pickers also report the values bound while
+    /// the page is built, before any trip is loaded; those are skipped.
     /// </summary>
     private void OnDateSelected(object sender, DateChangedEventArgs e)
-        => _viewModel.DateChangedCommand.Execute(e.NewDate);
+    {
+        if (_viewModel.TripItem != null)
+            _viewModel.DateChangedCommand.Execute(e.NewDate);
+    }
 
     private void OnTimeSelected(object sender, TimeChangedEventArgs e)
-        => _viewModel.TimeChangedCommand.Execute(e.NewTime);
+    {
+        if (_viewModel.TripItem != null)
+            _viewModel.TimeChangedCommand.Execute(e.NewTime);
+    }
 }
