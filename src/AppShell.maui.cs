@@ -109,7 +109,7 @@ public partial class AppShell : Shell
 
         // Routing runs on the main thread, because the work before it may continue on a background
         // thread once the awaits return.
-        await MainThread.InvokeOnMainThreadAsync(async () =>
+        await Dispatcher.DispatchAsync(async () =>
         {
             await GoToAsync(nameof(TimedTripPage));
         });

@@ -1,17 +1,19 @@
-// Stand-in for the Android device and its screen. Start: dotnet run --project stubs/DeviceHost [-- --data <folder>]
+// Stand-in for the Android device and its screen.
+// Start: dotnet run --project stubs/DeviceHost [-- --data <folder>] [--server <url>]
 // Type commands such as `tap Login`, `type Email ann@example.com`, `back`, `menu Trips`, `answer OK`, `show`, `quit`.
-using DeviceHost;
+using Logbook.MAUI.Core.Settings.Models;
+using Microsoft.Extensions.DependencyInjection;
 
-var dataFolder = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault() ?? "devicedata";
-var device = new DeviceHost.Device(dataFolder);
-device.Start();
+string Option(string name) => args.SkipWhile(a => a != name).Skip(1).FirstOrDefault();
+
+var device = new DeviceHost.Device(Option("--data") ?? "devicedata");
+var server = Option("--server");
+device.Start(server == null ? null : services => services.AddSingleton<IAppSettings>(new AppSettings { ApiBaseUri = server }));
 Console.WriteLine(device.Do("show"));
-if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null) device.Ui.Invoke(() => { var sh = device.Window.Page as Shell; Console.WriteLine($"page={device.Window.Page} item={sh?.CurrentItem} cur={sh?.CurrentPage} loc={sh?.CurrentState?.Location}"); });
 string line;
 while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 {
     if (line.Trim().Length == 0) continue;
     Console.WriteLine(device.Do(line));
-    if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null) device.Ui.Invoke(() => { var sh = device.Window.Page as Shell; Console.WriteLine($"DBG item={sh?.CurrentItem} cur={sh?.CurrentPage} loc={sh?.CurrentState?.Location}"); });
 }
 device.Dispose();

@@ -101,7 +101,7 @@ public class Screen
             if (page != null)
             {
                 foreach (var item in page.ToolbarItems)
-                    AddTarget(item, text, 1, $"(toolbar) {item.Text ?? Describe(item.IconImageSource)}", () => ((IMenuItemController)item).Activate());
+                    AddTarget(item, text, 1, $"(toolbar) {(string.IsNullOrEmpty(item.Text) ? Describe(item.IconImageSource) : item.Text)}", () => ((IMenuItemController)item).Activate());
                 Walk(page, text, 1);
             }
         }
@@ -258,7 +258,16 @@ public class Screen
     {
         if (list.Header is View header) Walk(header, text, depth);
         foreach (var item in list.ItemsSource?.Cast<object>() ?? [])
-            Show(list.ItemTemplate, item, list, text, depth, () => list.SelectedItem = item);
+        {
+            if (!list.IsGroupingEnabled)
+            {
+                Show(list.ItemTemplate, item, list, text, depth, () => list.SelectedItem = item);
+                continue;
+            }
+            Show(list.GroupHeaderTemplate, item, list, text, depth, null);
+            foreach (var child in (IEnumerable)item)
+                Show(list.ItemTemplate, child, list, text, depth + 1, () => list.SelectedItem = child);
+        }
         if (list.Footer is View footer) Walk(footer, text, depth);
     }
 

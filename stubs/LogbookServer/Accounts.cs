@@ -54,7 +54,8 @@ public class Accounts
             var account = ByEmail(email);
             if (account == null || account.Password != password)
                 return null;
-            account.ServerKey = NewKey();
+            // Each phone the driver logs in on keeps using the same key.
+            account.ServerKey ??= NewKey();
             return account;
         }
     }
@@ -128,13 +129,21 @@ public class Accounts
                     {
                         if (account.Rows.TryGetValue((string)row["ItemType"] ?? "", out var ofType))
                             ofType.Remove(guid);
+                        account.Rows.GetValueOrDefault("TripValidation")?.Remove(guid);
                         continue;
                     }
+                    // One pending validation per trip; none for a trip the supervisor has just answered.
+                    var validationOf = table == "TripValidation" ? (string)row["TripItemGuid"] ?? "" : null;
+                    if (validationOf != null && account.Decisions.ContainsKey(validationOf))
+                        continue;
+                    if (table == "Trip" && (bool?)row["ResendEmail"] == true)
+                        Log.WriteLine($"validation email sent to the supervisor for trip {guid}");
                     var copy = (JsonObject)row.DeepClone();
                     copy.Remove("Id");
+                    copy["HasSyncOccured"] = true;
                     if (!account.Rows.TryGetValue(table, out var tableRows))
                         account.Rows[table] = tableRows = new Dictionary<string, JsonObject>();
-                    tableRows[guid] = copy;
+                    tableRows[validationOf ?? guid] = copy;
                 }
             }
         }
@@ -154,8 +163,7 @@ public class Accounts
             trip["Rejected"] = rejectionComment != null;
             trip["SupervisorComment"] = rejectionComment;
             account.Decisions[tripGuid] = rejectionComment;
-            account.Rows.GetValueOrDefault("TripValidation")?.Where(v => (string)v.Value["TripItemGuid"] == tripGuid)
-                .Select(v => v.Key).ToList().ForEach(k => account.Rows["TripValidation"].Remove(k));
+            account.Rows.GetValueOrDefault("TripValidation")?.Remove(tripGuid);
             return true;
         }
     }

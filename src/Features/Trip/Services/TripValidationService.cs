@@ -505,7 +505,7 @@ public class TripValidationService : ITripValidationService
         // from an unselected vehicle fails unless a vehicle has a null ItemGuid.
         var vehicles = await this.addTripService.GetAllVehicles();
 
-        var exists = vehicles.Exists(x => x.ItemGuid == selectedVehicleId);
+        var exists = vehicles?.Exists(x => x.ItemGuid == selectedVehicleId) ?? false;
         var result = new ValidationResult();
 
         if (!exists)
