@@ -24,10 +24,21 @@ public class HostDatabaseService(string dataFolder, ISecureStorageService secure
     }
 }
 
-public class HostDeviceService : IDeviceService
+public class HostDeviceService(UiThread ui) : IDeviceService
 {
-    public HttpMessageHandler GetNativeHttpMessageHandler() => new HttpClientHandler();
+    public HttpMessageHandler GetNativeHttpMessageHandler() => new WaitedHandler(ui);
     public Task RunAsBackgroundSafeTaskAsync(Func<Task> function) => function();
+
+    /// <summary>The phone's network; the screen waits for a request in flight as for the app's own work.</summary>
+    sealed class WaitedHandler(UiThread ui) : DelegatingHandler(new HttpClientHandler())
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token)
+        {
+            ui.BeginWork();
+            try { return await base.SendAsync(request, token); }
+            finally { ui.EndWork(); }
+        }
+    }
 }
 
 public class HostDialogService(Screen screen) : IDialogService

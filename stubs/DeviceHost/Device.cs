@@ -54,7 +54,7 @@ public sealed class Device : IDisposable
                 services.AddSingleton<IDeviceDisplay>(device);
                 services.AddSingleton<IFileSystem>(files);
                 services.AddSingleton<IDatabaseService>(p => new HostDatabaseService(DataFolder, p.GetRequiredService<ISecureStorageService>()));
-                services.AddSingleton<IDeviceService, HostDeviceService>();
+                services.AddSingleton<IDeviceService>(new HostDeviceService(Ui));
                 services.AddSingleton<IDialogService>(new HostDialogService(Screen));
                 services.AddSingleton<IActionSheetService>(new HostActionSheetService(Screen));
                 services.AddSingleton<IPlatformLifecycleService>(Lifecycle);
@@ -112,6 +112,19 @@ public sealed class Device : IDisposable
         Ui.Invoke(() =>
         {
             Screen.Render();
+            // A dialog on screen takes every touch until it is answered, as on a phone.
+            if (Screen.PendingQuestion != null && verb is "tap" or "type" or "back" or "flyout" or "menu")
+            {
+                error = "answer the dialog first";
+                return;
+            }
+            // The menu opens only where the page lets the Shell show it (no modal page on top).
+            if (verb is "flyout" or "menu" && (Window.Page.Navigation.ModalStack.Count > 0
+                    || ((IFlyoutView)Window.Page).FlyoutBehavior == FlyoutBehavior.Disabled))
+            {
+                error = "no menu on this page";
+                return;
+            }
             switch (verb)
             {
                 case "tap": error = Screen.TapOn(rest); break;
@@ -138,6 +151,13 @@ public sealed class Device : IDisposable
             Thread.Sleep(TimeSpan.FromSeconds(seconds));
         Ui.WaitIdle();
         Present();
+        // Android's drawer closes and stays locked while the page's flyout is disabled (a TabBar's pages).
+        Ui.Invoke(() =>
+        {
+            if (Window?.Page is Shell { FlyoutIsPresented: true } shell && ((IFlyoutView)shell).FlyoutBehavior == FlyoutBehavior.Disabled)
+                shell.FlyoutIsPresented = false;
+        });
+        Ui.WaitIdle();
         var screen = Ui.Invoke(Screen.Render);
         return error == null ? screen : $"({error})\n{screen}";
     }

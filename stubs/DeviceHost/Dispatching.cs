@@ -36,6 +36,10 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
         _queue.Add(action);
     }
 
+    /// <summary>Outside work the app awaits (a request on the network) counts as busy until it ends.</summary>
+    public void BeginWork() => Interlocked.Increment(ref _busy);
+    public void EndWork() => Interlocked.Decrement(ref _busy);
+
     public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state));
     public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
     public override SynchronizationContext CreateCopy() => this;

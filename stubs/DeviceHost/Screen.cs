@@ -78,7 +78,7 @@ public class Screen
             _notices.Clear();
         }
         var shell = Window()?.Page as Shell;
-        if (shell is { FlyoutIsPresented: true })
+        if (shell is { FlyoutIsPresented: true } && ((IFlyoutView)shell).FlyoutBehavior != FlyoutBehavior.Disabled)
         {
             text.AppendLine("=== menu ===");
             if (shell.FlyoutHeader is View header) Walk(header, text, 1);
@@ -140,10 +140,20 @@ public class Screen
                 else if (!string.IsNullOrWhiteSpace(labelText)) text.Append(' ', depth * 2).AppendLine(labelText);
                 return;
             case Button button:
-                AddTarget(button, text, depth, $"({button.Text ?? Describe(button.ImageSource)})", () => Press(button));
+                AddTarget(button, text, depth, $"({button.Text ?? Describe(button.ImageSource)}){(button.IsEnabled ? "" : " disabled")}", () => Press(button));
                 return;
             case ImageButton imageButton:
-                AddTarget(imageButton, text, depth, $"({Describe(imageButton.Source)})", () => Press(imageButton));
+                AddTarget(imageButton, text, depth, $"({Describe(imageButton.Source)}{Tint(imageButton.Source)})", () => Press(imageButton));
+                return;
+            case Logbook.MAUI.UI.Controls.DarkPickerEntry dark:
+                // Android's hours and minutes dialog behind the entry: typing h:mm confirms it.
+                AddTarget(dark, text, depth, $"{FieldName(dark)} (h:mm): \"{dark.Text}\"", null, v =>
+                {
+                    var time = TimeSpan.Parse(v);
+                    dark.Hours = time.Hours;
+                    dark.Minutes = time.Minutes;
+                    dark.NotifyTimeChanged(new() { Hours = time.Hours, Minutes = time.Minutes });
+                });
                 return;
             case Entry entry:
                 AddTarget(entry, text, depth, $"{FieldName(entry)}: \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"",
@@ -153,7 +163,7 @@ public class Screen
                 AddTarget(editor, text, depth, $"{editor.Placeholder}: \"{editor.Text}\"", null, v => editor.Text = v);
                 return;
             case DatePicker datePicker:
-                AddTarget(datePicker, text, depth, $"date: {datePicker.Date:dd/MM/yyyy}", tapAction, v => datePicker.Date = DateTime.Parse(v));
+                AddTarget(datePicker, text, depth, $"date: {datePicker.Date:dd/MM/yyyy}", tapAction, v => datePicker.Date = DateTime.TryParseExact(v, "dd/MM/yyyy", null, 0, out var d) ? d : DateTime.Parse(v));
                 return;
             case TimePicker timePicker:
                 AddTarget(timePicker, text, depth, $"time: {timePicker.Time:hh\\:mm}", tapAction, v => timePicker.Time = TimeSpan.Parse(v));
@@ -261,15 +271,23 @@ public class Screen
         {
             if (!list.IsGroupingEnabled)
             {
-                Show(list.ItemTemplate, item, list, text, depth, () => list.SelectedItem = item);
+                Show(list.ItemTemplate, item, list, text, depth, SelectRow(list, item));
                 continue;
             }
             Show(list.GroupHeaderTemplate, item, list, text, depth, null);
             foreach (var child in (IEnumerable)item)
-                Show(list.ItemTemplate, child, list, text, depth + 1, () => list.SelectedItem = child);
+                Show(list.ItemTemplate, child, list, text, depth + 1, SelectRow(list, child));
         }
         if (list.Footer is View footer) Walk(footer, text, depth);
     }
+
+    /// <summary>A list whose selection is off has no row to select, only the taps inside its rows.</summary>
+    static Action SelectRow(ListView list, object item) =>
+        list.SelectionMode == ListViewSelectionMode.None ? null : () => list.SelectedItem = item;
+
+    /// <summary>A font icon's colour when not white, which tells states apart (a yellow or a gray star).</summary>
+    static string Tint(ImageSource source) =>
+        source is FontImageSource { Color: { } color } && !color.Equals(Colors.White) ? " " + color.ToArgbHex() : "";
 
     static string Describe(ImageSource source) => source switch
     {

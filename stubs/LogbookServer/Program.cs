@@ -167,8 +167,8 @@ namespace LogbookServer
                 var account = accounts.ById(form.GetValueOrDefault("DriverId"));
                 if (account == null)
                     return false;
-                lock (accounts) account.ResentValidations.Add(form.GetValueOrDefault("Trip") ?? form.GetValueOrDefault("Id"));
-                accounts.Log.WriteLine($"validation email sent again for trip {form.GetValueOrDefault("Trip")}");
+                lock (accounts) account.ResentValidations.Add(form.GetValueOrDefault("Id"));
+                accounts.Log.WriteLine($"validation email sent again for trip {form.GetValueOrDefault("Id")}");
                 return true;
             });
 

@@ -58,6 +58,19 @@ public sealed class AppHarness : IDisposable
 
     public string Do(string command) => Device.Do(command);
 
+    /// <summary>
+    /// Shows the screen until it contains the text (or, with present false, no longer does), for at
+    /// most 40 looks: the app's database work runs off the UI thread, so a page may still be loading
+    /// when a command returns.
+    /// </summary>
+    public string WaitFor(string text, bool present = true)
+    {
+        var screen = Do("show");
+        for (var i = 0; i < 40 && screen.Contains(text) != present; i++)
+            screen = Do("show");
+        return screen;
+    }
+
     public T Get<T>() => Device.MauiApp.Services.GetRequiredService<T>();
 
     /// <summary>Registers an account on the server directly, as if made on another phone.</summary>
@@ -75,6 +88,7 @@ public sealed class AppHarness : IDisposable
         Do($"type Email {email}");
         Do($"type Password {password}");
         Do("tap Login");
+        WaitFor("(Continue)");
         return Do("tap Continue");
     }
 

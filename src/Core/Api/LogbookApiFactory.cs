@@ -24,6 +24,7 @@ public static class LogbookApiFactory
             BaseAddress = new Uri(provider.GetRequiredService<IAppSettings>().ApiBaseUri)
         };
 
-        return RestService.For<ILogbookApi>(client);
+        // Refit wraps what the handler throws; the callers catch NoConnectivityException itself.
+        return RestService.For<ILogbookApi>(client, new RefitSettings { TransportExceptionFactory = (_, exception, _) => exception });
     }
 }

@@ -419,6 +419,8 @@ public class SyncService : ISyncService
                         updatedProfile.LastName = remoteData.Profile.LastName;
                         updatedProfile.Email = remoteData.Profile.Email;
                         updatedProfile.Mobile = remoteData.Profile.Mobile;
+                        updatedProfile.LicenceNumber = remoteData.Profile.LicenceNumber;
+                        updatedProfile.DOB = remoteData.Profile.DOB;
                         updatedProfile.PreferredContactMethod = remoteData.Profile.PreferredContactMethod;
                         updatedProfile.HasSyncOccured = true;
                         updatedProfile.SyncDate = DateTime.UtcNow;
@@ -445,10 +447,6 @@ public class SyncService : ISyncService
 
                     await _tripRepository.AddAsync(trip);
                 }
-
-                // Recalculation has to run after all trips are inserted, because each trip's cap
-                // depends on the sum of the other trips.
-                await RecalulateAllDriverTrainerHoursAsync(currentUserId);
 
                 // Pending validations are rebuilt from completed trips that are neither validated
                 // nor rejected. They are created unsynced so the next change set sends them.
@@ -484,6 +482,11 @@ public class SyncService : ISyncService
                     await _supervisorRepository.AddAsync(supervisor);
                 }
             }
+
+            // Recalculation has to run after all trips and their supervisors are inserted, because
+            // each trip's cap depends on the sum of the other trips.
+            if (remoteData.Trips is not null)
+                await RecalulateAllDriverTrainerHoursAsync(currentUserId);
 
             if (remoteData.Vehicles is not null)
             {

@@ -24,14 +24,6 @@ public partial class CommonPageViewModel : BasePageViewModel
     [ObservableProperty]
     private bool _isLogbookLocked;
 
-    /// <summary>
-    /// Without services: no navigation, no lock check, no alerts and no logout message.
-    /// </summary>
-    public CommonPageViewModel()
-        : base(null)
-    {
-    }
-
     public CommonPageViewModel(INavigationService navigationService,
         ILogbookService logbookService,
         IMessengerService messengerService,
@@ -50,9 +42,7 @@ public partial class CommonPageViewModel : BasePageViewModel
     public override void OnAppearing()
     {
         base.OnAppearing();
-
-        if (_logbookService != null)
-            RefreshLogbookLockAsync().Forget();
+        RefreshLogbookLockAsync().Forget();
     }
 
     private async Task RefreshLogbookLockAsync()

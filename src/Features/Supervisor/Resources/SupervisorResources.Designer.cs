@@ -325,5 +325,23 @@ namespace Logbook.MAUI.Features.Supervisor.Resources {
                 return ResourceManager.GetString("ValidationMobileMessage", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter the supervisor's first and last name..
+        /// </summary>
+        public static string ValidationNameMessage {
+            get {
+                return ResourceManager.GetString("ValidationNameMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter the licence number and the state that issued it..
+        /// </summary>
+        public static string ValidationLicenceMessage {
+            get {
+                return ResourceManager.GetString("ValidationLicenceMessage", resourceCulture);
+            }
+        }
     }
 }

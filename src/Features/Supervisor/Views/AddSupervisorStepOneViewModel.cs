@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Views;
+using Logbook.MAUI.Features.Supervisor.Resources;
 using Logbook.MAUI.Features.Supervisor.Services;
 
 namespace Logbook.MAUI.Features.Supervisor.Views;
@@ -16,11 +17,11 @@ public partial class AddSupervisorStepOneViewModel : BaseContentViewModel
     private readonly IAddSupervisorService _addSupervisorService;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsButtonEnabled))]
+    [NotifyPropertyChangedFor(nameof(IsButtonEnabled), nameof(ValidationMessage), nameof(HasErrors))]
     private string _firstName;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsButtonEnabled))]
+    [NotifyPropertyChangedFor(nameof(IsButtonEnabled), nameof(ValidationMessage), nameof(HasErrors))]
     private string _lastName;
 
     [ObservableProperty]
@@ -41,6 +42,13 @@ public partial class AddSupervisorStepOneViewModel : BaseContentViewModel
     /// Both names are required; the alias is optional.
     /// </summary>
     public bool IsButtonEnabled => !string.IsNullOrWhiteSpace(FirstName) && !string.IsNullOrWhiteSpace(LastName);
+
+    /// <summary>
+    /// Shown while a name is missing.
+    /// </summary>
+    public string ValidationMessage => IsButtonEnabled ? null : SupervisorResources.ValidationNameMessage;
+
+    public bool HasErrors => !IsButtonEnabled;
 
     /// <summary>
     /// Shows the current supervisor's values whenever this step is opened.

@@ -58,7 +58,8 @@ public partial class AddSupervisorStepThreeViewModel : BaseContentViewModel
     public bool IsButtonEnabled => !string.IsNullOrWhiteSpace(EmailAddress) && !string.IsNullOrWhiteSpace(PhoneNumber);
 
     /// <summary>
-    /// Shows the current supervisor's values, without an old message, whenever this step is opened.
+    /// Shows the current supervisor's values, and the message for a missing one, whenever this step
+    /// is opened.
     /// </summary>
     private void OnCurrentTabChanged(object sender, int step)
     {
@@ -68,8 +69,19 @@ public partial class AddSupervisorStepThreeViewModel : BaseContentViewModel
         var supervisor = _addSupervisorService.GetCurrentSupervisor();
         EmailAddress = supervisor.EmailAddress;
         PhoneNumber = supervisor.PhoneNumber;
-        ValidationMessage = null;
+        ShowMissingFieldMessage();
     }
+
+    partial void OnEmailAddressChanged(string value) => ShowMissingFieldMessage();
+
+    partial void OnPhoneNumberChanged(string value) => ShowMissingFieldMessage();
+
+    /// <summary>
+    /// A missing email or mobile shows its message; filling both clears it until Save checks them.
+    /// </summary>
+    private void ShowMissingFieldMessage()
+        => ValidationMessage = string.IsNullOrWhiteSpace(EmailAddress) ? SupervisorResources.ValidationEmailMessage
+            : string.IsNullOrWhiteSpace(PhoneNumber) ? SupervisorResources.ValidationMobileMessage : null;
 
     /// <summary>
     /// Checks the email first, then the mobile; only a valid form is saved.

@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Logbook.MAUI.Core.Navigation;
 using Logbook.MAUI.Features.Common.Views;
+using Logbook.MAUI.Features.Supervisor.Resources;
 using Logbook.MAUI.Features.Supervisor.Services;
 
 namespace Logbook.MAUI.Features.Supervisor.Views;
@@ -16,11 +17,11 @@ public partial class AddSupervisorStepTwoViewModel : BaseContentViewModel
     private readonly IAddSupervisorService _addSupervisorService;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsButtonEnabled))]
+    [NotifyPropertyChangedFor(nameof(IsButtonEnabled), nameof(ValidationMessage), nameof(HasErrors))]
     private string _licenceNumber;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(IsButtonEnabled))]
+    [NotifyPropertyChangedFor(nameof(IsButtonEnabled), nameof(ValidationMessage), nameof(HasErrors))]
     private string _placeOfIssue;
 
     public AddSupervisorStepTwoViewModel(INavigationService navigationService,
@@ -42,6 +43,13 @@ public partial class AddSupervisorStepTwoViewModel : BaseContentViewModel
     public List<string> States { get; } = ["ACT", "NSW", "NT", "QLD", "SA", "TAS", "VIC", "WA"];
 
     public bool IsButtonEnabled => !string.IsNullOrWhiteSpace(LicenceNumber) && !string.IsNullOrEmpty(PlaceOfIssue);
+
+    /// <summary>
+    /// Shown while the licence number or its state is missing.
+    /// </summary>
+    public string ValidationMessage => IsButtonEnabled ? null : SupervisorResources.ValidationLicenceMessage;
+
+    public bool HasErrors => !IsButtonEnabled;
 
     /// <summary>
     /// Shows the current supervisor's values whenever this step is opened.

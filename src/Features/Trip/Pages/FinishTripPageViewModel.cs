@@ -104,15 +104,14 @@ public partial class FinishTripPageViewModel : BasePageViewModel, IQueryAttribut
     }
 
     /// <summary>
-    /// Saves the trip with its timed start and end; the dark minutes are those the times fall in.
-    /// The timer and the saved state end with it.
+    /// Saves the trip with its timed start and end. Night time is the driver's own selection, made
+    /// through Change Details, so Finish saves day driving. The timer and the saved state end with it.
     /// </summary>
     [RelayCommand]
     private async Task Finish()
     {
         ApplyFields();
-        var darkMinutes = TripItem.StartTripTime.Value.ToMaxNightMinutesAllowed(TripItem.EndTripTime.Value);
-        await _addTripService.AddOrUpdateTripAsync(TripItem, darkMinutes);
+        await _addTripService.AddOrUpdateTripAsync(TripItem);
 
         _timerService.ClearTimer();
         _tripStateStorage.ClearState();
