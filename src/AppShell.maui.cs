@@ -42,6 +42,7 @@ public partial class AppShell : Shell
     private bool _suppressTripRestore;
     private bool _alreadyRedirectingToDashboard;
     private bool _tripRestoredOnce;
+    private readonly TaskCompletionSource _dashboardReached = new();
 
     public AppShell(
         IServiceProvider provider,
@@ -100,6 +101,11 @@ public partial class AppShell : Shell
         if (saved is null || string.IsNullOrEmpty(saved.TripItem?.ItemGuid))
             return;
 
+        // The start-up page routes on to the dashboard (or sign-in) by itself, which would replace a
+        // page pushed before it; the trip opens once the dashboard is on screen (after the safety
+        // notice).
+        await _dashboardReached.Task;
+
         var tripVm = _provider.GetService<TimedTripPageViewModel>();
         if (tripVm is null) return;
 
@@ -113,6 +119,13 @@ public partial class AppShell : Shell
         {
             await GoToAsync(nameof(TimedTripPage));
         });
+    }
+
+    protected override void OnNavigated(ShellNavigatedEventArgs args)
+    {
+        base.OnNavigated(args);
+        if (CurrentPage is DashboardPage)
+            _dashboardReached.TrySetResult();
     }
 
     void RegisterRoutes()

@@ -78,7 +78,7 @@ public class Screen
             _notices.Clear();
         }
         var shell = Window()?.Page as Shell;
-        if (shell is { FlyoutIsPresented: true } && ((IFlyoutView)shell).FlyoutBehavior != FlyoutBehavior.Disabled)
+        if (shell is { FlyoutIsPresented: true })
         {
             text.AppendLine("=== menu ===");
             if (shell.FlyoutHeader is View header) Walk(header, text, 1);

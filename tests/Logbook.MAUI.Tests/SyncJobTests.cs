@@ -126,8 +126,10 @@ public class SyncJobTests
         Assert.Equal((true, "Odometer does not match"), (trips[rejected].Rejected, trips[rejected].SupervisorComment));
         Assert.Empty(await Rows<TripValidation>(app));
         Assert.Empty(Ann(app).Rows["TripValidation"]);
-        Assert.Contains("Brisbane - Ipswich", app.Do("tap Approved"));
-        var rejectedTab = app.Do("tap Rejected");
+        app.Do("tap Approved");
+        Assert.Contains("Brisbane - Ipswich", app.WaitFor("Brisbane - Ipswich"));
+        app.Do("tap Rejected");
+        var rejectedTab = app.WaitFor("Brisbane - Logan");
         Assert.Contains("Brisbane - Logan", rejectedTab);
         Assert.DoesNotContain("Brisbane - Ipswich", rejectedTab);
         app.Do("menu Summary");
@@ -153,7 +155,8 @@ public class SyncJobTests
         Assert.Equal(4, Total(second.WaitFor("4\n    Total")));
         Assert.Equal(90, (await Rows<Trip>(second)).Single().TotalCreditedMinutes);
         second.Do("menu Trips");
-        Assert.Contains("Brisbane - Ipswich", second.Do("tap Approved"));
+        second.Do("tap Approved");
+        Assert.Contains("Brisbane - Ipswich", second.WaitFor("Brisbane - Ipswich"));
     }
 
     [Fact]
@@ -164,11 +167,12 @@ public class SyncJobTests
         app.Do("network off");
 
         CloseMenuOver(app, "Summary");
-        var screen = app.Do("tap 1");
-        Assert.Contains(CommonResources.InternetOutageMessage, screen);
+        app.Do("tap 1"); // the resync button
+        Assert.Contains(CommonResources.InternetOutageMessage, app.WaitFor(CommonResources.InternetOutageMessage));
         app.Do("answer OK");
         app.Do("menu Trips");
-        Assert.Contains(CommonResources.InternetOutageMessage, app.Do("tap 1"));
+        app.Do("tap 1");
+        Assert.Contains(CommonResources.InternetOutageMessage, app.WaitFor(CommonResources.InternetOutageMessage));
         app.Do("answer OK");
 
         Assert.False((await Rows<Trip>(app)).Single().HasSyncOccured);

@@ -48,9 +48,16 @@ public class TripJobTests
         return app.WaitFor("Start Odometer: \"");
     }
 
-    static Task<List<Trip>> Trips(AppHarness app) => app.Get<IDriverDependentRepository<Trip>>().GetAllAsync();
+    /// <summary>Looks at the screen until the app's work off the UI thread is done.</summary>
+    static void Until(AppHarness app, Func<bool> done)
+    {
+        for (var i = 0; i < 40 && !done(); i++)
+            app.Do("show");
+    }
 
-    static Task<List<TripValidation>> Validations(AppHarness app) => app.Get<IDriverDependentRepository<TripValidation>>().GetAllAsync();
+    static Task<List<Trip>> Trips(AppHarness app) => app.Get<IDriverDependentRepository<Trip>>().FindAsync(_ => true);
+
+    static Task<List<TripValidation>> Validations(AppHarness app) => app.Get<IDriverDependentRepository<TripValidation>>().FindAsync(_ => true);
 
     [Fact]
     public async Task A_trip_added_by_hand_is_saved_with_its_day_and_dark_minutes_and_a_broken_rule_saves_nothing()
@@ -91,7 +98,8 @@ public class TripJobTests
         app.Do("tap 19");
         app.Do("type Night 0:45");
         app.WaitFor("(Add Trip)\n");
-        Assert.Contains("=== Summary ===", app.Do("tap Add Trip"));
+        app.Do("tap Add Trip");
+        Assert.Contains("=== Summary ===", app.WaitFor("=== Summary ==="));
 
         var trip = Assert.Single(await Trips(app), t => t.FinishLocation == "Ipswich");
         Assert.Equal((120, 150, DateTime.Today.AddDays(-1).AddHours(17), DateTime.Today.AddDays(-1).AddHours(19)),
@@ -101,7 +109,7 @@ public class TripJobTests
     }
 
     [Fact]
-    public async Task A_timed_trip_survives_a_restart_and_finishes_with_its_real_start_and_end()
+    public async Task A_timed_trip_comes_back_after_a_restart_and_finishes_with_its_real_start_and_end()
     {
         var (app, _) = await SignIn();
         using var _app = app;
@@ -118,20 +126,20 @@ public class TripJobTests
         state.TripItem.StartTripTime = start;
         storage.SaveState(state);
         app.Restart();
-        Assert.Contains("00:30:", app.WaitFor("00:30:"));
-
-        app.Do("menu Summary");
         app.WaitFor("(Continue)");
         app.Do("tap Continue");
-        app.Do("tap Continue trip in progress");
+        Assert.Contains("00:30:", app.WaitFor("00:30:"));
+
         app.Do("tap Stop");
         app.Do("type Odometer 12");
-        var details = app.Do("tap Change Details");
+        app.Do("tap Change Details");
+        var details = app.WaitFor("End Odometer: \"12\"");
         Assert.Contains("End Odometer: \"12\"", details);
         Assert.Contains($"time: {start:HH:mm}", details);
 
         app.Do("back");
         app.Do("tap Finish");
+        app.WaitFor("=== Summary ===");
 
         var trip = Assert.Single(await Trips(app));
         var minute = new DateTime(start.Year, start.Month, start.Day, start.Hour, start.Minute, 0);
@@ -140,7 +148,7 @@ public class TripJobTests
         // Night time is only what the driver selects on the trip's details.
         Assert.Equal(((int)(trip.EndTripTime - trip.StartTripTime).Value.TotalMinutes, 0), (trip.TotalDayMinutes, trip.TotalDarkMinutes));
         Assert.Contains(await Validations(app), v => v.TripItemGuid == trip.ItemGuid);
-        Assert.Null(storage.LoadState());
+        Assert.Null(app.Get<ITripStateStorage>().LoadState());
     }
 
     [Fact]
@@ -167,6 +175,7 @@ public class TripJobTests
         app.WaitFor("(Update Trip)\n");
         Assert.Contains(TripResources.SupervisosrConfirmContent, app.Do("tap Update Trip"));
         app.Do("answer Yes");
+        app.WaitFor("=== Summary ===");
         Assert.False(Assert.Single(await Trips(app), t => t.ItemGuid == approved.ItemGuid).Validated);
 
         app.Do("menu Trips");
@@ -175,11 +184,14 @@ public class TripJobTests
         app.WaitFor("(Update Trip)");
         app.Do("tap 2");
         app.Do("answer Resend");
-        Assert.Contains(pending.ItemGuid, app.Accounts.All.Single().ResentValidations);
+        var resent = app.Accounts.All.Single().ResentValidations;
+        Until(app, () => resent.Count > 0);
+        Assert.Equal([pending.ItemGuid], resent);
 
         app.Do("tap 2");
         app.Do("answer Delete");
         app.Do("answer Yes");
+        app.WaitFor("=== Summary ===");
         Assert.DoesNotContain(await Trips(app), t => t.ItemGuid == pending.ItemGuid);
         Assert.DoesNotContain(await Validations(app), v => v.TripItemGuid == pending.ItemGuid);
     }
@@ -196,24 +208,31 @@ public class TripJobTests
         foreach (var command in new[] { "tap Continue", "type 2 Jane", "type 4 Lee", "type 6 Mum", "tap Next", "type 2 7654321",
                      "type 4 QLD", "tap Next", "type 2 jane@example.com", "type 4 0498765432", "tap Save" })
             app.Do(command);
+        app.WaitFor("Mum");
         app.Do("tap Mum");
         app.Do("tap Vehicle");
         app.Do("tap 1");
         app.Do("type 2 Yaris");
         app.Do("type 4 XYZ789");
         app.Do("tap Add Vehicle");
-        var add = app.Do("tap Yaris");
+        app.WaitFor("Yaris");
+        app.Do("tap Yaris");
+        var add = app.WaitFor("Start Odometer: \"0\"");
         Assert.Contains("Mum", add);
         Assert.Contains("Yaris", add);
         Assert.Contains("Start Odometer: \"0\"", add);
 
-        var details = app.Do("tap Enter All Details");
+        app.Do("tap Enter All Details");
+        var details = app.WaitFor("(Add Trip)");
         Assert.Contains("Mum", details);
         Assert.Contains("Yaris", details);
         app.Do("tap Supervisor");
+        app.WaitFor("Dad");
         app.Do("tap Dad");
         app.Do("tap Vehicle");
-        details = app.Do("tap Corolla");
+        app.WaitFor("Corolla");
+        app.Do("tap Corolla");
+        details = app.WaitFor("Start Odometer: \"120\"");
         Assert.Contains("Dad", details);
         Assert.Contains("Corolla", details);
         Assert.Contains("Start Odometer: \"120\"", details);
