@@ -121,7 +121,8 @@ public class DashboardProfileJobTests
         app.Do("tap Login");
         Assert.Contains("Safety Certificate", app.WaitFor("(Continue)"));
 
-        Assert.Contains("=== LoginPage ===", app.Do("back"));
+        app.Do("back");
+        Assert.Contains("=== LoginPage ===", app.WaitFor("=== LoginPage ==="));
         Assert.Null(app.Get<ISecureStorageService>().GetAsync("user_id").Result);
     }
 
@@ -280,6 +281,7 @@ public class DashboardProfileJobTests
         Assert.Equal((300, 180), (adjustment.RequiredTotalMinutes, adjustment.RequiredDarkMinutes));
 
         app.Do("tap 1");
+        app.WaitFor("(busy:", present: false);
         Assert.Equal(300, (int)Assert.Single(driver.Rows["ManualAdjustment"].Values)["RequiredTotalMinutes"]);
     }
 
