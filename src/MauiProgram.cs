@@ -42,10 +42,10 @@ using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using Mopups.Hosting;
+using Mopups.Services;
 #if ANDROID
 using Logbook.MAUI.Core.Database.Services;
 using Logbook.MAUI.Core.Dialog;
-using Logbook.MAUI.Core.LifeCycle;
 using Logbook.MAUI.Droid.Handlers;
 using Logbook.MAUI.Droid.Services;
 using Logbook.MAUI.UI.Controls;
@@ -96,7 +96,6 @@ public static class MauiProgram
         services.AddSingleton(_ => Connectivity.Current);
         services.AddSingleton(_ => Geolocation.Default);
         services.AddSingleton(_ => Geocoding.Default);
-        services.AddSingleton(_ => Browser.Default);
         services.AddSingleton(_ => AppInfo.Current);
         services.AddSingleton(_ => DeviceInfo.Current);
         services.AddSingleton(_ => DeviceDisplay.Current);
@@ -106,7 +105,6 @@ public static class MauiProgram
         services.AddSingleton<IDeviceService, DeviceServiceDroid>();
         services.AddSingleton<IDialogService, DialogServiceDroid>();
         services.AddSingleton<IActionSheetService, ActionSheetServiceDroid>();
-        services.AddSingleton<IPlatformLifecycleService, PlatformLifecycleServiceDroid>();
         services.AddSingleton<ILocationService, LocationServiceDroid>();
 #endif
 
@@ -117,7 +115,6 @@ public static class MauiProgram
         services.AddSingleton<IConnectivityService, ConnectivityService>();
         services.AddSingleton<IAlertService, AlertService>();
         services.AddSingleton<IGeoLocationService, GeoLocationService>();
-        services.AddSingleton<IBrowserService, BrowserService>();
         services.AddSingleton<IAppInfoService, AppInfoService>();
         services.AddSingleton<IFileSystemService, FileSystemService>();
         services.AddSingleton<IDeviceInfoService, DeviceInfoService>();
@@ -139,6 +136,7 @@ public static class MauiProgram
         services.AddSingleton<IAuthService, AuthService>();
         services.AddSingleton<IRegisterService, RegisterService>();
         services.AddSingleton<IDashboardService, DashboardService>();
+        services.AddSingleton(MopupService.Instance);
         services.AddSingleton<IPopupNavigationService, PopupNavigationService>();
         services.AddSingleton<IProfileService, ProfileService>();
         services.AddSingleton<ISuperviorService, SupervisorService>();

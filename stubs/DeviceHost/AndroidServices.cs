@@ -4,7 +4,6 @@ using Logbook.MAUI.Core.Database.Services;
 using Logbook.MAUI.Core.Device;
 using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
-using Logbook.MAUI.Core.LifeCycle;
 
 namespace DeviceHost;
 
@@ -53,19 +52,10 @@ public class HostActionSheetService(Screen screen) : IActionSheetService
         screen.Ask("action sheet", title, message, [.. buttonTexts, cancelButtonText]);
 }
 
-public class HostLifecycleService : IPlatformLifecycleService
-{
-    public Action Background { get; private set; }
-    public Func<Task> Resume { get; private set; }
-    public void RegisterBackgroundAction(Action action) => Background = action;
-    public void RegisterResumeAction(Func<Task> action) => Resume = action;
-}
-
 public class HostLocationService(Screen screen) : ILocationService
 {
-    public bool Tracking { get; private set; }
-    public void StartTracking() { Tracking = true; screen.Notice("(location service started)"); }
-    public void StopTracking() { Tracking = false; screen.Notice("(location service stopped)"); }
+    public void StartTracking() => screen.Notice("(location service started)");
+    public void StopTracking() => screen.Notice("(location service stopped)");
 }
 
 /// <summary>The platform's alert dialog: it waits for `answer &lt;button&gt;`.</summary>

@@ -5,7 +5,6 @@ using Logbook.MAUI.Core.Database.Services;
 using Logbook.MAUI.Core.Device;
 using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
-using Logbook.MAUI.Core.LifeCycle;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Animations;
 using Microsoft.Maui.ApplicationModel;
@@ -24,7 +23,6 @@ public sealed class Device : IDisposable
     public Screen Screen { get; } = new();
     public HostConnectivity Connectivity { get; } = new();
     public HostLocation Location { get; } = new();
-    public HostLifecycleService Lifecycle { get; } = new();
     public MauiApp MauiApp { get; private set; }
     public Window Window { get; private set; }
     public string DataFolder { get; }
@@ -48,7 +46,6 @@ public sealed class Device : IDisposable
                 services.AddSingleton<IConnectivity>(Connectivity);
                 services.AddSingleton<IGeolocation>(Location);
                 services.AddSingleton<IGeocoding>(Location);
-                services.AddSingleton<IBrowser>(new HostBrowser(Screen));
                 services.AddSingleton<IAppInfo>(new HostAppInfo());
                 services.AddSingleton<IDeviceInfo>(device);
                 services.AddSingleton<IDeviceDisplay>(device);
@@ -57,7 +54,6 @@ public sealed class Device : IDisposable
                 services.AddSingleton<IDeviceService>(new HostDeviceService(Ui));
                 services.AddSingleton<IDialogService>(new HostDialogService(Screen));
                 services.AddSingleton<IActionSheetService>(new HostActionSheetService(Screen));
-                services.AddSingleton<IPlatformLifecycleService>(Lifecycle);
                 services.AddSingleton<ILocationService>(new HostLocationService(Screen));
                 services.AddSingleton<IAlertService>(new HostAlertService(Screen));
                 services.AddSingleton<IAnimationManager>(new AnimationManager(new UiTicker(Ui)));
@@ -142,9 +138,13 @@ public sealed class Device : IDisposable
                     error = Screen.TapOn(rest);
                     break;
                 case "network": Connectivity.Online = rest.Trim() != "off"; break;
+                case "gps":
+                    if (HostLocation.Places.TryGetValue(rest.Trim(), out var place)) Location.Position = place;
+                    else error = "places: " + string.Join(" | ", HostLocation.Places.Keys);
+                    break;
                 case "wait": break;
                 case "show": case null: break;
-                default: error = "commands: tap <n|text> | type <n|field> <text> | back | flyout | close | menu <title> | answer <button> | network on|off | wait <seconds> | show | quit"; break;
+                default: error = "commands: tap <n|text> | type <n|field> <text> | back | flyout | close | menu <title> | answer <button> | network on|off | gps <place> | wait <seconds> | show | quit"; break;
             }
         });
         if (verb == "wait" && double.TryParse(rest, out var seconds))
@@ -181,7 +181,6 @@ public sealed class Device : IDisposable
         Ui.Invoke(() =>
         {
             ((IWindow)Window).Deactivated();
-            Lifecycle.Background?.Invoke();
             ((IWindow)Window).Stopped();
             ((IWindow)Window).Destroying();
         });

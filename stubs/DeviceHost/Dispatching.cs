@@ -17,15 +17,13 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
         _thread.Start();
     }
 
-    public Exception LastError { get; set; }
-
     void Loop()
     {
         SetSynchronizationContext(this);
         foreach (var action in _queue.GetConsumingEnumerable())
         {
             try { action(); }
-            catch (Exception e) { LastError = e; Console.Error.WriteLine($"(app error) {e}"); }
+            catch (Exception e) { Console.Error.WriteLine($"(app error) {e}"); }
             finally { Interlocked.Decrement(ref _busy); }
         }
     }

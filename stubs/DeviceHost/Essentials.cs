@@ -99,11 +99,22 @@ public class HostConnectivity : IConnectivity
     public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
 }
 
-/// <summary>The phone's position: a fixed place, whose locality is the city it reports.</summary>
+/// <summary>
+/// The phone's position: one of a few named places (Brisbane until the host's `gps &lt;place&gt;`).
+/// An address is the nearest place's name, and a place's name gives its coordinates.
+/// </summary>
 public class HostLocation : IGeolocation, IGeocoding
 {
-    public string City { get; set; } = "Brisbane";
-    public Location Position { get; set; } = new(-27.4698, 153.0251);
+    public static readonly Dictionary<string, Location> Places = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["Brisbane"] = new(-27.4698, 153.0251),
+        ["Ipswich"] = new(-27.6145, 152.7608),
+        ["Logan"] = new(-27.6392, 153.1094),
+        ["Gold Coast"] = new(-28.0167, 153.4000),
+        ["Toowoomba"] = new(-27.5598, 151.9507),
+    };
+
+    public Location Position { get; set; } = Places["Brisbane"];
 
     public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Position);
     public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Position);
@@ -114,19 +125,15 @@ public class HostLocation : IGeolocation, IGeocoding
     public event EventHandler<GeolocationLocationChangedEventArgs> LocationChanged;
     public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed;
 
-    public Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude) =>
-        Task.FromResult<IEnumerable<Placemark>>([new Placemark { Locality = City, Location = new Location(latitude, longitude), CountryCode = "AU" }]);
-    public Task<IEnumerable<Location>> GetLocationsAsync(string address) => Task.FromResult<IEnumerable<Location>>([Position]);
-}
-
-/// <summary>The phone's browser: the screen shows the address it was asked to open.</summary>
-public class HostBrowser(Screen screen) : IBrowser
-{
-    public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
+    public Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
     {
-        screen.Notice($"(browser opened {uri})");
-        return Task.FromResult(true);
+        var here = new Location(latitude, longitude);
+        var nearest = Places.MinBy(p => here.CalculateDistance(p.Value, DistanceUnits.Kilometers));
+        return Task.FromResult<IEnumerable<Placemark>>([new Placemark { Locality = nearest.Key, Location = here, CountryCode = "AU" }]);
     }
+
+    public Task<IEnumerable<Location>> GetLocationsAsync(string address) =>
+        Task.FromResult<IEnumerable<Location>>(Places.TryGetValue(address.Trim(), out var place) ? [place] : []);
 }
 
 public class HostAppInfo : IAppInfo

@@ -159,9 +159,6 @@ public class Screen
                 AddTarget(entry, text, depth, $"{FieldName(entry)}: \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"",
                     tapAction ?? (() => entry.Focus()), v => entry.Text = v);
                 return;
-            case Editor editor:
-                AddTarget(editor, text, depth, $"{editor.Placeholder}: \"{editor.Text}\"", null, v => editor.Text = v);
-                return;
             case DatePicker datePicker:
                 AddTarget(datePicker, text, depth, $"date: {datePicker.Date:dd/MM/yyyy}", tapAction, v => datePicker.Date = DateTime.TryParseExact(v, "dd/MM/yyyy", null, 0, out var d) ? d : DateTime.Parse(v));
                 return;
@@ -176,12 +173,6 @@ public class Screen
             case Switch toggle:
                 AddTarget(toggle, text, depth, $"switch {(toggle.IsToggled ? "on" : "off")}", () => toggle.IsToggled = !toggle.IsToggled);
                 return;
-            case CheckBox box:
-                AddTarget(box, text, depth, $"[{(box.IsChecked ? "x" : " ")}]", () => box.IsChecked = !box.IsChecked);
-                return;
-            case RadioButton radio:
-                AddTarget(radio, text, depth, $"({(radio.IsChecked ? "o" : " ")}) {radio.Content}", () => radio.IsChecked = true);
-                return;
             case WebView web:
                 var html = (web.Source as HtmlWebViewSource)?.Html ?? (web.Source as UrlWebViewSource)?.Url ?? "";
                 foreach (var line in Regex.Replace(Regex.Replace(html, @"<(br|/p|/h\d|/li|/div)[^>]*>", "\n"), "<[^>]+>", "")
@@ -192,9 +183,6 @@ public class Screen
                 foreach (var item in swipe.LeftItems.Concat(swipe.RightItems).OfType<SwipeItem>().Where(i => i.IsVisible))
                     AddTarget(item, text, depth, $"(swipe) {item.Text}", () => ((Microsoft.Maui.ISwipeItem)item).OnInvoked());
                 break;
-            case ItemsView items:
-                WalkItems(items, text, depth);
-                return;
             case ListView list:
                 WalkList(list, text, depth);
                 return;
@@ -211,40 +199,8 @@ public class Screen
             Walk(child, text, depth);
     }
 
-    void WalkItems(ItemsView items, StringBuilder text, int depth)
-    {
-        if (items is StructuredItemsView { Header: View header }) Walk(header, text, depth);
-        var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
-        if (source.Count == 0)
-        {
-            if (items.EmptyView is View emptyView) { emptyView.Parent ??= items; Walk(emptyView, text, depth); }
-            else if (items.EmptyView is string empty) text.Append(' ', depth * 2).AppendLine(empty);
-        }
-        var grouped = items is GroupableItemsView { IsGrouped: true } groupable ? groupable : null;
-        foreach (var item in source)
-        {
-            if (grouped != null)
-            {
-                if (grouped.GroupHeaderTemplate != null) Show(grouped.GroupHeaderTemplate, item, items, text, depth, null);
-                foreach (var child in (IEnumerable)item)
-                    ShowItem(items, child, text, depth);
-            }
-            else ShowItem(items, item, text, depth);
-        }
-        if (items is StructuredItemsView { Footer: View footer }) Walk(footer, text, depth);
-    }
-
-    void ShowItem(ItemsView items, object item, StringBuilder text, int depth)
-    {
-        Action select = items is SelectableItemsView { SelectionMode: SelectionMode.Single } selectable
-            ? () => { selectable.SelectedItem = null; selectable.SelectedItem = item; }
-            : null;
-        Show(items.ItemTemplate, item, items, text, depth, select);
-    }
-
     void Show(DataTemplate template, object item, Element parent, StringBuilder text, int depth, Action select)
     {
-        if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, parent);
         var content = template?.CreateContent();
         var view = content as View ?? (content as ViewCell)?.View;
         if (view == null)
@@ -321,7 +277,7 @@ public class Screen
         var candidates = _targets.Where(t => typing ? t.Type != null : t.Tap != null).ToList();
         string Name((Element Element, Action, Action<string>) t) => t.Element switch
         {
-            Button b => b.Text, Label l => TextOf(l), Entry e => FieldName(e), Editor ed => ed.Placeholder,
+            Button b => b.Text, Label l => TextOf(l), Entry e => FieldName(e),
             Picker p => p.Title, ToolbarItem ti => ti.Text, SwipeItem si => si.Text, View v => string.Join(" ", Texts(v)), _ => null
         };
         return candidates.Cast<(Element, Action, Action<string>)?>().FirstOrDefault(t => string.Equals(Name(t.Value)?.Trim(), what, StringComparison.OrdinalIgnoreCase))

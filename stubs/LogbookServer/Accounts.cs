@@ -29,7 +29,6 @@ public class Account
 public class AppMessageItem
 {
     public int Id { get; set; }
-    public string AppName { get; set; }
     public string Title { get; set; }
     public string MessageBody { get; set; }
 }

@@ -107,15 +107,15 @@ namespace LogbookServer
             app.MapPost("/Register/UpdateProfile", async (HttpRequest request) =>
             {
                 var form = await Form(request);
-                var account = accounts.ById(form.GetValueOrDefault("itemGuid") ?? form.GetValueOrDefault("ItemGuid") ?? form.GetValueOrDefault("UserId"));
+                var account = accounts.ById(form.GetValueOrDefault("itemGuid"));
                 if (account == null)
                     return new { Success = false, Message = "Unknown account." };
-                string Field(params string[] keys) => keys.Select(form.GetValueOrDefault).FirstOrDefault(v => v != null);
+                string Field(string key) => form.GetValueOrDefault(key);
                 account.FirstName = Field("firstName") ?? account.FirstName;
                 account.LastName = Field("lastName") ?? account.LastName;
-                account.Email = Field("email", "emailAddress") ?? account.Email;
-                account.Mobile = Field("mobile", "phone") ?? account.Mobile;
-                account.Licence = Field("licence", "licenceNumber") ?? account.Licence;
+                account.Email = Field("email") ?? account.Email;
+                account.Mobile = Field("mobile") ?? account.Mobile;
+                account.Licence = Field("licence") ?? account.Licence;
                 if (DateTime.TryParse(Field("dob"), out var dob))
                     account.Dob = dob;
                 return new { Success = true, Message = "" };

@@ -1,7 +1,5 @@
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using Logbook.MAUI.Core.Database.Models;
-using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Features.Common.Resources;
 using Logbook.MAUI.Features.ForgotPassword.Resources;
@@ -21,13 +19,7 @@ public class AccountJobTests
     static Account Ann(AppHarness app)
     {
         var ann = app.Register();
-        void Put(string table, object row)
-        {
-            var json = JsonSerializer.SerializeToNode(row).AsObject();
-            json["DriverItemGuid"] = ann.Id;
-            ann.Rows.TryAdd(table, new());
-            ann.Rows[table][(string)json["ItemGuid"]] = json;
-        }
+        void Put(string table, object row) => AppHarness.Put(ann, table, row);
         var day = DateTime.Today.AddDays(-1);
         Put("Supervisor", new { ItemGuid = "s1", FirstName = "Sam", LastName = "Day", Alias = "Dad" });
         Put("Vehicle", new { ItemGuid = "v1", Name = "Family car", NumberPlate = "ABC123" });
@@ -46,21 +38,28 @@ public class AccountJobTests
     /// <summary>The code the server last "emailed" (printed to its log) for the address.</summary>
     static string Code(StringWriter log, string kind) => Regex.Matches(log.ToString(), $@"{kind} code for ann@example.com: (\d+)").Last().Groups[1].Value;
 
-    static Task<List<T>> Rows<T>(AppHarness app) where T : class, new() => app.Get<IRepository<T>>().FindAsync(_ => true);
-
     [Fact]
     public void Start_up_page_leads_to_the_terms_the_login_and_the_password_reset()
     {
         using var app = new AppHarness();
 
-        Assert.Contains("Terms of Use", app.Do("tap Register"));
+        var start = app.WaitFor("=== StartUpPage ===");
+        app.Do("tap Register");
+        var terms = app.WaitFor("Terms of Use");
         app.Do("back");
-        Assert.Contains("=== LoginPage ===", app.Do("tap Login"));
+        app.WaitFor("=== StartUpPage ===");
+        app.Do("tap Login");
+        var login = app.WaitFor("=== LoginPage ===");
         app.Do("back");
-        var screen = app.Do("tap Forgot your password?");
+        app.WaitFor("=== StartUpPage ===");
+        app.Do("tap Forgot your password?");
+        var reset = app.WaitFor("=== PasswordResetPage ===");
 
-        Assert.Contains("=== PasswordResetPage ===", screen);
-        Assert.Contains("(Request Code)", screen);
+        Assert.Contains("(Register)", start);
+        Assert.Contains("(Login)", start);
+        Assert.Contains("Terms of Use", terms);
+        Assert.Contains("=== LoginPage ===", login);
+        Assert.Contains("(Request Code)", reset);
     }
 
     [Fact]
@@ -95,11 +94,11 @@ public class AccountJobTests
         Assert.True(preferences.RememberUser);
         Assert.Equal("yes", preferences.UsedAppBefore);
         Assert.Equal(("Ann Lee", "ann@example.com"), (preferences.UserName, preferences.EmailAddress));
-        Assert.Equal(ann.Id, Assert.Single(await Rows<Profile>(app)).ItemGuid);
-        Assert.Equal("Dad", Assert.Single(await Rows<Supervisor>(app)).Alias);
-        Assert.Equal("Family car", Assert.Single(await Rows<Vehicle>(app)).Name);
-        Assert.Equal("t1", Assert.Single(await Rows<Trip>(app)).ItemGuid);
-        Assert.Equal(6000, Assert.Single(await Rows<ManualAdjustment>(app)).RequiredTotalMinutes);
+        Assert.Equal(ann.Id, Assert.Single(await app.Rows<Profile>()).ItemGuid);
+        Assert.Equal("Dad", Assert.Single(await app.Rows<Supervisor>()).Alias);
+        Assert.Equal("Family car", Assert.Single(await app.Rows<Vehicle>()).Name);
+        Assert.Equal("t1", Assert.Single(await app.Rows<Trip>()).ItemGuid);
+        Assert.Equal(6000, Assert.Single(await app.Rows<ManualAdjustment>()).RequiredTotalMinutes);
     }
 
     [Fact]
@@ -142,7 +141,7 @@ public class AccountJobTests
         Assert.Equal(("Ann", "Lee", new DateTime(2008, 1, 2), "1234567", "0412345678", "Secret123"),
             (ann.FirstName, ann.LastName, ann.Dob, ann.Licence, ann.Mobile, ann.Password));
         Assert.Equal(ann.Id, await app.Get<ISecureStorageService>().GetAsync("user_id"));
-        Assert.Equal(ann.Id, Assert.Single(await Rows<TermsAcceptance>(app)).DriverItemGuid);
+        Assert.Equal(ann.Id, Assert.Single(await app.Rows<TermsAcceptance>()).DriverItemGuid);
     }
 
     [Fact]
@@ -185,7 +184,7 @@ public class AccountJobTests
         var offline = app.Do("tap Log Out");
         app.Do("answer OK");
         var keptUser = await storage.GetAsync("user_id");
-        var keptTrips = (await Rows<Trip>(app)).Count;
+        var keptTrips = (await app.Rows<Trip>()).Count;
         app.Do("network on");
         app.Do("flyout");
         var loggedOut = app.Do("tap Log Out");
@@ -198,11 +197,11 @@ public class AccountJobTests
         Assert.Null(await storage.GetAsync("user_id"));
         Assert.Null(await storage.GetAsync("server_key"));
         Assert.Equal(("", "", ""), (preferences.UserName, preferences.EmailAddress, preferences.StatusText));
-        Assert.Empty(await Rows<Profile>(app));
-        Assert.Empty(await Rows<Supervisor>(app));
-        Assert.Empty(await Rows<Vehicle>(app));
-        Assert.Empty(await Rows<Trip>(app));
-        Assert.Empty(await Rows<ManualAdjustment>(app));
+        Assert.Empty(await app.Rows<Profile>());
+        Assert.Empty(await app.Rows<Supervisor>());
+        Assert.Empty(await app.Rows<Vehicle>());
+        Assert.Empty(await app.Rows<Trip>());
+        Assert.Empty(await app.Rows<ManualAdjustment>());
     }
 
     [Fact]

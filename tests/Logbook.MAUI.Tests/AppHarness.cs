@@ -1,4 +1,6 @@
+using System.Text.Json;
 using DeviceHost;
+using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Settings.Models;
 using LogbookServer;
 using Microsoft.AspNetCore.Builder;
@@ -72,6 +74,24 @@ public sealed class AppHarness : IDisposable
     }
 
     public T Get<T>() => Device.MauiApp.Services.GetRequiredService<T>();
+
+    /// <summary>The app's rows of T's table.</summary>
+    public Task<List<T>> Rows<T>() where T : class, new() => Get<IRepository<T>>().FindAsync(_ => true);
+
+    /// <summary>
+    /// Puts a row of the account's on the server, as if synced from another phone; a row without
+    /// an ItemGuid gets a new one, which is returned.
+    /// </summary>
+    public static string Put(Account account, string table, object row)
+    {
+        var json = JsonSerializer.SerializeToNode(row).AsObject();
+        json["ItemGuid"] ??= Guid.NewGuid().ToString();
+        json["DriverItemGuid"] = account.Id;
+        if (!account.Rows.TryGetValue(table, out var rows))
+            account.Rows[table] = rows = new();
+        rows[(string)json["ItemGuid"]] = json;
+        return (string)json["ItemGuid"];
+    }
 
     /// <summary>Registers an account on the server directly, as if made on another phone.</summary>
     public Account Register(string email = "ann@example.com", string password = "Secret123") =>

@@ -1,7 +1,6 @@
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Logbook.MAUI.Core.Database.Models;
-using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Essentials;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Features.Common.Services;
@@ -24,16 +23,7 @@ public class DashboardProfileJobTests
     static Account Driver(AppHarness app, params (int Day, int Dark, bool Validated)[] trips)
     {
         var driver = app.Register();
-        string Add(string table, JsonObject row)
-        {
-            var guid = Guid.NewGuid().ToString();
-            row["ItemGuid"] = guid;
-            row["DriverItemGuid"] = driver.Id;
-            if (!driver.Rows.TryGetValue(table, out var rows))
-                driver.Rows[table] = rows = new();
-            rows[guid] = row;
-            return guid;
-        }
+        string Add(string table, JsonObject row) => AppHarness.Put(driver, table, row);
         var supervisor = Add("Supervisor", new JsonObject { ["FirstName"] = "Bob", ["LastName"] = "Lee", ["Alias"] = "Dad" });
         var vehicle = Add("Vehicle", new JsonObject { ["Name"] = "Corolla", ["NumberPlate"] = "ABC123" });
         var start = new DateTime(2026, 1, 1, 8, 0, 0);
@@ -58,8 +48,6 @@ public class DashboardProfileJobTests
 
     /// <summary>The number of the first target matched by the pattern's group.</summary>
     static string Target(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
-
-    static Task<List<T>> Rows<T>(AppHarness app) where T : class, new() => app.Get<IRepository<T>>().FindAsync(_ => true);
 
     [Fact]
     public async Task Dashboard_shows_the_hours_and_counts_DashboardService_computes_and_opens_the_unapproved_trips()
@@ -170,7 +158,7 @@ public class DashboardProfileJobTests
         Assert.Contains("The server is down on Sunday.", app.Do("tap OK"));
         Assert.Contains("=== Summary ===", app.Do("tap OK"));
 
-        Assert.Equal([1, 2], (await Rows<AppMessageView>(app)).Select(v => v.MessageId).Order());
+        Assert.Equal([1, 2], (await app.Rows<AppMessageView>()).Select(v => v.MessageId).Order());
         Assert.Empty(await app.Get<IDashboardService>().GetAppMessages());
     }
 
@@ -214,7 +202,7 @@ public class DashboardProfileJobTests
 
         Assert.Equal(("Annie", "annie@example.com", "0499888777", "7654321", new DateTime(2007, 4, 3)),
             (driver.FirstName, driver.Email, driver.Mobile, driver.Licence, driver.Dob));
-        var row = Assert.Single(await Rows<Profile>(app));
+        var row = Assert.Single(await app.Rows<Profile>());
         Assert.Equal(("Annie", "7654321", new DateTime(2007, 4, 3)), (row.FirstName, row.LicenceNumber, row.DOB));
         Assert.Contains("Annie Lee", app.Do("flyout"));
         app.Do("close");
@@ -272,12 +260,12 @@ public class DashboardProfileJobTests
 
         Assert.Contains("Total Hours: 0/3, Night: 0/1 Hours", Flat(ChangeHours("Fewer hours required", 3, 1)));
         app.Do("answer OK");
-        var adjustment = Assert.Single(await Rows<ManualAdjustment>(app));
+        var adjustment = Assert.Single(await app.Rows<ManualAdjustment>());
         Assert.Equal((180, 60), (adjustment.RequiredTotalMinutes, adjustment.RequiredDarkMinutes));
 
         Assert.Contains("Total Hours: 0/5, Night: 0/3 Hours", Flat(ChangeHours("Extra hours required", 2, 2)));
         app.Do("answer OK");
-        adjustment = Assert.Single(await Rows<ManualAdjustment>(app));
+        adjustment = Assert.Single(await app.Rows<ManualAdjustment>());
         Assert.Equal((300, 180), (adjustment.RequiredTotalMinutes, adjustment.RequiredDarkMinutes));
 
         app.Do("tap 1");

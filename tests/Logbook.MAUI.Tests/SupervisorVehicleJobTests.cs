@@ -1,8 +1,5 @@
-using System.Text.Json;
 using System.Text.RegularExpressions;
-using Logbook.MAUI.Core.Database;
 using Logbook.MAUI.Core.Database.Models;
-using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
 using Logbook.MAUI.Features.Supervisor.Resources;
@@ -31,13 +28,7 @@ public class SupervisorVehicleJobTests
     static void Put(Account account, params (string Table, object Row)[] rows)
     {
         foreach (var (table, row) in rows)
-        {
-            var json = JsonSerializer.SerializeToNode(row).AsObject();
-            json["DriverItemGuid"] = account.Id;
-            if (!account.Rows.TryGetValue(table, out var tableRows))
-                account.Rows[table] = tableRows = new();
-            tableRows[(string)json["ItemGuid"]] = json;
-        }
+            AppHarness.Put(account, table, row);
     }
 
     static (string, object) SupervisorRow(string guid, string alias, bool trainer = false, bool favourite = false) =>
@@ -67,12 +58,6 @@ public class SupervisorVehicleJobTests
     static Match Star(string screen, string name) => Regex.Match(screen[screen.IndexOf(name)..], @"\[(\d+)\] \(icon (#\w+)\)");
 
     static bool Starred(string screen, string name) => Star(screen, name).Groups[2].Value == YellowStar;
-
-    static Task<List<T>> Rows<T>(AppHarness app) where T : class, new() =>
-        app.Get<IDriverDependentRepository<T>>().FindAsync(_ => true);
-
-    static async Task<List<DeletedItem>> Deletions(AppHarness app) =>
-        await (await app.Get<ILogbookDatabase>().GetDbConnectionAsync()).Table<DeletedItem>().ToListAsync();
 
     [Fact]
     public void Supervisor_list_shows_an_empty_message_then_all_or_trainers_with_the_favourite_first()
@@ -125,7 +110,7 @@ public class SupervisorVehicleJobTests
 
         Assert.Contains("=== Supervisors ===", screen);
         Assert.Contains("Bob Smith", screen);
-        var row = Assert.Single(await Rows<Supervisor>(app));
+        var row = Assert.Single(await app.Rows<Supervisor>());
         Assert.Equal((Ann(app).Id, false), (row.DriverItemGuid, row.HasSyncOccured));
         Assert.Equal(("Bob Smith", "L998877", "NSW", "bob@example.com", "0411222333"),
             (row.Alias, row.LicenceNumber, row.PlaceOfIssue, row.EmailAddress, row.PhoneNumber));
@@ -146,7 +131,7 @@ public class SupervisorVehicleJobTests
         var screen = app.WaitFor("Uncle Bob");
 
         Assert.Contains("Uncle Bob", screen);
-        var row = Assert.Single(await Rows<Supervisor>(app));
+        var row = Assert.Single(await app.Rows<Supervisor>());
         Assert.Equal(("Uncle Bob", false), (row.Alias, row.HasSyncOccured));
     }
 
@@ -165,8 +150,8 @@ public class SupervisorVehicleJobTests
 
         Assert.DoesNotContain("Bob", screen);
         Assert.Contains("Carol", screen);
-        Assert.Equal("s-carol", Assert.Single(await Rows<Supervisor>(app)).ItemGuid);
-        var deleted = Assert.Single(await Deletions(app));
+        Assert.Equal("s-carol", Assert.Single(await app.Rows<Supervisor>()).ItemGuid);
+        var deleted = Assert.Single(await app.Rows<DeletedItem>());
         Assert.Equal(("s-bob", "Supervisor", false), (deleted.ItemGuid, deleted.ItemType, deleted.HasSyncOccured));
 
         app.Do("menu Summary");
@@ -176,7 +161,7 @@ public class SupervisorVehicleJobTests
             app.Do("show");
 
         Assert.Equal(["s-carol"], Ann(app).Rows["Supervisor"].Keys);
-        Assert.True(Assert.Single(await Deletions(app)).HasSyncOccured);
+        Assert.True(Assert.Single(await app.Rows<DeletedItem>()).HasSyncOccured);
     }
 
     [Fact]
@@ -191,7 +176,7 @@ public class SupervisorVehicleJobTests
 
         Assert.True(Starred(screen, "Amy"));
         Assert.False(Starred(screen, "Bob"));
-        Assert.Equal(["s-amy"], (await Rows<Supervisor>(app)).Where(s => s.IsFavourite).Select(s => s.ItemGuid));
+        Assert.Equal(["s-amy"], (await app.Rows<Supervisor>()).Where(s => s.IsFavourite).Select(s => s.ItemGuid));
         app.Do("menu Trips");
         app.Do("tap 2"); // the add trip button
         Assert.Matches(@"Supervisor\s+Amy", app.WaitFor("Amy"));
@@ -232,7 +217,7 @@ public class SupervisorVehicleJobTests
 
         Assert.Contains("=== Vehicles ===", screen);
         Assert.Contains("ABC123", screen);
-        var row = Assert.Single(await Rows<Vehicle>(app));
+        var row = Assert.Single(await app.Rows<Vehicle>());
         Assert.Equal(("ABC123", "ABC123", Ann(app).Id, false), (row.Name, row.NumberPlate, row.DriverItemGuid, row.HasSyncOccured));
         Assert.Equal(1, syncs);
         GC.KeepAlive(subscriber);
@@ -253,7 +238,7 @@ public class SupervisorVehicleJobTests
 
         Assert.Matches(@"Ute\s+UTE001", screen);
         Assert.DoesNotContain("Family car", screen);
-        var row = Assert.Single(await Rows<Vehicle>(app));
+        var row = Assert.Single(await app.Rows<Vehicle>());
         Assert.Equal(("car1", "Ute", "UTE001", false), (row.ItemGuid, row.Name, row.NumberPlate, row.HasSyncOccured));
     }
 
@@ -272,8 +257,8 @@ public class SupervisorVehicleJobTests
 
         Assert.DoesNotContain("Hatch", screen);
         Assert.Contains("Ute", screen);
-        Assert.Equal("ute1", Assert.Single(await Rows<Vehicle>(app)).ItemGuid);
-        var deleted = Assert.Single(await Deletions(app));
+        Assert.Equal("ute1", Assert.Single(await app.Rows<Vehicle>()).ItemGuid);
+        var deleted = Assert.Single(await app.Rows<DeletedItem>());
         Assert.Equal(("abc1", "Vehicle"), (deleted.ItemGuid, deleted.ItemType));
     }
 
@@ -288,7 +273,7 @@ public class SupervisorVehicleJobTests
 
         Assert.True(Starred(screen, "Hatch"));
         Assert.False(Starred(screen, "Ute"));
-        var rows = await Rows<Vehicle>(app);
+        var rows = await app.Rows<Vehicle>();
         Assert.Equal(["abc1"], rows.Where(v => v.IsFavourite).Select(v => v.ItemGuid));
         Assert.All(rows, v => Assert.False(v.HasSyncOccured));
     }

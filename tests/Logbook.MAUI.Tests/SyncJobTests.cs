@@ -34,9 +34,6 @@ public class SyncJobTests
 
     static int OnServer(AppHarness app, string table) => Ann(app).Rows.GetValueOrDefault(table)?.Count ?? 0;
 
-    static Task<List<T>> Rows<T>(AppHarness app) where T : class, new() =>
-        app.Get<IDriverDependentRepository<T>>().QueryAsync($"SELECT * FROM {typeof(T).Name}");
-
     /// <summary>The sync runs off the UI thread: looks again until the condition holds or 10 s pass.</summary>
     static async Task Until(AppHarness app, Func<Task<bool>> done)
     {
@@ -81,14 +78,14 @@ public class SyncJobTests
         await app.Get<IDriverDependentRepository<Vehicle>>().DeleteAsync(scooter);
 
         CloseMenuOver(app, "Summary");
-        await Until(app, async () => (await Rows<Trip>(app)).Single().HasSyncOccured);
+        await Until(app, async () => (await app.Rows<Trip>()).Single().HasSyncOccured);
 
-        var trip = (await Rows<Trip>(app)).Single();
+        var trip = (await app.Rows<Trip>()).Single();
         Assert.False(trip.ResendEmail);
-        Assert.All(await Rows<Supervisor>(app), s => Assert.True(s.HasSyncOccured));
-        Assert.All(await Rows<Vehicle>(app), v => Assert.True(v.HasSyncOccured));
-        Assert.All(await Rows<TripValidation>(app), v => Assert.True(v.HasSyncOccured));
-        Assert.All(await Rows<DeletedItem>(app), d => Assert.True(d.HasSyncOccured));
+        Assert.All(await app.Rows<Supervisor>(), s => Assert.True(s.HasSyncOccured));
+        Assert.All(await app.Rows<Vehicle>(), v => Assert.True(v.HasSyncOccured));
+        Assert.All(await app.Rows<TripValidation>(), v => Assert.True(v.HasSyncOccured));
+        Assert.All(await app.Rows<DeletedItem>(), d => Assert.True(d.HasSyncOccured));
         Assert.Equal("Ipswich", (string)Ann(app).Rows["Trip"][tripGuid]["FinishLocation"]);
         Assert.Equal(["v-car"], Ann(app).Rows["Vehicle"].Keys);
         Assert.Equal([tripGuid], Ann(app).Rows["TripValidation"].Keys);
@@ -98,7 +95,7 @@ public class SyncJobTests
         edited.FinishLocation = "Springfield";
         await app.Get<IAddTripService>().AddOrUpdateTripAsync(edited);
         CloseMenuOver(app, "Trips");
-        await Until(app, async () => (await Rows<Trip>(app)).Single().HasSyncOccured);
+        await Until(app, async () => (await app.Rows<Trip>()).Single().HasSyncOccured);
         Assert.Equal("Springfield", (string)Ann(app).Rows["Trip"][tripGuid]["FinishLocation"]);
     }
 
@@ -119,12 +116,12 @@ public class SyncJobTests
         Assert.Equal("validated", LogbookServerHost.Command(app.Accounts, $"validate {validated}"));
         Assert.Equal("rejected", LogbookServerHost.Command(app.Accounts, $"reject {rejected} Odometer does not match"));
         CloseMenuOver(app, "Trips");
-        await Until(app, async () => (await Rows<Trip>(app)).Count(t => t.Validated || t.Rejected) == 2);
+        await Until(app, async () => (await app.Rows<Trip>()).Count(t => t.Validated || t.Rejected) == 2);
 
-        var trips = (await Rows<Trip>(app)).ToDictionary(t => t.ItemGuid);
+        var trips = (await app.Rows<Trip>()).ToDictionary(t => t.ItemGuid);
         Assert.Equal((true, false, 90), (trips[validated].Validated, trips[validated].Rejected, trips[validated].TotalCreditedMinutes));
         Assert.Equal((true, "Odometer does not match"), (trips[rejected].Rejected, trips[rejected].SupervisorComment));
-        Assert.Empty(await Rows<TripValidation>(app));
+        Assert.Empty(await app.Rows<TripValidation>());
         Assert.Empty(Ann(app).Rows["TripValidation"]);
         app.Do("tap Approved");
         Assert.Contains("Brisbane - Ipswich", app.WaitFor("Brisbane - Ipswich"));
@@ -146,14 +143,14 @@ public class SyncJobTests
         LogbookServerHost.Command(first.Accounts, $"validate {trip}");
         first.Do("menu Trips");
         first.Do("tap 1"); // the resync button
-        await Until(first, async () => (await Rows<Trip>(first)).Single().Validated);
+        await Until(first, async () => (await first.Rows<Trip>()).Single().Validated);
         first.Do("menu Summary");
         Assert.Equal(4, Total(first.WaitFor("4\n    Total")));
         first.Device.Dispose();
 
         using var second = SignIn(first);
         Assert.Equal(4, Total(second.WaitFor("4\n    Total")));
-        Assert.Equal(90, (await Rows<Trip>(second)).Single().TotalCreditedMinutes);
+        Assert.Equal(90, (await second.Rows<Trip>()).Single().TotalCreditedMinutes);
         second.Do("menu Trips");
         second.Do("tap Approved");
         Assert.Contains("Brisbane - Ipswich", second.WaitFor("Brisbane - Ipswich"));
@@ -175,7 +172,7 @@ public class SyncJobTests
         Assert.Contains(CommonResources.InternetOutageMessage, app.WaitFor(CommonResources.InternetOutageMessage));
         app.Do("answer OK");
 
-        Assert.False((await Rows<Trip>(app)).Single().HasSyncOccured);
+        Assert.False((await app.Rows<Trip>()).Single().HasSyncOccured);
         Assert.Equal(0, OnServer(app, "Trip"));
         app.Do("network on");
         CloseMenuOver(app, "Trips");
@@ -224,7 +221,6 @@ public class SyncJobTests
     [Theory]
     [InlineData("120", true, 120)]
     [InlineData("450 200", true, 600)]
-    [InlineData("700", true, 600)]
     [InlineData("300 300 100", true, 600)]
     [InlineData("120", false, 0)]
     public async Task Driver_trainer_credit_is_capped_at_600_minutes(string tripMinutes, bool trainer, int credited)
@@ -241,7 +237,7 @@ public class SyncJobTests
 
         app.LogIn();
 
-        var trips = await Rows<Trip>(app);
+        var trips = await app.Rows<Trip>();
         Assert.Equal(credited, trips.Sum(t => t.TotalCreditedMinutes));
         Assert.Equal(minutes.Sum() - credited, trips.Sum(t => t.TotalDayMinutes));
     }

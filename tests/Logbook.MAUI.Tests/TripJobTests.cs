@@ -55,18 +55,15 @@ public class TripJobTests
             app.Do("show");
     }
 
-    static Task<List<Trip>> Trips(AppHarness app) => app.Get<IDriverDependentRepository<Trip>>().FindAsync(_ => true);
-
-    static Task<List<TripValidation>> Validations(AppHarness app) => app.Get<IDriverDependentRepository<TripValidation>>().FindAsync(_ => true);
-
     [Fact]
     public async Task A_trip_added_by_hand_is_saved_with_its_day_and_dark_minutes_and_a_broken_rule_saves_nothing()
     {
         var (app, _) = await SignIn(Past("Work", 3, 0, 120));
         using var _app = app;
 
+        app.Do("gps Logan");
         var add = OpenAddTrip(app);
-        Assert.Contains("Start Location: \"Brisbane\"", add);
+        Assert.Contains("Start Location: \"Logan\"", add);
         Assert.Contains("Dad", add);
         Assert.Contains("Corolla", add);
         Assert.Contains("Start Odometer: \"120\"", add);
@@ -90,7 +87,7 @@ public class TripJobTests
         app.Do("type 18 10:30");
         Assert.Contains(TripResources.AddTripTripOverlappedError, app.WaitFor(TripResources.AddTripTripOverlappedError));
         app.Do("tap Add Trip");
-        Assert.Single(await Trips(app));
+        Assert.Single(await app.Rows<Trip>());
 
         app.Do($"type 14 {yesterday}");
         app.Do("type 15 17:00");
@@ -101,11 +98,11 @@ public class TripJobTests
         app.Do("tap Add Trip");
         Assert.Contains("=== Summary ===", app.WaitFor("=== Summary ==="));
 
-        var trip = Assert.Single(await Trips(app), t => t.FinishLocation == "Ipswich");
+        var trip = Assert.Single(await app.Rows<Trip>(), t => t.FinishLocation == "Ipswich");
         Assert.Equal((120, 150, DateTime.Today.AddDays(-1).AddHours(17), DateTime.Today.AddDays(-1).AddHours(19)),
             (trip.StartOdometer, trip.EndOdometer, trip.StartTripTime, trip.EndTripTime));
         Assert.Equal((75, 45, true, true, false), (trip.TotalDayMinutes, trip.TotalDarkMinutes, trip.NightTravel, trip.Completed, trip.Validated));
-        Assert.Contains(await Validations(app), v => v.TripItemGuid == trip.ItemGuid);
+        Assert.Contains(await app.Rows<TripValidation>(), v => v.TripItemGuid == trip.ItemGuid);
     }
 
     [Fact]
@@ -141,13 +138,13 @@ public class TripJobTests
         app.Do("tap Finish");
         app.WaitFor("=== Summary ===");
 
-        var trip = Assert.Single(await Trips(app));
+        var trip = Assert.Single(await app.Rows<Trip>());
         var minute = new DateTime(start.Year, start.Month, start.Day, start.Hour, start.Minute, 0);
         Assert.Equal((minute, 12, true, true), (trip.StartTripTime, trip.EndOdometer, trip.RealTimeTrip, trip.Completed));
         Assert.InRange(DateTime.Now - trip.EndTripTime.Value, TimeSpan.Zero, TimeSpan.FromMinutes(2));
         // Night time is only what the driver selects on the trip's details.
         Assert.Equal(((int)(trip.EndTripTime - trip.StartTripTime).Value.TotalMinutes, 0), (trip.TotalDayMinutes, trip.TotalDarkMinutes));
-        Assert.Contains(await Validations(app), v => v.TripItemGuid == trip.ItemGuid);
+        Assert.Contains(await app.Rows<TripValidation>(), v => v.TripItemGuid == trip.ItemGuid);
         Assert.Null(app.Get<ITripStateStorage>().LoadState());
     }
 
@@ -176,7 +173,7 @@ public class TripJobTests
         Assert.Contains(TripResources.SupervisosrConfirmContent, app.Do("tap Update Trip"));
         app.Do("answer Yes");
         app.WaitFor("=== Summary ===");
-        Assert.False(Assert.Single(await Trips(app), t => t.ItemGuid == approved.ItemGuid).Validated);
+        Assert.False(Assert.Single(await app.Rows<Trip>(), t => t.ItemGuid == approved.ItemGuid).Validated);
 
         app.Do("menu Trips");
         app.Do("tap Pending");
@@ -192,8 +189,8 @@ public class TripJobTests
         app.Do("answer Delete");
         app.Do("answer Yes");
         app.WaitFor("=== Summary ===");
-        Assert.DoesNotContain(await Trips(app), t => t.ItemGuid == pending.ItemGuid);
-        Assert.DoesNotContain(await Validations(app), v => v.TripItemGuid == pending.ItemGuid);
+        Assert.DoesNotContain(await app.Rows<Trip>(), t => t.ItemGuid == pending.ItemGuid);
+        Assert.DoesNotContain(await app.Rows<TripValidation>(), v => v.TripItemGuid == pending.ItemGuid);
     }
 
     [Fact]

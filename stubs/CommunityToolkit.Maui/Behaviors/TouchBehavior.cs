@@ -5,17 +5,14 @@ using CommunityToolkit.Maui.Core;
 namespace CommunityToolkit.Maui.Behaviors;
 
 /// <summary>
-/// Makes any view tappable: a tap shows PressedBackgroundColor, runs Command with CommandParameter,
-/// raises TouchGestureCompleted and goes back to DefaultBackgroundColor. It takes the view's
+/// Makes any view tappable: a tap shows PressedBackgroundColor, runs Command, raises
+/// TouchGestureCompleted and goes back to DefaultBackgroundColor. It takes the view's
 /// BindingContext, so its Command binds like the view's own properties.
 /// </summary>
 public class TouchBehavior : Behavior<View>
 {
     public static readonly BindableProperty CommandProperty =
         BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(TouchBehavior));
-
-    public static readonly BindableProperty CommandParameterProperty =
-        BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(TouchBehavior));
 
     public static readonly BindableProperty DefaultBackgroundColorProperty =
         BindableProperty.Create(nameof(DefaultBackgroundColor), typeof(Color), typeof(TouchBehavior),
@@ -35,12 +32,6 @@ public class TouchBehavior : Behavior<View>
     {
         get => (ICommand)GetValue(CommandProperty);
         set => SetValue(CommandProperty, value);
-    }
-
-    public object CommandParameter
-    {
-        get => GetValue(CommandParameterProperty);
-        set => SetValue(CommandParameterProperty, value);
     }
 
     public Color DefaultBackgroundColor
@@ -84,10 +75,10 @@ public class TouchBehavior : Behavior<View>
         if (PressedBackgroundColor is not null)
             _view.BackgroundColor = PressedBackgroundColor;
 
-        if (Command?.CanExecute(CommandParameter) == true)
-            Command.Execute(CommandParameter);
+        if (Command?.CanExecute(null) == true)
+            Command.Execute(null);
 
-        TouchGestureCompleted?.Invoke(this, new TouchGestureCompletedEventArgs(CommandParameter));
+        TouchGestureCompleted?.Invoke(this, new TouchGestureCompletedEventArgs());
         ShowDefaultBackground();
     }
 

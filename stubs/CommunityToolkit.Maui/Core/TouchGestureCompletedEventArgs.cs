@@ -2,9 +2,8 @@
 namespace CommunityToolkit.Maui.Core;
 
 /// <summary>
-/// Raised by TouchBehavior once a tap has run; carries the behaviour's CommandParameter.
+/// Raised by TouchBehavior once a tap has run.
 /// </summary>
-public class TouchGestureCompletedEventArgs(object touchCommandParameter) : EventArgs
+public class TouchGestureCompletedEventArgs : EventArgs
 {
-    public object TouchCommandParameter { get; } = touchCommandParameter;
 }

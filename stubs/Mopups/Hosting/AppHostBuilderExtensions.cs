@@ -1,18 +1,11 @@
 // Stand-in for Mopups.Hosting.AppHostBuilderExtensions.
-using Microsoft.Extensions.DependencyInjection;
-using Mopups.Interfaces;
-using Mopups.Services;
-
 namespace Mopups.Hosting;
 
 public static class AppHostBuilderExtensions
 {
     /// <summary>
-    /// Hands the app-wide popup stack to DI as IPopupNavigation.
+    /// The package hooks its platform handlers and the back button in here. The stand-in's popups
+    /// have no platform to draw on, so there is nothing to hook and the builder comes back as is.
     /// </summary>
-    public static MauiAppBuilder ConfigureMopups(this MauiAppBuilder builder)
-    {
-        builder.Services.AddSingleton(MopupService.Instance);
-        return builder;
-    }
+    public static MauiAppBuilder ConfigureMopups(this MauiAppBuilder builder) => builder;
 }

@@ -15,6 +15,4 @@ public interface IPopupNavigation
     Task PopAsync(bool animate = true);
 
     Task PopAllAsync(bool animate = true);
-
-    Task RemovePageAsync(PopupPage page, bool animate = true);
 }

@@ -1,11 +1,8 @@
 // Stand-in for Mopups.Pages.PopupPage.
-using Mopups.Services;
-
 namespace Mopups.Pages;
 
 /// <summary>
-/// A page shown over the current page through MopupService. A click on its background closes it
-/// when CloseWhenBackgroundIsClicked is true.
+/// A page shown over the current page through MopupService.
 /// </summary>
 public class PopupPage : ContentPage
 {
@@ -16,14 +13,5 @@ public class PopupPage : ContentPage
     {
         get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty);
         set => SetValue(CloseWhenBackgroundIsClickedProperty, value);
-    }
-
-    /// <summary>
-    /// What the platform calls when the dimmed background around the content is clicked.
-    /// </summary>
-    public async Task SendBackgroundClick()
-    {
-        if (CloseWhenBackgroundIsClicked)
-            await MopupService.Instance.RemovePageAsync(this);
     }
 }

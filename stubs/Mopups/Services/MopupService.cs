@@ -34,24 +34,21 @@ public class PopupNavigation : IPopupNavigation
         return Task.CompletedTask;
     }
 
-    public Task PopAsync(bool animate = true) =>
-        _popupStack.Count == 0
-            ? throw new InvalidOperationException("PopupStack is empty.")
-            : RemovePageAsync(_popupStack[^1], animate);
+    public Task PopAsync(bool animate = true)
+    {
+        if (_popupStack.Count == 0)
+            throw new InvalidOperationException("PopupStack is empty.");
+
+        var page = _popupStack[^1];
+        _popupStack.RemoveAt(_popupStack.Count - 1);
+        ((IPageController)page).SendDisappearing();
+        page.Parent = null;
+        return Task.CompletedTask;
+    }
 
     public async Task PopAllAsync(bool animate = true)
     {
         while (_popupStack.Count > 0)
-            await RemovePageAsync(_popupStack[^1], animate);
-    }
-
-    public Task RemovePageAsync(PopupPage page, bool animate = true)
-    {
-        if (!_popupStack.Remove(page))
-            throw new InvalidOperationException("The page is not in PopupStack.");
-
-        ((IPageController)page).SendDisappearing();
-        page.Parent = null;
-        return Task.CompletedTask;
+            await PopAsync(animate);
     }
 }

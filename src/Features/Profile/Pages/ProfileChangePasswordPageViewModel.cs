@@ -7,8 +7,10 @@ namespace Logbook.MAUI.Features.Profile.Pages
     using Core.Essentials;
     using Core.Exceptions;
     using Core.Helpers;
+    using Core.Messenger;
     using Core.Navigation;
     using Logbook.MAUI.Features.Common.Pages;
+    using Logbook.MAUI.Features.Common.Services;
     using Microsoft.Maui.Graphics;
     using Services;
 
@@ -20,8 +22,8 @@ namespace Logbook.MAUI.Features.Profile.Pages
         private readonly IDialogService _dialogService;
 
         public ProfileChangePasswordPageViewModel(INavigationService navigationService, IProfileService profileService,
-            IAlertService alertService, IDialogService dialogService, Common.Services.ILogbookService logbookService,
-            Core.Messenger.IMessengerService messengerService)
+            IAlertService alertService, IDialogService dialogService, ILogbookService logbookService,
+            IMessengerService messengerService)
             : base(navigationService, logbookService, messengerService, alertService)
         {
             _navigationService = navigationService;

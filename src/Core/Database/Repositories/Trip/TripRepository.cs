@@ -1,6 +1,7 @@
 using System.Linq.Expressions;
 using Logbook.MAUI.Core.Database.Models;
 using Logbook.MAUI.Core.Database.Repositories.Common;
+using Logbook.MAUI.Core.Logging;
 
 namespace Logbook.MAUI.Core.Database.Repositories.Trip
 {
@@ -8,7 +9,11 @@ namespace Logbook.MAUI.Core.Database.Repositories.Trip
     {
         private ILogbookDatabase _database;
 
-        public TripRepository(ILogbookDatabase database, Logging.ILoggingService loggingService) : base(database, loggingService) => _database = database;
+        public TripRepository(ILogbookDatabase database, ILoggingService loggingService)
+            : base(database, loggingService)
+        {
+            _database = database;
+        }
 
         /// <summary>
         /// Saves by ItemGuid: an existing row with the same ItemGuid is overwritten instead of
