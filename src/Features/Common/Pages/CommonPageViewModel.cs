@@ -1,9 +1,12 @@
 using CommunityToolkit.Mvvm.ComponentModel;
+using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
+using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
 using Logbook.MAUI.Core.Navigation;
+using Logbook.MAUI.Core.Synchronisation.Services;
 using Logbook.MAUI.Features.Common.Resources;
 using Logbook.MAUI.Features.Common.Services;
 
@@ -53,6 +56,31 @@ public partial class CommonPageViewModel : BasePageViewModel
 
     protected Task ShowExceptionError(string message)
         => _alertService.ShowAlertAsync(CommonResources.Error, message, CommonResources.Ok);
+
+    /// <summary>
+    /// A page's resync: the server's rows come down behind the loading dialog, then the page
+    /// reloads. A lost connection is always reported; other failures only with showOtherErrors,
+    /// otherwise the page is left as it was.
+    /// </summary>
+    protected async Task ResyncAsync(ISyncService syncService, IDialogService dialogService, string loadingMessage,
+        Func<Task> reload, bool showOtherErrors)
+    {
+        try
+        {
+            using (dialogService.Show(loadingMessage))
+            {
+                await syncService.ReSyncAsync();
+                await reload();
+            }
+        }
+        catch (Exception ex)
+        {
+            if (ex is NoConnectivityException)
+                await ShowConnectivityError();
+            else if (showOtherErrors)
+                await ShowExceptionError(ex.Message);
+        }
+    }
 
     /// <summary>
     /// Runs when the user logs out; the next user starts unlocked until the lock is read again.

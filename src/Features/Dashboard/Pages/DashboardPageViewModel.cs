@@ -364,24 +364,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
     }
 
     [RelayCommand]
-    private async Task Resync()
-    {
-        try
-        {
-            using (_dialogService.Show())
-            {
-                await _syncService.ReSyncAsync();
-                await LoadDataAsync();
-            }
-        }
-        catch (Exception ex)
-        {
-            if (ex is NoConnectivityException)
-                await ShowConnectivityError();
-            else
-                await ShowExceptionError(ex.Message);
-        }
-    }
+    private Task Resync() => ResyncAsync(_syncService, _dialogService, null, LoadDataAsync, showOtherErrors: true);
 
     /// <summary>
     /// Adds a trip, supervisor or vehicle; each page returns to the dashboard when done.

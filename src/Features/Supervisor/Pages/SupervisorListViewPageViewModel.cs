@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
-using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
@@ -80,23 +79,7 @@ public partial class SupervisorListViewPageViewModel : BaseSupervisorListViewMod
     }
 
     [RelayCommand]
-    private async Task Resync()
-    {
-        try
-        {
-            using (_dialogService.Show(SupervisorResources.SyncMessage))
-            {
-                await _syncService.ReSyncAsync();
-                await LoadData();
-            }
-        }
-        catch (Exception ex)
-        {
-            // Only connectivity failures are reported; any other leaves the list as it was.
-            if (ex is NoConnectivityException)
-                await ShowConnectivityError();
-        }
-    }
+    private Task Resync() => ResyncAsync(_syncService, _dialogService, SupervisorResources.SyncMessage, LoadData, showOtherErrors: false);
 
     /// <summary>
     /// Replaces the whole list; index 1 is the driver trainers tab, matching TabItemTexts.

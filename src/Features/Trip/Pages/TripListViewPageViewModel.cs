@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
-using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
@@ -100,24 +99,7 @@ public partial class TripListViewPageViewModel : CommonPageViewModel
     }
 
     [RelayCommand]
-    private async Task Resync()
-    {
-        try
-        {
-            using (_dialogService.Show(TripResources.SyncLoadingMessage))
-            {
-                await _syncService.ReSyncAsync();
-                await LoadData();
-            }
-        }
-        catch (Exception ex)
-        {
-            if (ex is NoConnectivityException)
-                await ShowConnectivityError();
-            else
-                await ShowExceptionError(ex.Message);
-        }
-    }
+    private Task Resync() => ResyncAsync(_syncService, _dialogService, TripResources.SyncLoadingMessage, LoadData, showOtherErrors: true);
 
     /// <summary>
     /// Trips of a locked logbook can't be swiped to delete. A load overtaken by a tab change is

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using Logbook.MAUI.Core.Dialog;
 using Logbook.MAUI.Core.Essentials;
-using Logbook.MAUI.Core.Exceptions;
 using Logbook.MAUI.Core.Extensions;
 using Logbook.MAUI.Core.Messenger;
 using Logbook.MAUI.Core.Messenger.Messages;
@@ -137,28 +136,7 @@ public partial class VehicleListPageViewModel : BaseVehicleListViewModel
     }
 
     [RelayCommand]
-    private async Task Resync()
-    {
-        try
-        {
-            // The dialog is disposed when the using block ends, whether the resync succeeds or
-            // throws.
-            using (_dialogService.Show(VehicleResources.SyncMessage))
-            {
-                await _syncService.ReSyncAsync();
-                await RefreshList();
-            }
-        }
-        catch (Exception ex)
-        {
-            // Only connectivity failures are reported; any other exception is swallowed and the
-            // list is left as it was.
-            if (ex is NoConnectivityException)
-            {
-                await ShowConnectivityError();
-            }
-        }
-    }
+    private Task Resync() => ResyncAsync(_syncService, _dialogService, VehicleResources.SyncMessage, RefreshList, showOtherErrors: false);
 
     private void HandleMessage(object recipient, VehicleRefreshMessage message)
     {
