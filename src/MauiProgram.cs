@@ -126,8 +126,7 @@ public static class MauiProgram
         services.AddSingleton<ILogbookDatabase, LogbookDatabase>();
         services.AddSingleton(typeof(IRepository<>), typeof(Repository<>));
         services.AddSingleton(typeof(IDriverDependentRepository<>), typeof(DriverDependentRepository<>));
-        services.AddSingleton<ITripRepository, TripRepository>();
-        services.AddSingleton<IDriverDependentRepository<Core.Database.Models.Trip>>(p => p.GetRequiredService<ITripRepository>());
+        services.AddSingleton<IDriverDependentRepository<Core.Database.Models.Trip>, TripRepository>();
         services.AddSingleton<ISyncService, SyncService>();
         services.AddAutoMapper(config => config.AddProfile<MappingProfile>());
 

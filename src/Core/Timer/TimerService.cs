@@ -1,22 +1,18 @@
 using Logbook.MAUI.Core.Device;
-using Microsoft.Maui.Storage;
 
 namespace Logbook.MAUI.Core.Timer;
 
 /// <summary>
-/// Runs the timed-trip timer. The start time is kept in preferences so a restarted app can resume
-/// the timer, and location tracking runs while the timer does.
+/// Runs the timed-trip timer, and location tracking while it runs. A restarted app starts it
+/// again from the saved timed trip's start.
 /// </summary>
 public class TimerService : ITimerService
 {
-    private const string StartTimeKey = "timer_start_utc";
-
-    private readonly IPreferences _preferences;
     private readonly ILocationService _locationService;
+    private DateTime? _startTimeUtc;
 
-    public TimerService(IPreferences preferences, ILocationService locationService)
+    public TimerService(ILocationService locationService)
     {
-        _preferences = preferences;
         _locationService = locationService;
     }
 
@@ -27,16 +23,16 @@ public class TimerService : ITimerService
 
     public Task StartTimer(DateTime? startTimeUtc = null)
     {
-        _preferences.Set(StartTimeKey, startTimeUtc ?? UtcNow);
+        _startTimeUtc = startTimeUtc ?? UtcNow;
         return ResumeTimer();
     }
 
     /// <summary>
-    /// Runs the timer again from its stored start; without one there is nothing to resume.
+    /// Runs the timer again from its start; without one there is nothing to resume.
     /// </summary>
     public Task ResumeTimer()
     {
-        if (TimerRunning || !_preferences.ContainsKey(StartTimeKey))
+        if (TimerRunning || _startTimeUtc == null)
             return Task.CompletedTask;
 
         TimerRunning = true;
@@ -59,6 +55,6 @@ public class TimerService : ITimerService
     public void ClearTimer()
     {
         StopTimer();
-        _preferences.Remove(StartTimeKey);
+        _startTimeUtc = null;
     }
 }

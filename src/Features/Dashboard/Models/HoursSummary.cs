@@ -43,4 +43,10 @@ public class HoursSummary
     public int UnValidatedTrips { get; set; }
 
     public string? ChangeHoursReason { get; set; }
+
+    /// <summary>
+    /// Both the total and the night targets are met; DayMins already holds the credited trainer
+    /// minutes.
+    /// </summary>
+    public bool IsTargetReached => DayMins + NightMins >= TotalRequiredMinutes && NightMins >= TotalRequiredDarkMinutes;
 }

@@ -107,10 +107,10 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
     private string _outstandingNightHoursMessage;
 
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(HasUnValidatedTrips))]
     private int _unValidatedTrips;
 
-    [ObservableProperty]
-    private bool _hasUnValidatedTrips;
+    public bool HasUnValidatedTrips => UnValidatedTrips > 0;
 
     [ObservableProperty]
     private bool _haveRequiredHoursBeenAdjusted;
@@ -236,7 +236,6 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
         TotalTrips = summary.TotalTrips;
         TotalVehicles = summary.TotalVehicles;
         UnValidatedTrips = summary.UnValidatedTrips;
-        HasUnValidatedTrips = summary.UnValidatedTrips > 0;
 
         var nightText = string.Format(DashboardResources.NightHours,
             $"{summary.NightHours}/{summary.TotalRequiredDarkHours} {DashboardResources.Hours}");
@@ -271,8 +270,6 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
             return;
 
         var index = SelectedIndex;
-        var targetReached = summary.DayMins + summary.NightMins >= summary.TotalRequiredMinutes
-                            && summary.NightMins >= summary.TotalRequiredDarkMinutes;
         // Each credited trainer minute adds three minutes to the totals.
         var extraMinutes = summary.TotalCreditedMinutes * 3;
 
@@ -280,7 +277,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
         RequiredHours = index == 2 ? summary.TotalRequiredDarkHours : summary.TotalRequiredHours;
         DayHours = summary.DayMins / 60d;
         NightHours = summary.NightMins / 60d;
-        CanShowBadge = index == 0 && targetReached;
+        CanShowBadge = index == 0 && summary.IsTargetReached;
         DriverTrainerCreditedHours = index != 2 && extraMinutes > 0
             ? string.Format(DashboardResources.CreditedDriverTrainerStringFormat, TimeSpan.FromMinutes(extraMinutes).ToFormattedDuration())
             : string.Empty;

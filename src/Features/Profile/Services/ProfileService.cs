@@ -133,9 +133,7 @@ public class ProfileService : IProfileService
         if (summary == null)
             return;
 
-        var targetReached = summary.DayMins + summary.NightMins >= summary.TotalRequiredMinutes
-                            && summary.NightMins >= summary.TotalRequiredDarkMinutes;
-        if (!targetReached)
+        if (!summary.IsTargetReached)
             await UnlockLogbook();
     }
 
@@ -181,16 +179,10 @@ public class ProfileService : IProfileService
     {
         var userId = await _secureStorageService.GetAsync("user_id");
 
-        var lockedSetting = await _logbookLockRepository.GetAsync(l => l.DriverItemGuid == userId);
-        if (lockedSetting != null)
-        {
-            lockedSetting.Locked = false;
-            await _logbookLockRepository.UpdateAsync(lockedSetting);
-        }
-        else
-        {
-            await _logbookLockRepository.AddAsync(new LogbookLock { DriverItemGuid = userId, Locked = false });
-        }
+        var lockedSetting = await _logbookLockRepository.GetAsync(l => l.DriverItemGuid == userId)
+                            ?? new LogbookLock { DriverItemGuid = userId };
+        lockedSetting.Locked = false;
+        await _logbookLockRepository.UpsertAsync(lockedSetting);
 
         var profile = await GetProfileAsync();
         if (profile != null)

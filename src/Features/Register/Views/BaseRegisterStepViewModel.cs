@@ -27,10 +27,10 @@ public abstract partial class BaseRegisterStepViewModel : BaseContentViewModel
     private bool _hasErrors;
 
     [ObservableProperty]
-    private bool _isButtonEnabled;
-
-    [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(IsButtonEnabled))]
     private bool _isValid;
+
+    public bool IsButtonEnabled => IsValid;
 
     [ObservableProperty]
     private string _infoMessage;
@@ -57,7 +57,6 @@ public abstract partial class BaseRegisterStepViewModel : BaseContentViewModel
     public void Validate()
     {
         IsValid = CheckData();
-        IsButtonEnabled = IsValid;
         HasErrors = !IsValid && !string.IsNullOrEmpty(ValidationMessage);
     }
 

@@ -75,7 +75,6 @@ public partial class AddSupervisorStepOneViewModel : BaseContentViewModel
         supervisor.Alias = string.IsNullOrWhiteSpace(Alias) ? $"{supervisor.FirstName} {supervisor.LastName}" : Alias.Trim();
         supervisor.IsDriverTrainer = IsDriverTrainer;
 
-        _addSupervisorService.SetCurrentSupervisor(supervisor);
         _addSupervisorService.MoveNext(Step);
     }
 }

@@ -74,7 +74,6 @@ public partial class AddSupervisorStepTwoViewModel : BaseContentViewModel
         supervisor.LicenceNumber = LicenceNumber?.Trim();
         supervisor.PlaceOfIssue = PlaceOfIssue;
 
-        _addSupervisorService.SetCurrentSupervisor(supervisor);
         _addSupervisorService.MoveNext(Step);
     }
 }

@@ -77,6 +77,12 @@ public partial class TripListViewPageViewModel : CommonPageViewModel
         LoadData().Forget();
     }
 
+    public override void OnNavigatedFrom()
+    {
+        _messenger.Unregister<TripRefreshMessage>(this);
+        base.OnNavigatedFrom();
+    }
+
     protected override void OnUserLogout(object sender, LogoutMessage message)
     {
         base.OnUserLogout(sender, message);

@@ -7,12 +7,9 @@ namespace Logbook.MAUI.Core.Database.Repositories.Common;
 /// </summary>
 public class DriverDependentRepository<T> : Repository<T>, IDriverDependentRepository<T> where T : class, new()
 {
-    private readonly ILogbookDatabase _logbookDatabase;
-
     public DriverDependentRepository(ILogbookDatabase logbookDatabase, ILoggingService loggingService)
         : base(logbookDatabase, loggingService)
     {
-        _logbookDatabase = logbookDatabase;
     }
 
     public async Task DeleteDriverRecordsAsync(string driverItemGuid)

@@ -11,7 +11,7 @@ namespace Logbook.MAUI.Core.Database.Repositories.Common;
 /// </summary>
 public class Repository<T> : IRepository<T> where T : class, new()
 {
-    private readonly ILogbookDatabase _logbookDatabase;
+    protected readonly ILogbookDatabase _logbookDatabase;
     private readonly ILoggingService _loggingService;
 
     public Repository(ILogbookDatabase logbookDatabase, ILoggingService loggingService)
