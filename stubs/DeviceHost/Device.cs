@@ -109,7 +109,7 @@ public sealed class Device : IDisposable
         {
             Screen.Render();
             // A dialog on screen takes every touch until it is answered, as on a phone.
-            if (Screen.PendingQuestion != null && verb is "tap" or "type" or "back" or "flyout" or "menu")
+            if (Screen.HasQuestion && verb is "tap" or "type" or "back" or "flyout" or "menu")
             {
                 error = "answer the dialog first";
                 return;
@@ -157,6 +157,8 @@ public sealed class Device : IDisposable
             if (Window?.Page is Shell { FlyoutIsPresented: true } shell && ((IFlyoutView)shell).FlyoutBehavior == FlyoutBehavior.Disabled)
                 shell.FlyoutIsPresented = false;
         });
+        // A second quiet spell also lets the app's database work, which runs off the UI thread and
+        // is not counted as busy, land before the screen is read.
         Ui.WaitIdle();
         var screen = Ui.Invoke(Screen.Render);
         return error == null ? screen : $"({error})\n{screen}";

@@ -38,8 +38,8 @@ public class Screen
         return question.Answer.Task;
     }
 
-    /// <summary>The question (alert or action sheet) waiting for an answer, if any.</summary>
-    public string PendingQuestion => _question == null ? null : $"{_question.Title}\n{_question.Message}";
+    /// <summary>A question (alert or action sheet) is waiting for an answer.</summary>
+    public bool HasQuestion => _question != null;
 
     public bool Answer(string button)
     {

@@ -36,6 +36,9 @@ public class AppMessageItem
 public class Accounts
 {
     readonly object _lock = new();
+
+    /// <summary>The lock that guards every account's state, for changes made outside this class.</summary>
+    public object Lock => _lock;
     readonly Dictionary<string, string> _emailCodes = new(StringComparer.OrdinalIgnoreCase);
     readonly Dictionary<string, string> _resetCodes = new();
     public List<Account> All { get; } = new();

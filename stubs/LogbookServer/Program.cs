@@ -128,7 +128,7 @@ namespace LogbookServer
                 if (account == null || account.Password != form.GetValueOrDefault("password"))
                     return new { Success = false, Message = "The password is not correct." };
                 account.DeleteReason = form.GetValueOrDefault("reason");
-                lock (accounts) accounts.All.Remove(account);
+                lock (accounts.Lock) accounts.All.Remove(account);
                 return new { Success = true, Message = "" };
             });
 
@@ -141,7 +141,7 @@ namespace LogbookServer
                 var changeSet = JsonNode.Parse(Accounts.Decompress(body.Trim('"')))?.AsObject() ?? new JsonObject();
                 var response = new Dictionary<string, Dictionary<string, string>>(accounts.Store(account, changeSet));
                 Dictionary<string, string> rejections;
-                lock (accounts)
+                lock (accounts.Lock)
                 {
                     response["ValidatedTrips"] = account.Decisions.Where(d => d.Value == null).ToDictionary(d => d.Key, d => DateTime.UtcNow.ToString("s"));
                     rejections = account.Decisions.Where(d => d.Value != null).ToDictionary(d => d.Key, d => d.Value);
@@ -167,7 +167,7 @@ namespace LogbookServer
                 var account = accounts.ById(form.GetValueOrDefault("DriverId"));
                 if (account == null)
                     return false;
-                lock (accounts) account.ResentValidations.Add(form.GetValueOrDefault("Id"));
+                lock (accounts.Lock) account.ResentValidations.Add(form.GetValueOrDefault("Id"));
                 accounts.Log.WriteLine($"validation email sent again for trip {form.GetValueOrDefault("Id")}");
                 return true;
             });
@@ -219,7 +219,7 @@ namespace LogbookServer
                     return accounts.Decide(parts[1], parts[2]) ? "rejected" : "no such trip";
                 case "message" when parts.Length > 1:
                     var text = line.Substring(line.IndexOf(' ') + 1).Split('|', 2);
-                    lock (accounts)
+                    lock (accounts.Lock)
                         accounts.Messages.Add(new AppMessageItem
                         {
                             Id = accounts.Messages.Count + 1, Title = text[0].Trim(), MessageBody = text.ElementAtOrDefault(1)?.Trim()

@@ -32,9 +32,6 @@ public class AccountJobTests
         return ann;
     }
 
-    /// <summary>The number the screen gives the line that starts with the text.</summary>
-    static string Target(string screen, string line) => Regex.Match(screen, $@"\[(\d+)\] {Regex.Escape(line)}").Groups[1].Value;
-
     /// <summary>The code the server last "emailed" (printed to its log) for the address.</summary>
     static string Code(StringWriter log, string kind) => Regex.Matches(log.ToString(), $@"{kind} code for ann@example.com: (\d+)").Last().Groups[1].Value;
 
@@ -77,7 +74,7 @@ public class AccountJobTests
         var empty = app.Do("tap Login");
         app.Do("type Email ann@example.com");
         app.Do("type Password Secret123");
-        app.Do("tap " + Target(app.Do("show"), "switch off"));
+        app.Do("tap " + AppHarness.Target(app.Do("show"), "switch off"));
         app.Do("tap Login");
         app.WaitFor("(Continue)");
         var dashboard = app.Do("tap Continue");
@@ -124,7 +121,7 @@ public class AccountJobTests
         app.Do("tap Verify");
         app.Do("type First Ann");
         app.Do("type Last Lee");
-        app.Do($"type {Target(app.Do("show"), "date:")} 02/01/2008");
+        app.Do($"type {AppHarness.Target(app.Do("show"), "date:")} 02/01/2008");
         app.Do("tap Next");
         var stepTwo = app.Do("back");
         app.Do("tap Next");

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using DeviceHost;
 using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Settings.Models;
@@ -45,7 +46,7 @@ public sealed class AppHarness : IDisposable
     /// <summary>Starts the app on a device whose data folder is given (a restart keeps it).</summary>
     public void Start(string dataFolder)
     {
-        Mopups.Services.MopupService.Instance.PopupStack.ToList().ForEach(_ => Mopups.Services.MopupService.Instance.PopAsync());
+        Mopups.Services.MopupService.Instance.PopAllAsync();
         Device = new Device(dataFolder);
         Device.Start(services => services.AddSingleton<IAppSettings>(new AppSettings { ApiBaseUri = ServerUrl }));
     }
@@ -72,6 +73,16 @@ public sealed class AppHarness : IDisposable
             screen = Do("show");
         return screen;
     }
+
+    /// <summary>Shows the screen until the condition holds, for at most 40 looks, as WaitFor does.</summary>
+    public void Until(Func<bool> done)
+    {
+        for (var i = 0; i < 40 && !done(); i++)
+            Do("show");
+    }
+
+    /// <summary>The number the screen gives the line that starts with the text.</summary>
+    public static string Target(string screen, string line) => Regex.Match(screen, $@"\[(\d+)\] {Regex.Escape(line)}").Groups[1].Value;
 
     public T Get<T>() => Device.MauiApp.Services.GetRequiredService<T>();
 
@@ -100,6 +111,9 @@ public sealed class AppHarness : IDisposable
             Id = Guid.NewGuid().ToString(), FirstName = "Ann", LastName = "Lee", Email = email, Password = password,
             Mobile = "0412345678", Licence = "1234567", Dob = new DateTime(2008, 1, 2)
         });
+
+    /// <summary>The account Register makes by default, as the server holds it.</summary>
+    public Account Ann => Accounts.ByEmail("ann@example.com");
 
     /// <summary>Logs in through the login page and passes the safety notice.</summary>
     public string LogIn(string email = "ann@example.com", string password = "Secret123")

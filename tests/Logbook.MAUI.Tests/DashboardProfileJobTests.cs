@@ -46,9 +46,6 @@ public class DashboardProfileJobTests
     /// <summary>The screen on one line, words single-spaced.</summary>
     static string Flat(string screen) => Regex.Replace(Regex.Replace(screen, @"\[\d+\] (▸)?", ""), @"\s+", " ");
 
-    /// <summary>The number of the first target matched by the pattern's group.</summary>
-    static string Target(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
-
     [Fact]
     public async Task Dashboard_shows_the_hours_and_counts_DashboardService_computes_and_opens_the_unapproved_trips()
     {
@@ -67,7 +64,7 @@ public class DashboardProfileJobTests
         Assert.Contains($"{hours.TotalSupervisors} Supervisors {hours.TotalTrips} Trips {hours.TotalVehicles} Vehicles", flat);
         Assert.Contains($"Last Sync: {DateTime.Now:dd MMM yyyy}", flat);
 
-        screen = app.Do($"tap {Target(screen, @"Trips \(not yet approved\)\s+\[(\d+)\]")}");
+        screen = app.Do($"tap {Regex.Match(screen, @"Trips \(not yet approved\)\s+\[(\d+)\]").Groups[1].Value}");
         Assert.Contains("=== Trips ===", screen);
     }
 
@@ -194,8 +191,8 @@ public class DashboardProfileJobTests
         app.Do("type First Annie");
         app.Do("type Mobile 0499888777");
         app.Do("type Licence 7654321");
-        app.Do($"type {Target(screen, @"\[(\d+)\] date:")} 03/04/2007");
-        app.Do($"tap {Target(screen, @"\[(\d+)\] switch")}");
+        app.Do($"type {AppHarness.Target(screen, "date:")} 03/04/2007");
+        app.Do($"tap {AppHarness.Target(screen, "switch")}");
         app.Do("tap Update");
         Assert.Contains("Your details have been updated.", app.WaitFor("answer: OK"));
         app.Do("answer OK");

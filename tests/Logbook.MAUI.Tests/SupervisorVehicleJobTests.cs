@@ -49,8 +49,6 @@ public class SupervisorVehicleJobTests
             StartTripTime = DateTime.Today.AddHours(9), EndTripTime = DateTime.Today.AddHours(10)
         });
 
-    static Account Ann(AppHarness app) => app.Accounts.ByEmail("ann@example.com");
-
     /// <summary>The row's delete swipe comes before its name, its star after it.</summary>
     static string Delete(string screen, string name) =>
         Regex.Matches(screen[..screen.IndexOf(name)], @"\[(\d+)\] \(swipe\) Delete").Last().Groups[1].Value;
@@ -69,7 +67,7 @@ public class SupervisorVehicleJobTests
         Assert.Contains(SupervisorResources.ListNoSupervisorsText, screen);
         Assert.Contains($"({SupervisorResources.AddSupervisorButton})", screen);
 
-        Put(Ann(app), SupervisorRow("s-amy", "Amy"), SupervisorRow("s-bea", "Bea", favourite: true),
+        Put(app.Ann, SupervisorRow("s-amy", "Amy"), SupervisorRow("s-bea", "Bea", favourite: true),
             SupervisorRow("s-cy", "Cy", trainer: true), TripRow("s-amy", "v"));
         app.Do("tap 1"); // the resync button
         screen = app.WaitFor("Cy");
@@ -111,7 +109,7 @@ public class SupervisorVehicleJobTests
         Assert.Contains("=== Supervisors ===", screen);
         Assert.Contains("Bob Smith", screen);
         var row = Assert.Single(await app.Rows<Supervisor>());
-        Assert.Equal((Ann(app).Id, false), (row.DriverItemGuid, row.HasSyncOccured));
+        Assert.Equal((app.Ann.Id, false), (row.DriverItemGuid, row.HasSyncOccured));
         Assert.Equal(("Bob Smith", "L998877", "NSW", "bob@example.com", "0411222333"),
             (row.Alias, row.LicenceNumber, row.PlaceOfIssue, row.EmailAddress, row.PhoneNumber));
     }
@@ -157,10 +155,9 @@ public class SupervisorVehicleJobTests
         app.Do("menu Summary");
         app.Do("flyout");
         app.Do("close"); // closing the menu over the dashboard syncs
-        for (var i = 0; i < 20 && Ann(app).Rows["Supervisor"].ContainsKey("s-bob"); i++)
-            app.Do("show");
+        app.Until(() => !app.Ann.Rows["Supervisor"].ContainsKey("s-bob"));
 
-        Assert.Equal(["s-carol"], Ann(app).Rows["Supervisor"].Keys);
+        Assert.Equal(["s-carol"], app.Ann.Rows["Supervisor"].Keys);
         Assert.True(Assert.Single(await app.Rows<DeletedItem>()).HasSyncOccured);
     }
 
@@ -192,7 +189,7 @@ public class SupervisorVehicleJobTests
         Assert.Contains(VehicleResources.NoVehicleMessage, screen);
         Assert.Contains($"({VehicleResources.NoVehicleButton})", screen);
 
-        Put(Ann(app), VehicleRow("abc1", "Hatch"), VehicleRow("ute1", "Ute", favourite: true));
+        Put(app.Ann, VehicleRow("abc1", "Hatch"), VehicleRow("ute1", "Ute", favourite: true));
         app.Do("tap 1"); // the resync button
         screen = app.WaitFor("Hatch");
 
@@ -218,7 +215,7 @@ public class SupervisorVehicleJobTests
         Assert.Contains("=== Vehicles ===", screen);
         Assert.Contains("ABC123", screen);
         var row = Assert.Single(await app.Rows<Vehicle>());
-        Assert.Equal(("ABC123", "ABC123", Ann(app).Id, false), (row.Name, row.NumberPlate, row.DriverItemGuid, row.HasSyncOccured));
+        Assert.Equal(("ABC123", "ABC123", app.Ann.Id, false), (row.Name, row.NumberPlate, row.DriverItemGuid, row.HasSyncOccured));
         Assert.Equal(1, syncs);
         GC.KeepAlive(subscriber);
     }

@@ -30,9 +30,7 @@ public class SyncJobTests
         return app;
     }
 
-    static Account Ann(AppHarness app) => app.Accounts.ByEmail("ann@example.com");
-
-    static int OnServer(AppHarness app, string table) => Ann(app).Rows.GetValueOrDefault(table)?.Count ?? 0;
+    static int OnServer(AppHarness app, string table) => app.Ann.Rows.GetValueOrDefault(table)?.Count ?? 0;
 
     /// <summary>The sync runs off the UI thread: looks again until the condition holds or 10 s pass.</summary>
     static async Task Until(AppHarness app, Func<Task<bool>> done)
@@ -53,7 +51,7 @@ public class SyncJobTests
     /// <summary>A trainer and a car of the driver's, not yet synced, and a trip saved as the trip page saves it.</summary>
     static async Task<string> AddTrip(AppHarness app, int minutes = 90)
     {
-        var driver = Ann(app).Id;
+        var driver = app.Ann.Id;
         await app.Get<IDriverDependentRepository<Supervisor>>().AddAsync(new Supervisor
             { ItemGuid = "s-dad", DriverItemGuid = driver, Alias = "Dad", IsDriverTrainer = true, SyncDate = DateTime.UtcNow });
         await app.Get<IDriverDependentRepository<Vehicle>>().AddAsync(new Vehicle
@@ -74,7 +72,7 @@ public class SyncJobTests
     {
         using var app = SignIn();
         var tripGuid = await AddTrip(app);
-        var scooter = await app.Get<IDriverDependentRepository<Vehicle>>().AddAsync(new Vehicle { ItemGuid = "v-old", DriverItemGuid = Ann(app).Id });
+        var scooter = await app.Get<IDriverDependentRepository<Vehicle>>().AddAsync(new Vehicle { ItemGuid = "v-old", DriverItemGuid = app.Ann.Id });
         await app.Get<IDriverDependentRepository<Vehicle>>().DeleteAsync(scooter);
 
         CloseMenuOver(app, "Summary");
@@ -86,9 +84,9 @@ public class SyncJobTests
         Assert.All(await app.Rows<Vehicle>(), v => Assert.True(v.HasSyncOccured));
         Assert.All(await app.Rows<TripValidation>(), v => Assert.True(v.HasSyncOccured));
         Assert.All(await app.Rows<DeletedItem>(), d => Assert.True(d.HasSyncOccured));
-        Assert.Equal("Ipswich", (string)Ann(app).Rows["Trip"][tripGuid]["FinishLocation"]);
-        Assert.Equal(["v-car"], Ann(app).Rows["Vehicle"].Keys);
-        Assert.Equal([tripGuid], Ann(app).Rows["TripValidation"].Keys);
+        Assert.Equal("Ipswich", (string)app.Ann.Rows["Trip"][tripGuid]["FinishLocation"]);
+        Assert.Equal(["v-car"], app.Ann.Rows["Vehicle"].Keys);
+        Assert.Equal([tripGuid], app.Ann.Rows["TripValidation"].Keys);
 
         // An edit goes up from the trip list the same way, and only the edited row is sent.
         var edited = await app.Get<IAddTripService>().GetTripAsync(tripGuid);
@@ -96,7 +94,7 @@ public class SyncJobTests
         await app.Get<IAddTripService>().AddOrUpdateTripAsync(edited);
         CloseMenuOver(app, "Trips");
         await Until(app, async () => (await app.Rows<Trip>()).Single().HasSyncOccured);
-        Assert.Equal("Springfield", (string)Ann(app).Rows["Trip"][tripGuid]["FinishLocation"]);
+        Assert.Equal("Springfield", (string)app.Ann.Rows["Trip"][tripGuid]["FinishLocation"]);
     }
 
     [Fact]
@@ -122,7 +120,7 @@ public class SyncJobTests
         Assert.Equal((true, false, 90), (trips[validated].Validated, trips[validated].Rejected, trips[validated].TotalCreditedMinutes));
         Assert.Equal((true, "Odometer does not match"), (trips[rejected].Rejected, trips[rejected].SupervisorComment));
         Assert.Empty(await app.Rows<TripValidation>());
-        Assert.Empty(Ann(app).Rows["TripValidation"]);
+        Assert.Empty(app.Ann.Rows["TripValidation"]);
         app.Do("tap Approved");
         Assert.Contains("Brisbane - Ipswich", app.WaitFor("Brisbane - Ipswich"));
         app.Do("tap Rejected");
@@ -184,8 +182,8 @@ public class SyncJobTests
     {
         using var app = SignIn();
         var db = await app.Get<Core.Database.ILogbookDatabase>().GetDbConnectionAsync();
-        await db.InsertAllAsync(Enumerable.Range(0, 51).Select(i => new Supervisor { ItemGuid = $"s{i}", DriverItemGuid = Ann(app).Id }));
-        await db.InsertAllAsync(Enumerable.Range(0, 51).Select(i => new Vehicle { ItemGuid = $"v{i}", DriverItemGuid = Ann(app).Id }));
+        await db.InsertAllAsync(Enumerable.Range(0, 51).Select(i => new Supervisor { ItemGuid = $"s{i}", DriverItemGuid = app.Ann.Id }));
+        await db.InsertAllAsync(Enumerable.Range(0, 51).Select(i => new Vehicle { ItemGuid = $"v{i}", DriverItemGuid = app.Ann.Id }));
         var sync = app.Get<ISyncService>();
 
         Assert.Equal(51, (await sync.GetNextChangeSetAsync()).TotalChanges);

@@ -48,13 +48,6 @@ public class TripJobTests
         return app.WaitFor("Start Odometer: \"");
     }
 
-    /// <summary>Looks at the screen until the app's work off the UI thread is done.</summary>
-    static void Until(AppHarness app, Func<bool> done)
-    {
-        for (var i = 0; i < 40 && !done(); i++)
-            app.Do("show");
-    }
-
     [Fact]
     public async Task A_trip_added_by_hand_is_saved_with_its_day_and_dark_minutes_and_a_broken_rule_saves_nothing()
     {
@@ -182,7 +175,7 @@ public class TripJobTests
         app.Do("tap 2");
         app.Do("answer Resend");
         var resent = app.Accounts.All.Single().ResentValidations;
-        Until(app, () => resent.Count > 0);
+        app.Until(() => resent.Count > 0);
         Assert.Equal([pending.ItemGuid], resent);
 
         app.Do("tap 2");
