@@ -126,12 +126,9 @@ namespace Logbook.MAUI.UI
             iOSFontSize = 14,
             AndroidFontSize = 14,
         };
-        /// <summary>
-        /// Uses the same glyph as DarkUserIcon, so the two look the same wherever they are shown.
-        /// </summary>
         public static readonly ExtendedFontImageSource DarkUserGroupIcon = new ExtendedFontImageSource
         {
-            Glyph = "\uF007",
+            Glyph = "\uF500",
             FontFamily = "FASolid",
             Color = Colors.PrimaryGARDANIAGray,
             iOSFontSize = 14,

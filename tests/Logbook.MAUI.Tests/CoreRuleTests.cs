@@ -34,6 +34,19 @@ public class CoreRuleTests
     }
 
     [Fact]
+    public async Task A_sync_reply_with_only_rejections_marks_the_trip_rejected()
+    {
+        using var app = new AppHarness();
+        await app.Get<Core.Essentials.ISecureStorageService>().SetAsync("user_id", "ann");
+        await app.Get<IDriverDependentRepository<Trip>>().AddAsync(new Trip { ItemGuid = "t1", DriverItemGuid = "ann" });
+
+        await app.Get<ISyncService>().CompleteSyncAsync("{\"Rejections\":{\"t1\":\"Wrong car\"}}".Compress());
+
+        var trip = Assert.Single(await app.Rows<Trip>());
+        Assert.Equal((true, "Wrong car"), (trip.Rejected, trip.SupervisorComment));
+    }
+
+    [Fact]
     public async Task Trips_are_saved_by_ItemGuid_and_cleared_per_driver_without_recording_deletions()
     {
         using var app = new AppHarness();

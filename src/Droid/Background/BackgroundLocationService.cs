@@ -110,9 +110,10 @@ namespace Logbook.MAUI.Droid.Background
             // Android 14 requires foreground service type location
             if (Build.VERSION.SdkInt >= BuildVersionCodes.UpsideDownCake)
             {
-                // On Android 14 and later both fine location and the foreground-service-location
+                // On Android 14 and later fine or coarse location and the foreground-service-location
                 // permission are required; older versions accept fine or coarse.
-                return ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) == Permission.Granted
+                return (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) == Permission.Granted
+                        || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessCoarseLocation) == Permission.Granted)
                     && ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ForegroundServiceLocation) == Permission.Granted;
             }
             

@@ -32,10 +32,10 @@ namespace Logbook.MAUI.Droid.Background
         }
 
         /// <summary>
-        /// async void: OnHandleIntent returns at the first await, so the IntentService may treat
-        /// the work as finished while the sync still runs.
+        /// Runs on the IntentService worker thread and waits there for the sync to finish, so the
+        /// service stays in the foreground until the work is done.
         /// </summary>
-        protected async override void OnHandleIntent(Intent? intent)
+        protected override void OnHandleIntent(Intent? intent)
         {
 
             var syncService = App.ServiceProvider.GetService<ISyncService>();
@@ -49,7 +49,7 @@ namespace Logbook.MAUI.Droid.Background
                 {
                     try
                     {
-                        await syncService.PerformSyncAsync();
+                        syncService.PerformSyncAsync().GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
                     {

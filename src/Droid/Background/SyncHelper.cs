@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using AndroidX.Core.Content;
 using Microsoft.Maui.ApplicationModel;
 using Logbook.MAUI.Core.Synchronisation.Services;
 using Application = Android.App.Application;
@@ -14,9 +15,9 @@ namespace Logbook.MAUI.Droid.Background
             // called from the background.
             var context = Platform.CurrentActivity ?? Application.Context;
             var intent = new Intent(context, typeof(BackgroundSyncService));
-            // A plain StartService call; on newer Android starting a service while the app is in
-            // the background may be refused.
-            context.StartService(intent);
+            // Started as a foreground service (Android 8 and later), which the platform allows from
+            // the background; the service enters the foreground in OnStartCommand.
+            ContextCompat.StartForegroundService(context, intent);
         }
 
         public static void EnsureBackgroundServicePollingDisabled()

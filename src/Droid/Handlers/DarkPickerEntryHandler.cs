@@ -60,13 +60,14 @@ public class DarkPickerEntryHandler : EntryHandler
             maxMinutes = entry.MaxMinutes;
         }
 
-        // Example: 150 gives hours 0 to 2 and minutes 0 to 59; 45 gives hours 0 to 0 and minutes 0
-        // to 45. The minutes limit does not shrink on the last hour.
+        // Example: 150 gives hours 0 to 2 and minutes 0 to 59, but 0 to 30 on the last hour; 45
+        // gives hours 0 to 0 and minutes 0 to 45.
         var maxHours = (maxMinutes < 60) ? 0 : (maxMinutes / 60);
         var maxMins = (maxMinutes < 60) ? maxMinutes : 59;
 
         // A negative MaxMinutes leaves both ranges at 0.
         maxMins = (maxMins < 0 ? 0 : maxMins);
+        int MinutesLimit(int hours) => hours < maxHours ? maxMins : Math.Max(0, maxMinutes - maxHours * 60);
 
         // Create hour and minute pickers
         _hoursPicker = new NumberPicker(Context)
@@ -79,9 +80,10 @@ public class DarkPickerEntryHandler : EntryHandler
         _minutesPicker = new NumberPicker(Context)
         {
             MinValue = 0,
-            MaxValue = maxMins,
+            MaxValue = MinutesLimit(_hoursPicker.Value),
             Value = _selectedMinutes
         };
+        _hoursPicker.ValueChanged += (s, e) => _minutesPicker.MaxValue = MinutesLimit(e.NewVal);
 
         // Create labels for the pickers
         _hoursLabel = new TextView(Context)

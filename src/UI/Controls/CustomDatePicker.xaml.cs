@@ -182,6 +182,11 @@ public partial class CustomDatePicker : ContentView
             // Android months are zero-based, so March (3) is passed as 2. The empty callback means
             // the picked date is applied only through the positive button handler below.
             datePickerDialog = new DatePickerDialog(activity, 2131820831, (s, args) => { }, date.Year, date.Month - 1, date.Day);
+            // The dialog keeps to the control's limits; the unset defaults leave the dialog's own.
+            if (MinimumDate != DateTime.MinValue)
+                datePickerDialog.DatePicker.MinDate = new DateTimeOffset(MinimumDate).ToUnixTimeMilliseconds();
+            if (MaximumDate != DateTime.MaxValue)
+                datePickerDialog.DatePicker.MaxDate = new DateTimeOffset(MaximumDate).ToUnixTimeMilliseconds();
             // The dialog creates its buttons when shown, so Show must come before GetButton.
             // Before that, GetButton returns null and no recolouring or click handler would
             // attach.

@@ -76,9 +76,8 @@ public class SyncService : ISyncService
     {
         var lastSync = _preferenceService.LastSyncDate;
 
-        // Because of the first condition, this is true for any stored date other than MinValue.
-        // For MinValue it is also true, since MinValue is earlier than five seconds ago.
-        return lastSync != DateTime.MinValue || lastSync < DateTime.Now.AddSeconds(-5);
+        // True when no sync has happened yet, or the last one is more than five seconds old.
+        return lastSync == DateTime.MinValue || lastSync < DateTime.Now.AddSeconds(-5);
     }
 
     public async Task<bool> ReSyncAsync()
@@ -95,19 +94,25 @@ public class SyncService : ISyncService
 
         SyncInprogress = true;
 
-        var result = await GetNextChangeSetAsync();
-        var response = await _logbookApi.ReSyncAsync(new ResyncRequest
+        try
         {
-            Id = currentUserId,
-            ChangeSet = result?.Output
-        });
+            var result = await GetNextChangeSetAsync();
+            var response = await _logbookApi.ReSyncAsync(new ResyncRequest
+            {
+                Id = currentUserId,
+                ChangeSet = result?.Output
+            });
 
-        var responseText = await response.Content.ReadAsStringAsync();
+            var responseText = await response.Content.ReadAsStringAsync();
 
-        var remoteData = JsonConvert.DeserializeObject<ResyncResponse>(responseText);
-        await UpdateSyncDbAsync(remoteData, currentUserId);
-
-        SyncInprogress = false;
+            var remoteData = JsonConvert.DeserializeObject<ResyncResponse>(responseText);
+            await UpdateSyncDbAsync(remoteData, currentUserId);
+        }
+        finally
+        {
+            // A failed resync still ends, so a later sync is not skipped as already running.
+            SyncInprogress = false;
+        }
 
         return true;
     }
@@ -160,6 +165,7 @@ public class SyncService : ISyncService
         }
         catch (Exception e)
         {
+            _loggingService.LogException(e, new Dictionary<string, string> { { AppConstants.Logging.MethodName, "PerformSyncAsync" } });
             SyncInprogress = false;
             return false;
         }
@@ -222,7 +228,7 @@ public class SyncService : ISyncService
         var shouldRecalculate = false;
         // ValidatedTrips shares the Response dictionary with the type names. It must not match any
         // ISyncable class name, or the loop above would treat it as a table.
-        if (response.Response.ContainsKey("ValidatedTrips"))
+        if (response.Response?.ContainsKey("ValidatedTrips") == true)
         {
             var validatedList = response.Response["ValidatedTrips"];
 

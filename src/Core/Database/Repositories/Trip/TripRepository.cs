@@ -24,8 +24,7 @@ namespace Logbook.MAUI.Core.Database.Repositories.Trip
             try
             {
                 var dbConnection = await _database.GetDbConnectionAsync();
-                // Stamped on every save, updates included, in device local time, so an update
-                // replaces the first creation time.
+                // Stamped in device local time; an update keeps the first creation time below.
                 tripItem.CreatedDate = DateTime.Now;
 
                 var existingItem = await dbConnection.FindAsync<Models.Trip>(t => t.ItemGuid == tripItem.ItemGuid);
@@ -38,6 +37,7 @@ namespace Logbook.MAUI.Core.Database.Repositories.Trip
                     // UpdateAsync finds its row by primary key, so the stored Id must be copied or
                     // no row would change.
                     tripItem.Id = existingItem.Id;
+                    tripItem.CreatedDate = existingItem.CreatedDate;
                     await dbConnection.UpdateAsync(tripItem);
                 }
 
