@@ -1,6 +1,10 @@
 using Logbook.MAUI.Core.Database.Models;
 using Logbook.MAUI.Core.Database.Repositories.Common;
 using Logbook.MAUI.Core.Essentials;
+using Logbook.MAUI.Core.Messenger;
+using Logbook.MAUI.Core.Messenger.Messages;
+using Logbook.MAUI.Features.Supervisor.Models;
+using Logbook.MAUI.Features.Supervisor.Resources;
 using Logbook.MAUI.Features.Trip.Helpers;
 using Logbook.MAUI.Features.Trip.Resources;
 
@@ -193,6 +197,16 @@ public class TripJobTests
         using var _app = app;
 
         OpenAddTrip(app);
+        app.Do("type 6 150");
+        app.Do("type 2 Home");
+        app.Do("tap Supervisor");
+        app.WaitFor("Dad");
+        app.Do($"tap {SupervisorResources.TabDriverTrainers}");
+        // Dad is no trainer, so the trainers tab does not list him: his deletion leaves the list alone.
+        app.Device.Ui.Invoke(() => app.Get<IMessengerService>().Send(new SupervisorRefreshMessage(new SupervisorDTO { ItemGuid = "dad" }, SupervisorCommandType.Delete)));
+        app.Do($"tap {SupervisorResources.TabAllSupervisors}");
+        app.Do("tap Dad");
+        Assert.Contains("Start Odometer: \"150\"", app.WaitFor("Start Location: \"Home\""));
         app.Do("tap Supervisor");
         app.Do("tap 1");
         foreach (var command in new[] { "tap Continue", "type 2 Jane", "type 4 Lee", "type 6 Mum", "tap Next", "type 2 7654321",

@@ -121,8 +121,8 @@ namespace Logbook.MAUI.Features.ForgotPassword.Pages
             }
             catch (Exception ex)
             {
-                // Any other failure, including server errors, is reported as a wrong code.
-                await _alertService.ShowAlertAsync(CommonResources.Error, ForgotPasswordResources.IncorrectCodeMessage, CommonResources.Ok);
+                // Any other failure, such as a server error, is reported with its own message.
+                await _alertService.ShowAlertAsync(CommonResources.Error, ex.Message, CommonResources.Ok);
             }
         }
 

@@ -230,10 +230,9 @@ public partial class LoginPageViewModel(
 
                 // Check if terms need to be updated
                 var termsAcceptance = (await termsAcceptanceRepository.FindAsync(t => t.DriverItemGuid == loginResponse.UserId))?.OrderByDescending(t => t.Version).FirstOrDefault();
-                // A lifted comparison: with no stored acceptance the right side is null, the
-                // result is false and no terms are flagged. Only a stored version lower than
-                // CurrentTermVersion sets the updated terms.
-                if (loginResponse.CurrentTermVersion > termsAcceptance?.Version)
+                // With no stored acceptance, or a stored version lower than CurrentTermVersion,
+                // the updated terms are set.
+                if (termsAcceptance == null || loginResponse.CurrentTermVersion > termsAcceptance.Version)
                 {
                     authService.SetTermsCondition(loginResponse.UpdatedTerms);
                 }

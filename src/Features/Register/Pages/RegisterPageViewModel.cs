@@ -135,7 +135,7 @@ public partial class RegisterPageViewModel : CommonPageViewModel
     /// CurrentStepIndex runs 0 to 3, where 1 is the email code step. Next stays visible on step 3
     /// because the next press there completes registration.
     /// </summary>
-    public bool IsNextVisible => CurrentStepIndex < 3;
+    public bool IsNextVisible => CurrentStepIndex <= 3;
     public bool IsBackVisible => CurrentStepIndex > 0;
 
     public int CurrentStepIndex { get; set; } = 0;
@@ -363,6 +363,7 @@ public partial class RegisterPageViewModel : CommonPageViewModel
         catch (Exception e)
         {
             isValid = false;
+            error = e.Message;
             DisplayError(error, e);
         }
 
@@ -445,6 +446,7 @@ public partial class RegisterPageViewModel : CommonPageViewModel
         catch (Exception e)
         {
             isRegistered = false;
+            error = e.Message;
             DisplayError(error, e);
         }
 

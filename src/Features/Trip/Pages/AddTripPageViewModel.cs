@@ -34,6 +34,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private readonly ISecureStorageService _secureStorageService;
         private readonly ITripValidationService _tripValidationService;
         private bool _pageLoading;
+        private int _validationRun;
         private string _pageNavigated;
         private readonly ILoggingService _loggingService;
         private readonly IAlertService _alertService;
@@ -99,8 +100,10 @@ namespace Logbook.MAUI.Features.Trip.Pages
             UserOdometerInput = _preferenceService.UseOdometerInput;
 
             // This is not awaited, so the page shows at once and fields fill in as location and
-            // lookups finish.
-            InitDate().Forget();
+            // lookups finish. It runs until the first fill-in is done, so coming back from a
+            // picker page keeps what the user entered.
+            if (_pageLoading)
+                InitDate().Forget();
         }
 
         [RelayCommand]
@@ -340,15 +343,19 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
         /// <summary>
         /// This is async void because it is called from the generated property-changed hooks.
-        /// Several calls can run at once, and the last one to finish sets the visible state.
+        /// Several calls can run at once, and only the last one started sets the visible state.
         /// </summary>
         private async void Validate()
         {
+            var validationRun = ++_validationRun;
+            var pageLoading = _pageLoading;
             var checkData = await CheckData();
+            if (validationRun != _validationRun)
+                return;
             IsButtonEnabled = checkData;
             // While the page is loading, only the button state is updated. This keeps the first
             // fill-in from flashing an error before the user has done anything.
-            if (_pageLoading)
+            if (pageLoading)
                 return;
             // An error is shown only when a check failed and left a message.
             HasErrors = checkData is false && !string.IsNullOrEmpty(ValidationMessage);

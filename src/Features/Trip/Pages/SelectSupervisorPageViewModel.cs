@@ -166,6 +166,11 @@ public partial class SelectSupervisorPageViewModel : BaseSupervisorListViewModel
             return;
         }
 
+        // A Delete or Update for a supervisor not listed, such as a non-trainer while the trainer
+        // tab is shown, leaves the list as it is.
+        if (selectedSupervisor is null)
+            return;
+
         var selectedIndex = Supervisors.IndexOf(selectedSupervisor);
         switch (commandType)
         {

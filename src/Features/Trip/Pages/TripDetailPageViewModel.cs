@@ -105,6 +105,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
         [ObservableProperty]
         private bool _isButtonEnabled;
         [ObservableProperty]
+        [NotifyPropertyChangedFor(nameof(RequiresNightConfirmation))]
         private int _selectedDarkMinutes;
         [ObservableProperty]
         private bool _requireEmailSend;
