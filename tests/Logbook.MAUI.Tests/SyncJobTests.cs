@@ -169,7 +169,7 @@ public class SyncJobTests
         app.Do("tap 1");
         Assert.Contains(CommonResources.InternetOutageMessage, app.WaitFor(CommonResources.InternetOutageMessage));
         app.Do("answer OK");
-        Assert.False(app.Get<ISyncService>().SyncInprogress);
+        Assert.False(app.Get<ISyncService>().SyncInProgress);
 
         Assert.False((await app.Rows<Trip>()).Single().HasSyncOccured);
         Assert.Equal(0, OnServer(app, "Trip"));

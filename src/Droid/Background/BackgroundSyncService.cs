@@ -45,7 +45,7 @@ namespace Logbook.MAUI.Droid.Background
             {
                 // Skips the run when a sync is already under way, so repeated starts do not
                 // overlap.
-                if (!syncService.SyncInprogress)
+                if (!syncService.SyncInProgress)
                 {
                     try
                     {

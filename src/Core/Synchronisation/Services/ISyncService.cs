@@ -13,7 +13,7 @@ public interface ISyncService
     /// <summary>
     /// Read this before starting a pass so two passes do not overlap.
     /// </summary>
-    bool SyncInprogress { get; }
+    bool SyncInProgress { get; }
     bool IsSyncRequired();
     Task<bool> ReSyncAsync();
     /// <summary>
@@ -22,5 +22,5 @@ public interface ISyncService
     Task<bool> PerformSyncAsync(bool force = false);
     Task CompleteSyncAsync(string responseText);
     Task<ChangeSetResult> GetNextChangeSetAsync();
-    Task RecalulateAllDriverTrainerHoursAsync(string currentUserId);
+    Task RecalculateAllDriverTrainerHoursAsync(string currentUserId);
 }

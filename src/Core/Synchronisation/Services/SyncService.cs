@@ -71,7 +71,7 @@ public class SyncService : ISyncService
         _mapper = mapper;
     }
 
-    public bool SyncInprogress { get; set; }
+    public bool SyncInProgress { get; set; }
     public bool IsSyncRequired()
     {
         var lastSync = _preferenceService.LastSyncDate;
@@ -92,7 +92,7 @@ public class SyncService : ISyncService
             return false;
         }
 
-        SyncInprogress = true;
+        SyncInProgress = true;
 
         try
         {
@@ -111,7 +111,7 @@ public class SyncService : ISyncService
         finally
         {
             // A failed resync still ends, so a later sync is not skipped as already running.
-            SyncInprogress = false;
+            SyncInProgress = false;
         }
 
         return true;
@@ -121,13 +121,13 @@ public class SyncService : ISyncService
     {
         try
         {
-            SyncInprogress = true;
+            SyncInProgress = true;
 
             var currentUserId = await _secureStorageService.GetAsync("user_id");
 
             if (string.IsNullOrEmpty(currentUserId))
             {
-                SyncInprogress = false;
+                SyncInProgress = false;
                 return false;
             }
 
@@ -137,13 +137,13 @@ public class SyncService : ISyncService
             // falls through to the empty-output check below.
             if (nextSet?.TotalChanges == 0 && !force)
             {
-                SyncInprogress = false;
+                SyncInProgress = false;
                 return false;
             }
 
             if (string.IsNullOrEmpty(nextSet?.Output))
             {
-                SyncInprogress = false;
+                SyncInProgress = false;
                 return false;
             }
 
@@ -151,7 +151,7 @@ public class SyncService : ISyncService
 
             if (response.StatusCode != HttpStatusCode.OK)
             {
-                SyncInprogress = false;
+                SyncInProgress = false;
                 return false;
             }
 
@@ -159,14 +159,14 @@ public class SyncService : ISyncService
 
             await CompleteSyncAsync(responseText);
 
-            SyncInprogress = false;
+            SyncInProgress = false;
 
             return true;
         }
         catch (Exception e)
         {
             _loggingService.LogException(e, new Dictionary<string, string> { { AppConstants.Logging.MethodName, "PerformSyncAsync" } });
-            SyncInprogress = false;
+            SyncInProgress = false;
             return false;
         }
     }
@@ -267,7 +267,7 @@ public class SyncService : ISyncService
         // Credited minutes depend on which trips are validated, so totals are only recomputed when
         // a validation or rejection arrived.
         if (shouldRecalculate)
-            await RecalulateAllDriverTrainerHoursAsync(currentUserId);
+            await RecalculateAllDriverTrainerHoursAsync(currentUserId);
 
         _preferenceService.LastSyncDate = DateTime.Now;
 
@@ -302,9 +302,9 @@ public class SyncService : ISyncService
             {
                 // TripValidation rows are always sent in full, not only the unsynced ones. They
                 // are also left out of TotalChanges, so they alone never trigger a sync.
-                bool emptySync = sync.Name.Equals(nameof(TripValidation));
+                bool sendAllRows = sync.Name.Equals(nameof(TripValidation));
                 MethodInfo genericQuery = queryAsync.MakeGenericMethod(sync);
-                var query = emptySync ? $"SELECT * FROM {sync.Name}" : $"SELECT * FROM {sync.Name} WHERE HasSyncOccured = 0";
+                var query = sendAllRows ? $"SELECT * FROM {sync.Name}" : $"SELECT * FROM {sync.Name} WHERE HasSyncOccured = 0";
                 var changeTotal = $"SELECT Count(Id) FROM {sync.Name} WHERE HasSyncOccured = 0";
 
                 var queryResult = genericQuery.Invoke(dbConnection, new object[] { query, new object[] { } });
@@ -365,13 +365,11 @@ public class SyncService : ISyncService
             //Always compress the string
             json = json.Compress();
 
-            var result = new ChangeSetResult
+            return new ChangeSetResult
             {
                 TotalChanges = totalChanges,
                 Output = json
             };
-
-            return result;
         }
         catch (Exception e)
         {
@@ -382,7 +380,7 @@ public class SyncService : ISyncService
         }
     }
 
-    public async Task RecalulateAllDriverTrainerHoursAsync(string currentUserId)
+    public async Task RecalculateAllDriverTrainerHoursAsync(string currentUserId)
     {
         // The inner join skips validated trips whose supervisor row is missing locally.
         var toBeRecalculated = await _tripRepository.QueryAsync("SELECT T.* FROM Trip T INNER JOIN Supervisor S ON S.ItemGuid = T.SupervisorItemGuid WHERE T.Validated = 1 AND T.DriverItemGuid = ?", currentUserId);
@@ -492,7 +490,7 @@ public class SyncService : ISyncService
             // Recalculation has to run after all trips and their supervisors are inserted, because
             // each trip's cap depends on the sum of the other trips.
             if (remoteData.Trips is not null)
-                await RecalulateAllDriverTrainerHoursAsync(currentUserId);
+                await RecalculateAllDriverTrainerHoursAsync(currentUserId);
 
             if (remoteData.Vehicles is not null)
             {

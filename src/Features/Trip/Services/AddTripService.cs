@@ -207,7 +207,7 @@ public class AddTripService : IAddTripService
 
             // Driver-trainer hours depend on the remaining trips, so they are recalculated before
             // the UI is told to refresh.
-            await syncService.RecalulateAllDriverTrainerHoursAsync(userId);
+            await syncService.RecalculateAllDriverTrainerHoursAsync(userId);
 
             messengerService.Send(new TripRefreshMessage(mapper.Map<TripDTO>(tripFound), TripCommandType.Delete));
             messengerService.Send(new DashboardRefreshMessage());
