@@ -422,7 +422,7 @@ namespace Logbook.MAUI.UI
             iOSFontSize = 20,
             AndroidFontSize = 20,
         };
-        public static readonly ExtendedFontImageSource DarkAlarmCLockIcon = new ExtendedFontImageSource
+        public static readonly ExtendedFontImageSource DarkAlarmClockIcon = new ExtendedFontImageSource
         {
             Glyph = "\uF34E",
             FontFamily = "FARegular",

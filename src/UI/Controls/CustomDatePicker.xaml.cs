@@ -47,19 +47,19 @@ public partial class CustomDatePicker : ContentView
         nameof(TextColor),
         typeof(Color),
         typeof(Color),
-        Color.FromArgb("#000000"));
+        Colors.Black);
 
     public static readonly BindableProperty UnderlineColorProperty = BindableProperty.Create(
         nameof(UnderlineColor),
         typeof(Color),
         typeof(Color),
-        Color.FromArgb("#000000"));
+        Colors.Black);
 
     public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create(
         nameof(BackgroundColor),
         typeof(Color),
         typeof(Color),
-        Color.FromArgb("#000000"));
+        Colors.Black);
 
     public static readonly BindableProperty FormatProperty = BindableProperty.Create(
         nameof(Format),
@@ -217,8 +217,8 @@ public partial class CustomDatePicker : ContentView
         {
             // With no current activity, the hidden picker's own native view is clicked so it opens
             // its own dialog.
-            var platformFormEntry = HiddenDatePicker.Handler as IDatePickerHandler;
-            platformFormEntry?.PlatformView.PerformClick();
+            var datePickerHandler = HiddenDatePicker.Handler as IDatePickerHandler;
+            datePickerHandler?.PlatformView.PerformClick();
         }
 #endif
     }

@@ -123,12 +123,12 @@ public partial class DarkPickerEntryView : StackLayout
     /// <summary>
     /// Executes the TimeChangedCommand.
     /// </summary>
-    /// <param name="obj">The selected time.</param>
-    private void DarkPicker_OnTimeChanged(DarkAllowedTime obj)
+    /// <param name="selectedTime">The selected time.</param>
+    private void DarkPicker_OnTimeChanged(DarkAllowedTime selectedTime)
     {
         // Forwards the picker's chosen time to the page. With no command bound, the change is not
         // reported.
-        TimeChangedCommand?.Execute(obj);
+        TimeChangedCommand?.Execute(selectedTime);
     }
 
     /// <summary>

@@ -191,10 +191,8 @@ public partial class NoKeyboardFloatingLabelInput : ContentView
         }
         else
         {
-            // These equal _topMargin and _titleFontSize, so the unanimated end state matches the
-            // animated one.
-            LabelTitle.TranslationY = -24;
-            LabelTitle.FontSize = 14;
+            LabelTitle.TranslationY = _topMargin;
+            LabelTitle.FontSize = _titleFontSize;
         }
     }
 
@@ -222,9 +220,7 @@ public partial class NoKeyboardFloatingLabelInput : ContentView
     {
         TaskCompletionSource<bool> taskCompletionSource = new TaskCompletionSource<bool>();
 
-        Action<double> callback = input => LabelTitle.FontSize = input;
-
-        LabelTitle.Animate("invis", callback, LabelTitle.FontSize, fontSize, 5, 100, Easing.Linear, finished: (v, c) => taskCompletionSource.SetResult(c));
+        LabelTitle.Animate("invis", input => LabelTitle.FontSize = input, LabelTitle.FontSize, fontSize, 5, 100, Easing.Linear, finished: (v, c) => taskCompletionSource.SetResult(c));
 
         return taskCompletionSource.Task;
     }
