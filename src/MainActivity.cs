@@ -35,12 +35,12 @@ namespace Logbook.MAUI
             base.OnCreate(savedInstanceState);
             
             // From API 35 Android draws apps edge to edge, so the bars are coloured here
-            // explicitly. The colour matches Colors.PrimaryAppBarColor, so change both together.
-            if ((int)Build.VERSION.SdkInt >= 35)
+            // explicitly, in the app bar colour.
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.VanillaIceCream)
             {
                 // Set the status bar color
-                BarUtils.SetStatusBarColor(this, Microsoft.Maui.Graphics.Color.FromRgb(0, 60, 106).ToPlatform());
-                BarUtils.AddTransparentNavigationBar(Window, Microsoft.Maui.Graphics.Color.FromRgb(0, 60, 106).ToPlatform(), false);
+                BarUtils.SetStatusBarColor(this, UI.Colors.PrimaryAppBarColor.ToPlatform());
+                BarUtils.AddTransparentNavigationBar(Window, UI.Colors.PrimaryAppBarColor.ToPlatform(), false);
             }
         }
 
@@ -52,10 +52,10 @@ namespace Logbook.MAUI
         {
             base.OnPostCreate(savedInstanceState);
 
-            var WeakReferenceMessenger = App.ServiceProvider.GetService<IMessengerService>()!;
+            var messengerService = App.ServiceProvider.GetService<IMessengerService>()!;
 
             //Registering for the messages
-            WeakReferenceMessenger.Register<SyncMessage>(this, (r, m) => HandleSyncMessage(r, m));
+            messengerService.Register<SyncMessage>(this, (r, m) => HandleSyncMessage(r, m));
         }
 
         /// <summary>
@@ -137,9 +137,9 @@ namespace Logbook.MAUI
             newOverride.FontScale = 1f;
 
             var context = @base.CreateConfigurationContext(newOverride);
-            var m = context.Resources!.DisplayMetrics;
+            var displayMetrics = context.Resources!.DisplayMetrics;
             // Making scaled density equal to density makes sp units render the same as dp units.
-            m.ScaledDensity = m.Density;
+            displayMetrics.ScaledDensity = displayMetrics.Density;
             // The override is also applied to the activity itself, not only to the wrapped context
             // passed to base.
             ApplyOverrideConfiguration(newOverride);

@@ -57,8 +57,8 @@ namespace Logbook.MAUI;
 public static class MauiProgram
 {
     /// <summary>
-    /// Builds the app. A host without the platform's services (a device stand-in) hands them in
-    /// through platformServices; they are registered last, so they replace the platform's.
+    /// Builds the app. A host without the platform's services hands them in through
+    /// platformServices; they are registered last, so they replace the platform's.
     /// </summary>
     public static MauiApp CreateMauiApp(Action<IServiceCollection> platformServices = null)
     {

@@ -18,7 +18,7 @@ namespace Logbook.MAUI.UI
 
 
         /// <summary>
-        /// Same RGB as the status bar colour set in MainActivity; keep the two in sync.
+        /// Also the colour MainActivity gives the status and navigation bars.
         /// </summary>
         public static readonly Color PrimaryAppBarColor = Color.FromRgb(0, 60, 106);
         public static readonly Color PrimaryGARDANIANavBarColor = Color.FromRgb(74, 110, 146);
