@@ -96,13 +96,13 @@ namespace Logbook.MAUI.Droid.Background
                 .Build();
         }
 
-        private void CreateNotificationChannel(NotificationManager? notificationMnaManager)
+        private void CreateNotificationChannel(NotificationManager? notificationManager)
         {
-            if (notificationMnaManager == null)
+            if (notificationManager == null)
                 return;
 
             var channel = new NotificationChannel(NotificationChannelId, NotificationChannelName, NotificationImportance.Low);
-            notificationMnaManager.CreateNotificationChannel(channel);
+            notificationManager.CreateNotificationChannel(channel);
         }
 
         private bool HasLocationPermission()
@@ -123,14 +123,14 @@ namespace Logbook.MAUI.Droid.Background
 
         private bool IsAppInForeground()
         {
-            var am = GetSystemService(ActivityService) as ActivityManager;
-            var appProcessess = am?.RunningAppProcesses;
-            if (appProcessess == null)
+            var activityManager = GetSystemService(ActivityService) as ActivityManager;
+            var appProcesses = activityManager?.RunningAppProcesses;
+            if (appProcesses == null)
                 return false;
             
             var packageName = PackageName;
             // True only when a running process named after the package has foreground importance.
-            return appProcessess.Any(appProcess =>
+            return appProcesses.Any(appProcess =>
                 appProcess.Importance == Importance.Foreground &&
                 appProcess.ProcessName == packageName);
         }

@@ -89,10 +89,10 @@ namespace Logbook.MAUI.Droid.Background
             StartForeground(NotificationId, notification);
         }
 
-        private void CreateNotificationChannel(NotificationManager? notificationMnaManager)
+        private void CreateNotificationChannel(NotificationManager? notificationManager)
         {
             var channel = new NotificationChannel(NotificationChannelId, NotificationChannelName, NotificationImportance.Low);
-            notificationMnaManager.CreateNotificationChannel(channel);
+            notificationManager.CreateNotificationChannel(channel);
         }
     }
 }

@@ -75,10 +75,10 @@ public class DatabaseServiceDroid : IDatabaseService
             // changes and RetrieveKey can no longer load the stored keystore.
             var salt = $"{Settings.Secure.GetString(_context.ContentResolver, Settings.Secure.AndroidId)}-{deviceId}";
 
-            MessageDigest complete = MessageDigest.GetInstance("SHA-256");
-            complete.Update(System.Text.Encoding.UTF8.GetBytes(salt));
+            MessageDigest digest = MessageDigest.GetInstance("SHA-256");
+            digest.Update(System.Text.Encoding.UTF8.GetBytes(salt));
             // Computed once per instance and then cached.
-            _pwdHash = Convert.ToBase64String(complete.Digest()).ToCharArray();
+            _pwdHash = Convert.ToBase64String(digest.Digest()).ToCharArray();
             return _pwdHash;
         }
     }

@@ -18,7 +18,7 @@ public class PlatformLifecycleServiceDroid : Object, Application.IActivityLifecy
 
     public PlatformLifecycleServiceDroid()
     {
-        ((Application)MainApplication.Current!).RegisterActivityLifecycleCallbacks(this);
+        MainApplication.Current!.RegisterActivityLifecycleCallbacks(this);
     }
 
     public void RegisterBackgroundAction(Action action)

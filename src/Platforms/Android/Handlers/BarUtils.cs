@@ -20,18 +20,18 @@ public static class BarUtils
     {
         // Below API 19 the window cannot be made translucent, so nothing is drawn and null is
         // returned; callers must allow for a null view.
-        if ((int)global::Android.OS.Build.VERSION.SdkInt < 19) return null;
+        if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Kitkat) return null;
         TransparentStatusBar(activity.Window); //透明状态栏
         return ApplyStatusBarColor(activity.Window, color, isDecor); //添加一个与状态栏一样大小的空View
     }
     public static void TransparentStatusBar(Window window)
     {
-        if ((int)global::Android.OS.Build.VERSION.SdkInt < 19)
+        if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Kitkat)
         {
             return;
         }
 
-        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 21)
+        if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Lollipop)
         {
             // On API 21 and later the translucent flag has to be cleared, because while it is set
             // the system ignores the status bar colour set below.
@@ -158,8 +158,8 @@ public static class BarUtils
     /** @return 导航栏 View */
     static AView CreateNavigationBarView(Context context, Color color)
     {
-        AView statusBarView = new AView(context);
-        statusBarView.SetBackgroundColor(color);
-        return statusBarView;
+        AView navigationBarView = new AView(context);
+        navigationBarView.SetBackgroundColor(color);
+        return navigationBarView;
     }
 }
