@@ -138,7 +138,7 @@ public static class MauiProgram
         services.AddSingleton(MopupService.Instance);
         services.AddSingleton<IPopupNavigationService, PopupNavigationService>();
         services.AddSingleton<IProfileService, ProfileService>();
-        services.AddSingleton<ISuperviorService, SupervisorService>();
+        services.AddSingleton<ISupervisorService, SupervisorService>();
         services.AddTransient<IAddSupervisorService, AddSupervisorService>();
         services.AddSingleton<IVehicleService, VehicleService>();
         services.AddSingleton<IAddVehicleService, AddVehicleService>();

@@ -15,7 +15,7 @@ namespace Logbook.MAUI.Features.Common.Pages;
 /// </summary>
 public partial class BaseSupervisorListViewModel : CommonPageViewModel
 {
-    private readonly ISuperviorService _superviorService;
+    private readonly ISupervisorService _superviorService;
 
     /// <summary>
     /// Null until first loaded.
@@ -32,7 +32,7 @@ public partial class BaseSupervisorListViewModel : CommonPageViewModel
     [ObservableProperty]
     private bool _hasLoaded;
 
-    public BaseSupervisorListViewModel(ISuperviorService superviorService,
+    public BaseSupervisorListViewModel(ISupervisorService superviorService,
         INavigationService navigationService,
         ILogbookService logbookService,
         IMessengerService messengerService,

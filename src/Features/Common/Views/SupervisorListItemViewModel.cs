@@ -15,7 +15,7 @@ namespace Logbook.MAUI.Features.Common.Views;
 public partial class SupervisorListItemViewModel : BaseContentViewModel
 {
     private readonly IAlertService alertService;
-    private readonly ISuperviorService superviorService;
+    private readonly ISupervisorService superviorService;
     private readonly IMessengerService messengerService;
 
     [ObservableProperty]
@@ -32,7 +32,7 @@ public partial class SupervisorListItemViewModel : BaseContentViewModel
 
     public SupervisorListItemViewModel(INavigationService navigationService,
         IAlertService alertService,
-        ISuperviorService superviorService,
+        ISupervisorService superviorService,
         IMessengerService messengerService)
         : base(navigationService)
     {

@@ -20,7 +20,7 @@ namespace Logbook.MAUI.Features.Supervisor.Pages;
 /// </summary>
 public partial class SupervisorListViewPageViewModel : BaseSupervisorListViewModel
 {
-    private readonly ISuperviorService _supervisorService;
+    private readonly ISupervisorService _supervisorService;
     private readonly IMessengerService _messengerService;
     private readonly IAlertService _alertService;
     private readonly ISyncService _syncService;
@@ -33,7 +33,7 @@ public partial class SupervisorListViewPageViewModel : BaseSupervisorListViewMod
                                          SupervisorResources.TabDriverTrainers];
 
     public SupervisorListViewPageViewModel(INavigationService navigationService,
-        ISuperviorService supervisorService,
+        ISupervisorService supervisorService,
         IMessengerService messengerService,
         IAlertService alertService,
         ISyncService syncService,
@@ -67,7 +67,7 @@ public partial class SupervisorListViewPageViewModel : BaseSupervisorListViewMod
     }
 
     [RelayCommand]
-    private async Task NavigateToSuperVisorInfo()
+    private async Task NavigateToSupervisorInfo()
     {
         await NavigationService.NavigateToAsync("AddSupervisorInfoPage", true);
     }

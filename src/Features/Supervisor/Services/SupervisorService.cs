@@ -10,7 +10,7 @@ namespace Logbook.MAUI.Features.Supervisor.Services;
 /// <summary>
 /// The signed-in driver's supervisors in the local database.
 /// </summary>
-public class SupervisorService : ISuperviorService
+public class SupervisorService : ISupervisorService
 {
     private readonly IDriverDependentRepository<Core.Database.Models.Supervisor> _supervisorRepository;
     private readonly IDriverDependentRepository<Core.Database.Models.Trip> _tripRepository;

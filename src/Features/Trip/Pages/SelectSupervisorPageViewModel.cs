@@ -24,12 +24,12 @@ public partial class SelectSupervisorPageViewModel : BaseSupervisorListViewModel
 
     private IAlertService _alertService;
 
-    private ISuperviorService _supervisorService;
+    private ISupervisorService _supervisorService;
 
     private IMessengerService _messengerService;
 
     public SelectSupervisorPageViewModel(INavigationService navigationService, IAlertService alertService,
-        ISuperviorService supervisorService, IMessengerService messengerService, ILogbookService logbookService)
+        ISupervisorService supervisorService, IMessengerService messengerService, ILogbookService logbookService)
         : base(supervisorService, navigationService, logbookService, messengerService, alertService)
     {
         _navigationService = navigationService;
@@ -63,7 +63,7 @@ public partial class SelectSupervisorPageViewModel : BaseSupervisorListViewModel
     }
 
     [RelayCommand]
-    private async Task NavigateToSuperVisorInfo()
+    private async Task NavigateToSupervisorInfo()
     {
         await NavigationService.NavigateToAsync("AddSupervisorInfoPage", animate: true,
             routeParameters: new Dictionary<string, object> { { "selectSupervisor", true } });

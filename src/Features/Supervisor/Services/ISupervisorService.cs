@@ -1,7 +1,7 @@
 using Logbook.MAUI.Features.Supervisor.Models;
 namespace Logbook.MAUI.Features.Supervisor.Services;
 
-public interface ISuperviorService
+public interface ISupervisorService
 {
     Task<List<SupervisorDTO>> GetSupervisorsAsync();
     Task DeleteSupervisorAsync(SupervisorDTO supervisor);
