@@ -57,7 +57,7 @@ public class ServiceRuleTests(SharedApp shared) : IClassFixture<SharedApp>
     [InlineData("Home", "Work", -30, -60, 700, 750, "", nameof(TripResources.AddTripStartTripTimeError))]
     [InlineData("Home", "Work", 60, -30, 700, 750, "", nameof(TripResources.AddTripEndTripTimeError))]
     [InlineData("Home", "Work", 60, 30, 700, 700, "", nameof(TripResources.AddTripStartEndEqualOdometerError))]
-    [InlineData("Home", "Work", 60, 30, 750, 700, "", nameof(TripResources.AddTrpStartOdometerGreaterThanEndOdometerError))]
+    [InlineData("Home", "Work", 60, 30, 750, 700, "", nameof(TripResources.AddTripStartOdometerGreaterThanEndOdometerError))]
     [InlineData("Home", "Work", 60, 60, 700, 750, "", nameof(TripResources.AddTripStartGreaterThanEndTimeError))]
     [InlineData("Home", "Work", 1420, 1400, 700, 750, "", nameof(TripResources.AddTripTripOverlappedError))]
     [InlineData("Home", "Work", 60, 30, 320, 380, "", nameof(TripResources.AddTripOdometerOverlappedError))]

@@ -73,8 +73,8 @@ public class TripJobTests
         app.Do($"type 14 {yesterday}");
         app.Do("type 15 17:00");
         app.Do("type 18 19:00");
-        var refused = app.WaitFor(TripResources.AddTrpStartOdometerGreaterThanEndOdometerError);
-        Assert.Contains(TripResources.AddTrpStartOdometerGreaterThanEndOdometerError, refused);
+        var refused = app.WaitFor(TripResources.AddTripStartOdometerGreaterThanEndOdometerError);
+        Assert.Contains(TripResources.AddTripStartOdometerGreaterThanEndOdometerError, refused);
         Assert.Contains("(Add Trip) disabled", refused);
 
         // Three days ago at 09:30 it overlaps the saved trip.
@@ -167,7 +167,7 @@ public class TripJobTests
         app.WaitFor("(Update Trip)");
         app.Do("type 11 19");
         app.WaitFor("(Update Trip)\n");
-        Assert.Contains(TripResources.SupervisosrConfirmContent, app.Do("tap Update Trip"));
+        Assert.Contains(TripResources.SupervisorConfirmContent, app.Do("tap Update Trip"));
         app.Do("answer Yes");
         app.WaitFor("=== Summary ===");
         Assert.False(Assert.Single(await app.Rows<Trip>(), t => t.ItemGuid == approved.ItemGuid).Validated);

@@ -52,7 +52,7 @@ public partial class VehicleListItemViewModel : ObservableObject
         }
 
         // Deletion only happens on an explicit Yes; declining leaves the vehicle untouched.
-        if (await alertService.ShowConfirmationAsync(VehicleResources.VehicleDeleteComfirmationTitle,
+        if (await alertService.ShowConfirmationAsync(VehicleResources.VehicleDeleteConfirmationTitle,
             VehicleResources.VehicleDeleteMessage, CommonResources.Yes, CommonResources.No))
         {
             await vehicleService.DeleteVehicleAsync(Vehicle);

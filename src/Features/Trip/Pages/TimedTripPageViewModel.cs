@@ -104,7 +104,7 @@ public partial class TimedTripPageViewModel : BasePageViewModel, IQueryAttributa
     /// </summary>
     public async Task HandleBackButtonAsync()
     {
-        var cancelTrip = await _alertService.ShowConfirmationAsync(TripResources.CanelTripTitle,
+        var cancelTrip = await _alertService.ShowConfirmationAsync(TripResources.CancelTripTitle,
             TripResources.CancelTripMessage, CommonResources.Yes, CommonResources.No);
         if (!cancelTrip)
             return;

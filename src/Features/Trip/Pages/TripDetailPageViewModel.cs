@@ -324,8 +324,8 @@ namespace Logbook.MAUI.Features.Trip.Pages
             if (RequireEmailSend)
             {
                 var confirmEmailSend = await _alertService.ShowConfirmationAsync(
-                    TripResources.SupervisosrConfirmTitle,
-                    TripResources.SupervisosrConfirmContent,
+                    TripResources.SupervisorConfirmTitle,
+                    TripResources.SupervisorConfirmContent,
                     CommonResources.Yes,
                     CommonResources.No);
 

@@ -236,9 +236,9 @@ namespace Logbook.MAUI.Features.Trip.Resources {
             }
         }
         
-        internal static string AddTrpStartOdometerGreaterThanEndOdometerError {
+        internal static string AddTripStartOdometerGreaterThanEndOdometerError {
             get {
-                return ResourceManager.GetString("AddTrpStartOdometerGreaterThanEndOdometerError", resourceCulture);
+                return ResourceManager.GetString("AddTripStartOdometerGreaterThanEndOdometerError", resourceCulture);
             }
         }
         
@@ -380,15 +380,15 @@ namespace Logbook.MAUI.Features.Trip.Resources {
             }
         }
         
-        internal static string SupervisosrConfirmTitle {
+        internal static string SupervisorConfirmTitle {
             get {
-                return ResourceManager.GetString("SupervisosrConfirmTitle", resourceCulture);
+                return ResourceManager.GetString("SupervisorConfirmTitle", resourceCulture);
             }
         }
         
-        internal static string SupervisosrConfirmContent {
+        internal static string SupervisorConfirmContent {
             get {
-                return ResourceManager.GetString("SupervisosrConfirmContent", resourceCulture);
+                return ResourceManager.GetString("SupervisorConfirmContent", resourceCulture);
             }
         }
         
@@ -500,9 +500,9 @@ namespace Logbook.MAUI.Features.Trip.Resources {
             }
         }
         
-        internal static string CanelTripTitle {
+        internal static string CancelTripTitle {
             get {
-                return ResourceManager.GetString("CanelTripTitle", resourceCulture);
+                return ResourceManager.GetString("CancelTripTitle", resourceCulture);
             }
         }
         

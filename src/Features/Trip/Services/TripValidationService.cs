@@ -98,7 +98,7 @@ public class TripValidationService : ITripValidationService
         if (startOdometer >= endOdometer)
         {
             result.IsValid = false;
-            result.ValidationMessage = TripResources.AddTrpStartOdometerGreaterThanEndOdometerError;
+            result.ValidationMessage = TripResources.AddTripStartOdometerGreaterThanEndOdometerError;
             return result;
         }
 

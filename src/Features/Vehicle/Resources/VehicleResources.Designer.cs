@@ -149,9 +149,9 @@ namespace Logbook.MAUI.Features.Vehicle.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Vehicle Delete Comfirmation.
         /// </summary>
-        internal static string VehicleDeleteComfirmationTitle {
+        internal static string VehicleDeleteConfirmationTitle {
             get {
-                return ResourceManager.GetString("VehicleDeleteComfirmationTitle", resourceCulture);
+                return ResourceManager.GetString("VehicleDeleteConfirmationTitle", resourceCulture);
             }
         }
         
