@@ -59,7 +59,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             _preferenceService = preferenceService;
             _secureStorageService = secureStorageService;
             _tripValidationService = tripValidationService;
-            // This stays true until InitDate has filled every field once. Validate reads it to
+            // This stays true until InitData has filled every field once. Validate reads it to
             // hold back error display.
             _pageLoading = true;
             _loggingService = loggingService;
@@ -96,14 +96,14 @@ namespace Logbook.MAUI.Features.Trip.Pages
             // or ended on other pages.
             HasOngoingTimedTrip = IsTimedTripRunning();
 
-            // set UserOdometerInput
-            UserOdometerInput = _preferenceService.UseOdometerInput;
+            // set UseOdometerInput
+            UseOdometerInput = _preferenceService.UseOdometerInput;
 
             // This is not awaited, so the page shows at once and fields fill in as location and
             // lookups finish. It runs until the first fill-in is done, so coming back from a
             // picker page keeps what the user entered.
             if (_pageLoading)
-                InitDate().Forget();
+                InitData().Forget();
         }
 
         [RelayCommand]
@@ -232,15 +232,15 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private void OnOdometerChanged(object obj)
         {
             // set odometer value
-            int[] intArray = (int[])obj;
+            int[] odometerDigits = (int[])obj;
             // TryParse leaves 0 when the joined digits don't parse, for example an empty array or
             // a value larger than int.MaxValue. So {0,1,2,0,5} joins to "01205" and gives 1205,
             // while too many digits give 0.
-            int.TryParse(string.Join("", intArray), out int intOdometerValue);
-            StartOdometer = intOdometerValue;
+            int.TryParse(string.Join("", odometerDigits), out int odometerValue);
+            StartOdometer = odometerValue;
         }
 
-        private async Task InitDate()
+        private async Task InitData()
         {
             // A null result or an empty list leaves StartLocation unchanged. The first address's
             // city is used.
@@ -249,12 +249,12 @@ namespace Logbook.MAUI.Features.Trip.Pages
                 StartLocation = addresses.First().City.ToSubString(40);
 
             // This only asks the service when nothing is selected yet. A supervisor chosen on the
-            // picker page before InitDate finishes is kept.
-            SelectedSupervisor ??= SelectedSupervisor = await _addTripService.SelectSupervisor();
+            // picker page before InitData finishes is kept.
+            SelectedSupervisor ??= await _addTripService.SelectSupervisor();
 
             // This works like the supervisor line above. The odometer below depends on whichever
             // vehicle ends up selected, which may be none.
-            SelectedVehicle ??= SelectedVehicle = await _addTripService.SelectVehicle();
+            SelectedVehicle ??= await _addTripService.SelectVehicle();
 
             // A null vehicle id is passed through when no vehicle could be found.
             StartOdometer = await CalculateOdometer(SelectedVehicle?.ItemGuid);
@@ -291,26 +291,26 @@ namespace Logbook.MAUI.Features.Trip.Pages
             _messengerService.Unregister<VehicleRefreshMessage>(this);
         }
 
-        private void OnSupervisorSelected(object receipient, SupervisorSelectedMessage supervisorRefreshMessage)
+        private void OnSupervisorSelected(object recipient, SupervisorSelectedMessage supervisorSelectedMessage)
         {
-            if (supervisorRefreshMessage.Value == null)
+            if (supervisorSelectedMessage.Value == null)
                 return;
 
-            SelectedSupervisor = supervisorRefreshMessage.Value;
+            SelectedSupervisor = supervisorSelectedMessage.Value;
         }
 
-        private async void OnVehicleSelected(object receipient, VehicleSelectedMessage vehicleRefreshMessage)
+        private async void OnVehicleSelected(object recipient, VehicleSelectedMessage vehicleSelectedMessage)
         {
-            if (vehicleRefreshMessage.Value == null)
+            if (vehicleSelectedMessage.Value == null)
                 return;
 
-            SelectedVehicle = vehicleRefreshMessage.Value;
+            SelectedVehicle = vehicleSelectedMessage.Value;
             // The odometer is reloaded for the newly chosen vehicle, which replaces any value the
             // user typed.
             StartOdometer = await CalculateOdometer(SelectedVehicle.ItemGuid);
         }
 
-        private void OnSupervisorRefreshed(object receipient, SupervisorRefreshMessage supervisorRefreshMessage)
+        private void OnSupervisorRefreshed(object recipient, SupervisorRefreshMessage supervisorRefreshMessage)
         {
             // Only a Delete of the item that is currently selected clears it. Edits and other
             // items are ignored.
@@ -324,7 +324,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             SelectedSupervisor = null;
         }
 
-        private void OnVehicleRefreshed(object receipient, VehicleRefreshMessage vehicleRefreshMessage)
+        private void OnVehicleRefreshed(object recipient, VehicleRefreshMessage vehicleRefreshMessage)
         {
             if (SelectedVehicle == null || vehicleRefreshMessage.Value is null ||
                 vehicleRefreshMessage.CommandType != VehicleCommandType.Delete)
@@ -422,7 +422,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private int _startOdometer;
 
         [ObservableProperty]
-        private bool _userOdometerInput;
+        private bool _useOdometerInput;
 
         [ObservableProperty]
         private bool _hasOngoingTimedTrip;

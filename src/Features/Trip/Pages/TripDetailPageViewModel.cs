@@ -35,7 +35,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private bool _tripInitialised = false;
         private CancellationTokenSource? _validationCts;
         private string _pageToNavigate = string.Empty;
-        private TripDTO _exitingTrip;
+        private TripDTO _existingTrip;
         private readonly TaskCompletionSource _tripLoaded = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
         public TripDetailPageViewModel(
@@ -161,7 +161,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             TripItem = foundTrip;
             // This clone is the baseline for HasTripChanged. It must be taken after TripItem is
             // set and before any field edits it.
-            _exitingTrip = (TripDTO)TripItem.Clone();
+            _existingTrip = (TripDTO)TripItem.Clone();
 
             if (query.ContainsKey("newTrip") && query["newTrip"] is bool newTrip)
             {
@@ -187,7 +187,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
             // This must run after the dates and times are set, because it derives the duration and
             // the night-minute limit from them.
-            RaisedDateTimeDependentPropertyChanged();
+            RaiseDateTimeDependentPropertyChanged();
 
             NightTravel = TripItem.NightTravel;
             if (TripItem.TotalDarkMinutes > 0)
@@ -257,7 +257,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
         private void DarkTimeChanged(DarkAllowedTime timeAllowed)
         {
             // The picker's hours and minutes are folded into minutes and capped at the limit found
-            // by RaisedDateTimeDependentPropertyChanged. For example, 1 h 30 min gives 90, and
+            // by RaiseDateTimeDependentPropertyChanged. For example, 1 h 30 min gives 90, and
             // with a limit of 45 it is stored as 45.
             var darkMinutes = (timeAllowed.Hours * 60) + timeAllowed.Minutes;
             if (darkMinutes > MaxDarkMinutesAllowed)
@@ -272,13 +272,13 @@ namespace Logbook.MAUI.Features.Trip.Pages
         [RelayCommand]
         private void DateChanged(DateTime date)
         {
-            RaisedDateTimeDependentPropertyChanged();
+            RaiseDateTimeDependentPropertyChanged();
         }
 
         [RelayCommand]
         private void TimeChanged(TimeSpan time)
         {
-            RaisedDateTimeDependentPropertyChanged();
+            RaiseDateTimeDependentPropertyChanged();
         }
 
         [RelayCommand]
@@ -445,7 +445,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             await NavigationService.NavigateToAsync(destination);
         }
 
-        private void RaisedDateTimeDependentPropertyChanged()
+        private void RaiseDateTimeDependentPropertyChanged()
         {
             // Durations are computed at minute precision. For example, 09:15 to 10:45 on the same
             // day gives 1 h 30 min.
@@ -479,24 +479,24 @@ namespace Logbook.MAUI.Features.Trip.Pages
             _messengerService.Unregister<VehicleRefreshMessage>(this);
         }
 
-        public void OnSupervisorSelected(object receipient, SupervisorSelectedMessage supervisorRefreshMessage)
+        public void OnSupervisorSelected(object recipient, SupervisorSelectedMessage supervisorSelectedMessage)
         {
-            if (supervisorRefreshMessage.Value == null)
+            if (supervisorSelectedMessage.Value == null)
                 return;
 
-            SelectedSupervisor = supervisorRefreshMessage.Value;
+            SelectedSupervisor = supervisorSelectedMessage.Value;
         }
 
         /// <summary>
         /// This is async void because it is a messenger callback. The odometer from the vehicle's
         /// last record is applied to both start and end, replacing anything the user typed.
         /// </summary>
-        public async void OnVehicleSelected(object receipient, VehicleSelectedMessage vehicleRefreshMessage)
+        public async void OnVehicleSelected(object recipient, VehicleSelectedMessage vehicleSelectedMessage)
         {
-            if (vehicleRefreshMessage.Value == null)
+            if (vehicleSelectedMessage.Value == null)
                 return;
 
-            SelectedVehicle = vehicleRefreshMessage.Value;
+            SelectedVehicle = vehicleSelectedMessage.Value;
 
             // Calculate odometer based on selected vehicle
             var odometer = await this.CalculateOdometer(SelectedVehicle.ItemGuid);
@@ -504,7 +504,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             EndOdometer = odometer;
         }
 
-        private void OnSupervisorRefreshed(object receipient, SupervisorRefreshMessage supervisorRefreshMessage)
+        private void OnSupervisorRefreshed(object recipient, SupervisorRefreshMessage supervisorRefreshMessage)
         {
             // Only deletes of the currently selected supervisor clear the selection. Edits and
             // other supervisors are ignored.
@@ -518,7 +518,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             SelectedSupervisor = null;
         }
 
-        private void OnVehicleRefreshed(object receipient, VehicleRefreshMessage vehicleRefreshMessage)
+        private void OnVehicleRefreshed(object recipient, VehicleRefreshMessage vehicleRefreshMessage)
         {
             if (SelectedVehicle == null || vehicleRefreshMessage.Value == null || vehicleRefreshMessage.CommandType != VehicleCommandType.Delete)
                 return;
@@ -562,7 +562,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
                 // For an existing trip that still matches the snapshot, the save button stays
                 // disabled and no error is shown. New trips always go on to full validation.
-                if (!_addTripService.HasTripChanged(_exitingTrip, TripItem) && IsUpdating)
+                if (!_addTripService.HasTripChanged(_existingTrip, TripItem) && IsUpdating)
                 {
                     ErrorMessage = string.Empty;
                     IsButtonEnabled = false;

@@ -141,7 +141,7 @@ public class TripValidationService : ITripValidationService
 
         // Same time window as the check above, but against the smallest StartOdometer of later
         // trips rather than their largest EndOdometer.
-        result = await this.IsVehicleOdometerLessThanFutureTrips2(tripItem, currentUserId, selectedVehicle?.ItemGuid);
+        result = await this.IsVehicleOdometerLessThanFutureTripStarts(tripItem, currentUserId, selectedVehicle?.ItemGuid);
         if (!result.IsValid)
         {
             return result;
@@ -332,16 +332,16 @@ public class TripValidationService : ITripValidationService
 
         // This considers trips that start at or after this trip ends. A stored value of 0 or none
         // is ignored through the "> 0" test.
-        var minOdometer = await this.tripOdometerRepository.QueryAsync(
+        var odometerSummaries = await this.tripOdometerRepository.QueryAsync(
             $"SELECT Max(EndOdometer) as MaxOdometer FROM {nameof(Core.Database.Models.Trip)} " +
             $"WHERE VehicleItemGuid = ? AND DriverItemGuid = ? AND ItemGuid != ? AND StartTripTime >= ?",
             selectedVehicleId, currentUserId, ignoreTripId, tripItem.EndTripTime);
 
         var result = new ValidationResult();
 
-        if (minOdometer is not null)
+        if (odometerSummaries is not null)
         {
-            var tripOdometerSummary = minOdometer.FirstOrDefault();
+            var tripOdometerSummary = odometerSummaries.FirstOrDefault();
 
             // If MaxOdometer is null, both lifted comparisons are false and the trip passes. It
             // fails only when its start reading reaches the later trips' positive maximum.
@@ -367,7 +367,7 @@ public class TripValidationService : ITripValidationService
         return result;
     }
 
-    private async Task<ValidationResult> IsVehicleOdometerLessThanFutureTrips2(TripDTO tripItem, string currentUserId, string selectedVehicleId)
+    private async Task<ValidationResult> IsVehicleOdometerLessThanFutureTripStarts(TripDTO tripItem, string currentUserId, string selectedVehicleId)
     {
         var ignoreTripId = string.Empty;
         if (!string.IsNullOrEmpty(tripItem.ItemGuid))
@@ -375,7 +375,7 @@ public class TripValidationService : ITripValidationService
             ignoreTripId = tripItem.ItemGuid;
         }
 
-        var minOdometer = await this.tripOdometerRepository.QueryAsync(
+        var odometerSummaries = await this.tripOdometerRepository.QueryAsync(
             $"SELECT Min(StartOdometer) as MaxOdometer FROM {nameof(Core.Database.Models.Trip)} " +
             $"WHERE VehicleItemGuid = ? AND DriverItemGuid = ? AND ItemGuid != ? AND StartTripTime >= ?",
             selectedVehicleId, currentUserId, ignoreTripId, tripItem.EndTripTime);
@@ -383,9 +383,9 @@ public class TripValidationService : ITripValidationService
         var result = new ValidationResult();
 
         // An empty result list counts as valid here, in addition to a null list.
-        if (minOdometer?.Count > 0)
+        if (odometerSummaries?.Count > 0)
         {
-            var tripOdometerSummary = minOdometer.FirstOrDefault();
+            var tripOdometerSummary = odometerSummaries.FirstOrDefault();
 
             if (tripItem.StartOdometer >= tripOdometerSummary?.MaxOdometer && tripOdometerSummary?.MaxOdometer > 0)
             {
