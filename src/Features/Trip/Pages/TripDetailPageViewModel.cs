@@ -368,8 +368,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
 
             // The "///" prefix is Shell absolute routing. It replaces the navigation stack instead
             // of pushing onto it.
-            var destination = "///DashboardPage";
-            await NavigationService.NavigateToAsync(destination);
+            await NavigationService.NavigateToAsync("///DashboardPage");
         }
 
         protected override void OnUserLogout(object sender, LogoutMessage message)
@@ -441,8 +440,7 @@ namespace Logbook.MAUI.Features.Trip.Pages
             // This blocks validation on the deleted trip while the page is torn down.
             _tripInitialised = false;
 
-            var destination = "///DashboardPage";
-            await NavigationService.NavigateToAsync(destination);
+            await NavigationService.NavigateToAsync("///DashboardPage");
         }
 
         private void RaiseDateTimeDependentPropertyChanged()
