@@ -137,10 +137,8 @@ public partial class AddVehicleViewModel : CommonPageViewModel, IQueryAttributab
             await NavigationService.NavigateToAsync($"///{page}", true, null);
         }
 
-        SyncMessage syncMsg = new SyncMessage();
-
         // The messages are sent after navigation, with the refresh first and the sync second.
         _messengerService.Send(message);
-        _messengerService.Send(syncMsg);
+        _messengerService.Send(new SyncMessage());
     }
 }

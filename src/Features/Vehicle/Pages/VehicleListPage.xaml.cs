@@ -13,7 +13,7 @@ namespace Logbook.MAUI.Features.Vehicle.Pages;
 public partial class VehicleListPage : BaseContentPage
 {
 	/// <summary>
-	/// The view model is handed to the base page, which presumably sets it as the binding context
+	/// The view model is handed to the base page, which sets it as the binding context
 	/// for the compiled bindings.
 	/// </summary>
 	public VehicleListPage( VehicleListPageViewModel viewModel ) : base( viewModel )

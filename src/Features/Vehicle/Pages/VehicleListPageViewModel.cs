@@ -74,12 +74,12 @@ public partial class VehicleListPageViewModel : BaseVehicleListViewModel
         var vehicleList = await _vehicleService.GetVehiclesAsync();
 
         // Map to VehicleListItemViewModel
-        var vehicleitemList = new List<VehicleListItemViewModel>();
+        var vehicleItemList = new List<VehicleListItemViewModel>();
         if (vehicleList != null)
         {
             foreach (var item in vehicleList)
             {
-                vehicleitemList.Add(new VehicleListItemViewModel(_alertService, _vehicleService, _messenger)
+                vehicleItemList.Add(new VehicleListItemViewModel(_alertService, _vehicleService, _messenger)
                 {
                     IsFavourite = item.IsFavourite,
                     Vehicle = item
@@ -89,7 +89,7 @@ public partial class VehicleListPageViewModel : BaseVehicleListViewModel
 
         // Replaces the whole collection rather than editing it, so bindings see one change; a null
         // result from the service gives an empty list.
-        Vehicles = new(vehicleitemList);
+        Vehicles = new(vehicleItemList);
         HasVehicles = Vehicles.Count > 0;
     }
 

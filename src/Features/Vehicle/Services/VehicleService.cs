@@ -43,8 +43,7 @@ namespace Logbook.MAUI.Features.Vehicle.Services
 
 			var vehicles = await _vehicleRepository.FindAsync(sql, userid);
 
-            var vehicleDtos = _mapper.Map<List<VehicleDTO>>(vehicles);
-            return vehicleDtos;
+            return _mapper.Map<List<VehicleDTO>>(vehicles);
         }
 
         public async Task DeleteVehicleAsync(VehicleDTO vehicle)
@@ -56,8 +55,7 @@ namespace Logbook.MAUI.Features.Vehicle.Services
             if (localVehicle != null)
                 await _vehicleRepository.DeleteAsync(localVehicle);
 
-            var refreshMessage = new VehicleRefreshMessage(vehicle, VehicleCommandType.Delete);
-            _messenger.Send(refreshMessage);
+            _messenger.Send(new VehicleRefreshMessage(vehicle, VehicleCommandType.Delete));
         }
 
         /// <summary>
@@ -107,8 +105,7 @@ namespace Logbook.MAUI.Features.Vehicle.Services
             }
 
 			// Sent even when no row changed.
-			SyncMessage syncMessage = new SyncMessage();
-			_messenger.Send(syncMessage);
+			_messenger.Send(new SyncMessage());
 		}
     }
 }
