@@ -396,7 +396,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
     private async Task NavigateToHelp() => await NavigationService.NavigateToAsync("///HelpPage");
 
     [RelayCommand]
-    private async Task NaivgateToTrips() => await NavigationService.NavigateToAsync("///TripListViewPage");
+    private async Task NavigateToTrips() => await NavigationService.NavigateToAsync("///TripListViewPage");
 
     [RelayCommand]
     private async Task NavigateToChangeHours() => await NavigationService.NavigateToAsync("ChangeHoursPage", true);
@@ -446,7 +446,7 @@ public partial class DashboardPageViewModel : CommonPageViewModel, IQueryAttribu
         _isSubmitting = true;
 
         var confirmed = await _alertService.ShowConfirmationAsync(
-            DashboardResources.ConifrmSubmitTitle,
+            DashboardResources.ConfirmSubmitTitle,
             string.Format(DashboardResources.ConfirmSubmitContentFormat, string.Empty),
             CommonResources.Yes,
             DashboardResources.Cancel);

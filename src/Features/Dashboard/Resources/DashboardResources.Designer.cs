@@ -113,9 +113,9 @@ namespace Logbook.MAUI.Features.Dashboard.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please confirm.
         /// </summary>
-        internal static string ConifrmSubmitTitle {
+        internal static string ConfirmSubmitTitle {
             get {
-                return ResourceManager.GetString("ConifrmSubmitTitle", resourceCulture);
+                return ResourceManager.GetString("ConfirmSubmitTitle", resourceCulture);
             }
         }
         
