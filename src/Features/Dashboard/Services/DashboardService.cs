@@ -51,7 +51,7 @@ public class DashboardService : IDashboardService
 
         try
         {
-            var ans = new HoursSummary();
+            var summary = new HoursSummary();
 
 
             // two types of trip, validated, and unvalidated
@@ -90,14 +90,14 @@ public class DashboardService : IDashboardService
             // stored minute counts.
             var hours = Math.Floor((float)totalMins / 60);
 
-            ans.TotalCreditedMinutes = creditedMins;
-            ans.TotalHours = (int)hours;
+            summary.TotalCreditedMinutes = creditedMins;
+            summary.TotalHours = (int)hours;
             Math.DivRem(totalMins, 60, out var mins);
-            ans.TotalRemainingMins = mins;
+            summary.TotalRemainingMins = mins;
 
-            ans.NightHours = (int)Math.Floor((float)totalNightMins / 60);
+            summary.NightHours = (int)Math.Floor((float)totalNightMins / 60);
             Math.DivRem(totalNightMins, 60, out var nightMins);
-            ans.NightRemainingMins = nightMins;
+            summary.NightRemainingMins = nightMins;
 
             // update Day mins
             var dayNormalMinsSql =
@@ -108,44 +108,44 @@ public class DashboardService : IDashboardService
             // equals the total above. Keep the two multipliers in step or the dashboard figures
             // will disagree.
             totalDayMins += creditedMins * 3;
-            ans.DayMins = totalDayMins;
-            ans.NightMins = totalNightMins;
-            ans.DayHours = (int)Math.Floor((float)totalDayMins / 60);
+            summary.DayMins = totalDayMins;
+            summary.NightMins = totalNightMins;
+            summary.DayHours = (int)Math.Floor((float)totalDayMins / 60);
             Math.DivRem(totalDayMins, 60, out var dayMins);
-            ans.DayRemainingMins = dayMins;
+            summary.DayRemainingMins = dayMins;
 
 
             // get trips
             var validatedTripsSql =
                 "SELECT Count(*) FROM Trip WHERE Validated = 1 AND DriverItemGuid = ?";
-            ans.ValidatedTrips = await _tripRepository.ScalarAsync(validatedTripsSql, userId);
+            summary.ValidatedTrips = await _tripRepository.ScalarAsync(validatedTripsSql, userId);
             
             var unValidatedTripsSql =
                 "SELECT Count(*) FROM Trip WHERE Validated = 0 AND Rejected = 0 AND DriverItemGuid = ?";
-            ans.UnValidatedTrips = await _tripRepository.ScalarAsync(unValidatedTripsSql, userId);
+            summary.UnValidatedTrips = await _tripRepository.ScalarAsync(unValidatedTripsSql, userId);
 
             // TotalTrips counts validated trips only. Unvalidated trips are reported separately,
             // and rejected trips are never counted.
-            ans.TotalTrips = ans.ValidatedTrips;
+            summary.TotalTrips = summary.ValidatedTrips;
 
             // get supervisor
             var supervisorSql = "SELECT Count(*) FROM Supervisor WHERE DriverItemGuid = ?";
             // The Supervisor and Vehicle tables are queried through the trip repository.
             // ScalarAsync runs raw SQL, so the table named in the statement decides what is
             // counted, not the repository type.
-            ans.TotalSupervisors = await _tripRepository.ScalarAsync(supervisorSql, userId);
+            summary.TotalSupervisors = await _tripRepository.ScalarAsync(supervisorSql, userId);
 
             // get vehicles
             var vehicleSql = "SELECT Count(*) FROM Vehicle WHERE DriverItemGuid = ?";
-            ans.TotalVehicles = await _tripRepository.ScalarAsync(vehicleSql, userId);
+            summary.TotalVehicles = await _tripRepository.ScalarAsync(vehicleSql, userId);
 
 
             // Only the adjustment reason is read here. The adjusted targets are fetched again by
             // GetRequiredMins and GetRequiredDarkMins.
-            var mans = await _manualAdjustmentRepository.GetAsync(ma => ma.DriverItemGuid == userId);
-            if (mans != null)
+            var manualAdjustment = await _manualAdjustmentRepository.GetAsync(ma => ma.DriverItemGuid == userId);
+            if (manualAdjustment != null)
             {
-                ans.ChangeHoursReason = mans.Reason;
+                summary.ChangeHoursReason = manualAdjustment.Reason;
             }
 
 
@@ -154,15 +154,15 @@ public class DashboardService : IDashboardService
             var requiredDarkMins = await GetRequiredDarkMins(userId);
 
 
-            ans.TotalRequiredMinutes = requiredMins;
+            summary.TotalRequiredMinutes = requiredMins;
             // Integer division truncates, so a manual target of 6059 minutes is shown as 100
             // hours.
-            ans.TotalRequiredHours = requiredMins / 60;
+            summary.TotalRequiredHours = requiredMins / 60;
 
-            ans.TotalRequiredDarkMinutes = requiredDarkMins;
-            ans.TotalRequiredDarkHours = requiredDarkMins / 60;
+            summary.TotalRequiredDarkMinutes = requiredDarkMins;
+            summary.TotalRequiredDarkHours = requiredDarkMins / 60;
 
-            return ans;
+            return summary;
         }
         catch (Exception e)
         {
@@ -183,8 +183,8 @@ public class DashboardService : IDashboardService
     public async Task<ManualAdjustmentDTO> GetManualAdjustedHours()
     {
         var currentUserId = await _secureStorageService.GetAsync("user_id");
-        var t = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUserId);
-        return t == null ? null : _mapper.Map<ManualAdjustmentDTO>(t);
+        var manualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUserId);
+        return manualAdjustment == null ? null : _mapper.Map<ManualAdjustmentDTO>(manualAdjustment);
     }
 
     public async Task<List<TripDTO>> GetApprovedDayTrips()
@@ -192,33 +192,33 @@ public class DashboardService : IDashboardService
         var currentUserId = await _secureStorageService.GetAsync("user_id");
         // A trip counts as a day trip when it has day minutes or credited minutes. Credit-only
         // trips therefore show in this list even with no day driving.
-        var t = await _tripRepository.FindAsync(t =>
+        var trips = await _tripRepository.FindAsync(t =>
             t.DriverItemGuid == currentUserId && (t.TotalDayMinutes > 0 || t.TotalCreditedMinutes > 0) &&
             t.Validated);
         // Both trip lists return null rather than an empty list when nothing matches, so callers
         // must handle null.
-        if (t == null || !t.Any())
+        if (trips == null || !trips.Any())
         {
             return null;
         }
 
         // order by the most recent first
-        return _mapper.Map<List<TripDTO>>(t).OrderByDescending(t => t.StartTripTime).ToList();
+        return _mapper.Map<List<TripDTO>>(trips).OrderByDescending(t => t.StartTripTime).ToList();
     }
 
 
     public async Task<List<TripDTO>> GetApprovedNightTrips()
     {
         var currentUserId = await _secureStorageService.GetAsync("user_id");
-        var t = await _tripRepository.FindAsync(t =>
+        var trips = await _tripRepository.FindAsync(t =>
             t.DriverItemGuid == currentUserId && t.TotalDarkMinutes > 0 && t.Validated);
-        if (t == null || !t.Any())
+        if (trips == null || !trips.Any())
         {
             return null;
         }
 
         // order by the most recent first
-        return _mapper.Map<List<TripDTO>>(t).OrderByDescending(t => t.StartTripTime).ToList();
+        return _mapper.Map<List<TripDTO>>(trips).OrderByDescending(t => t.StartTripTime).ToList();
     }
 
     public async Task<List<AppMessage>> GetAppMessages()
@@ -244,8 +244,8 @@ public class DashboardService : IDashboardService
         foreach (var appMessage in appMessages)
         {
             // check from the repo
-            var av = await _appMessageRepository.GetAsync(a => a.MessageId == appMessage.Id);
-            if (av == null)
+            var appMessageView = await _appMessageRepository.GetAsync(a => a.MessageId == appMessage.Id);
+            if (appMessageView == null)
             {
                 // not yet viewed
                 activeMessages.Add(appMessage);
@@ -263,10 +263,10 @@ public class DashboardService : IDashboardService
             return false;
         }
 
-        var av = await _appMessageRepository.GetAsync(a => a.MessageId == message.Id);
+        var appMessageView = await _appMessageRepository.GetAsync(a => a.MessageId == message.Id);
         // The view is written only the first time, so UpdateDate keeps the time the message was
         // first seen. The method returns true whether or not a row was written.
-        if (av == null)
+        if (appMessageView == null)
         {
             await _appMessageRepository.UpsertAsync(new AppMessageView { MessageId = message.Id, UpdateDate = DateTime.Now });
         }
@@ -275,23 +275,23 @@ public class DashboardService : IDashboardService
     }
 
 
-    private async Task<int> GetRequiredMins(string currentUerId)
+    private async Task<int> GetRequiredMins(string currentUserId)
     {
         // we need to check for manual adjustment
-        var mans = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUerId);
+        var manualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUserId);
 
         // manual adjustment will always override default
         // default to 100 hours
-        return mans?.RequiredTotalMinutes ?? 6000;
+        return manualAdjustment?.RequiredTotalMinutes ?? 6000;
     }
 
-    private async Task<int> GetRequiredDarkMins(string currentUerId)
+    private async Task<int> GetRequiredDarkMins(string currentUserId)
     {
         // we need to check for manual adjustment
-        var mans = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUerId);
+        var manualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUserId);
 
         // manual adjustment will always override default
         // default to 10 hours
-        return mans?.RequiredDarkMinutes ?? 600;
+        return manualAdjustment?.RequiredDarkMinutes ?? 600;
     }
 }
