@@ -60,8 +60,8 @@ public class GaugeDrawable : IDrawable
 
         DrawArc(canvas, centerX, centerY, radius, startAngle, endAngle);
 
-        double currentHours = _getDayHours();
-        double dayHours = _getNightHours();
+        double dayHours = _getDayHours();
+        double nightHours = _getNightHours();
         Color dayHoursColor = _getDayHoursColor();
         Color nightHoursColor = _getNightHoursColor();
         float gaugeThickness = _getGaugeThickness();
@@ -73,47 +73,47 @@ public class GaugeDrawable : IDrawable
         if (this._currentIndex == 1)
         {
             // Clamping keeps a full gauge at exactly max instead of overshooting past the end.
-            if (currentHours >= maxHours) currentHours = maxHours;
+            if (dayHours >= maxHours) dayHours = maxHours;
 
-            double currentAngle1 = CalculateProgress(currentHours, maxHours, startAngle);
+            double dayEndAngle = CalculateProgress(dayHours, maxHours, startAngle);
             canvas.StrokeColor = dayHoursColor;
             canvas.StrokeSize = gaugeThickness;
-            DrawArc(canvas, centerX, centerY, radius, startAngle, (float)currentAngle1);
+            DrawArc(canvas, centerX, centerY, radius, startAngle, (float)dayEndAngle);
             return;
         }
         if (this._currentIndex == 2)
         {
-            if (dayHours >= maxHours) dayHours = maxHours;
+            if (nightHours >= maxHours) nightHours = maxHours;
 
-            double currentAngle2 = CalculateProgress(dayHours, maxHours, startAngle);
+            double nightEndAngle = CalculateProgress(nightHours, maxHours, startAngle);
             canvas.StrokeColor = nightHoursColor;
             canvas.StrokeSize = gaugeThickness;
-            DrawArc(canvas, centerX, centerY, radius, startAngle, (float)currentAngle2);
+            DrawArc(canvas, centerX, centerY, radius, startAngle, (float)nightEndAngle);
             return;
         }
 
-        // These three differences collapse to maxHours minus both hour values, so totalSum is the
+        // These three differences collapse to maxHours minus both hour values, so hoursLeft is the
         // room left on the gauge.
-        double totalNightHours = maxHours - nightMaxHours;
-        double totalDayHours = nightMaxHours - dayHours;
-        double totalTime = totalNightHours - currentHours;
-        double totalSum = totalDayHours + totalTime;
+        double dayTargetHours = maxHours - nightMaxHours;
+        double nightHoursLeft = nightMaxHours - nightHours;
+        double dayHoursLeft = dayTargetHours - dayHours;
+        double hoursLeft = nightHoursLeft + dayHoursLeft;
 
         // When the hours overflow the total, the first arc is shortened so both arcs together just
         // reach the end. Example: max 100, values 70 and 50 give -20, so the first arc shows 50.
-        if (totalSum < 0)
+        if (hoursLeft < 0)
         {
-            currentHours = currentHours + totalSum;
+            dayHours = dayHours + hoursLeft;
         }
 
         // Day hours arc
-        double dayAngle = CalculateProgress(currentHours, maxHours, startAngle);
+        double dayAngle = CalculateProgress(dayHours, maxHours, startAngle);
         canvas.StrokeColor = dayHoursColor;
         canvas.StrokeSize = gaugeThickness;
         DrawArc(canvas, centerX, centerY, radius, startAngle, (float)dayAngle);
 
         // Night hours arc (starting after day hours)
-        double nightAngle = CalculateProgress(dayHours, maxHours, dayAngle);
+        double nightAngle = CalculateProgress(nightHours, maxHours, dayAngle);
         canvas.StrokeColor = nightHoursColor;
         canvas.StrokeSize = gaugeThickness;
         DrawArc(canvas, centerX, centerY, radius, (float)dayAngle, (float)nightAngle);
