@@ -45,7 +45,7 @@ namespace Logbook.MAUI.Features.Profile.Pages
         private string? _newPassword;
 
         [ObservableProperty]
-        private string? _ValidationMessage;
+        private string? _validationMessage;
 
         /// <summary>
         /// Every read runs IsValid, which also sets ValidationMessage, so reading this property

@@ -72,7 +72,7 @@ public partial class ProfilePageViewModel : CommonPageViewModel
     private bool _hideDate;
 
     [ObservableProperty]
-    private bool _useDodometerInput;
+    private bool _useOdometerInput;
 
     [ObservableProperty]
     private string _validationMessage;
@@ -133,7 +133,7 @@ public partial class ProfilePageViewModel : CommonPageViewModel
         Licence = profile.LicenceNumber;
         SelectedDate = profile.DOB == DateTime.MinValue ? DateTime.Today : profile.DOB;
         HideDate = profile.DOB == DateTime.MinValue;
-        UseDodometerInput = _preferenceService.UseOdometerInput;
+        UseOdometerInput = _preferenceService.UseOdometerInput;
         HasLoaded = true;
     }
 
@@ -145,7 +145,7 @@ public partial class ProfilePageViewModel : CommonPageViewModel
     /// <summary>
     /// The odometer picker setting is kept on the device, not sent with the profile.
     /// </summary>
-    partial void OnUseDodometerInputChanged(bool value) => _preferenceService.UseOdometerInput = value;
+    partial void OnUseOdometerInputChanged(bool value) => _preferenceService.UseOdometerInput = value;
 
     /// <summary>
     /// The licence is checked and sent only when changed, as the stored profile may not hold one.
