@@ -46,7 +46,7 @@ public partial class EmailProgressPageViewModel : CommonPageViewModel
                 bool success = await _profileSvc.EmailProgress(Password);
                 if (success)
                 {
-                    await _navigationSvc.NavigateToAsync($"{"///"}{"ProfilePage"}");
+                    await _navigationSvc.NavigateToAsync("///ProfilePage");
                 }
                 else
                 {
