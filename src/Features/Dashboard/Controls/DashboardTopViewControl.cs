@@ -92,7 +92,7 @@ public class DashboardTopViewControl : Grid
 
             var tapGestureRecogniser = new TapGestureRecognizer();
             // Every view shares this handler, and the sender tells them apart.
-            tapGestureRecogniser.Tapped += TapGestureRecozniserOnTapped;
+            tapGestureRecogniser.Tapped += TapGestureRecogniserOnTapped;
 
             newView.GestureRecognizers.Add(tapGestureRecogniser);
 
@@ -100,7 +100,7 @@ public class DashboardTopViewControl : Grid
         }
     }
 
-    private void TapGestureRecozniserOnTapped(object? sender, TappedEventArgs e)
+    private void TapGestureRecogniserOnTapped(object? sender, TappedEventArgs e)
     {
         if (sender is not DashboardHoursView view)
         {
