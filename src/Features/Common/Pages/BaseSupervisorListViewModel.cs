@@ -15,7 +15,7 @@ namespace Logbook.MAUI.Features.Common.Pages;
 /// </summary>
 public partial class BaseSupervisorListViewModel : CommonPageViewModel
 {
-    private readonly ISupervisorService _superviorService;
+    private readonly ISupervisorService _supervisorService;
 
     /// <summary>
     /// Null until first loaded.
@@ -32,14 +32,14 @@ public partial class BaseSupervisorListViewModel : CommonPageViewModel
     [ObservableProperty]
     private bool _hasLoaded;
 
-    public BaseSupervisorListViewModel(ISupervisorService superviorService,
+    public BaseSupervisorListViewModel(ISupervisorService supervisorService,
         INavigationService navigationService,
         ILogbookService logbookService,
         IMessengerService messengerService,
         IAlertService alertService)
         : base(navigationService, logbookService, messengerService, alertService)
     {
-        _superviorService = superviorService;
+        _supervisorService = supervisorService;
     }
 
     /// <summary>
@@ -66,6 +66,6 @@ public partial class BaseSupervisorListViewModel : CommonPageViewModel
         item.IsFavourite = isFavourite;
         item.Supervisor.IsFavourite = isFavourite;
 
-        await _superviorService.UpdateSupervisorFavourite(item.Supervisor);
+        await _supervisorService.UpdateSupervisorFavourite(item.Supervisor);
     }
 }

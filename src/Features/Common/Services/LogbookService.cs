@@ -154,17 +154,17 @@ public class LogbookService : ILogbookService
         return reached;
     }
 
-    private async Task<int> GetRequiredMins(string currentUerId)
+    private async Task<int> GetRequiredMins(string currentUserId)
     {
-        var profileManualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUerId);
+        var profileManualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUserId);
         // With no manual adjustment the targets default to 6000 minutes in total and 600 dark
         // minutes.
         return profileManualAdjustment?.RequiredTotalMinutes ?? 6000;
     }
 
-    private async Task<int> GetRequiredDarkMins(string currentUerId)
+    private async Task<int> GetRequiredDarkMins(string currentUserId)
     {
-        var profileManualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUerId);
+        var profileManualAdjustment = await _manualAdjustmentRepository.GetAsync(mj => mj.DriverItemGuid == currentUserId);
         return profileManualAdjustment?.RequiredDarkMinutes ?? 600;
     }
 }

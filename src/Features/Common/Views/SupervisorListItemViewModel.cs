@@ -15,7 +15,7 @@ namespace Logbook.MAUI.Features.Common.Views;
 public partial class SupervisorListItemViewModel : BaseContentViewModel
 {
     private readonly IAlertService alertService;
-    private readonly ISupervisorService superviorService;
+    private readonly ISupervisorService supervisorService;
     private readonly IMessengerService messengerService;
 
     [ObservableProperty]
@@ -32,12 +32,12 @@ public partial class SupervisorListItemViewModel : BaseContentViewModel
 
     public SupervisorListItemViewModel(INavigationService navigationService,
         IAlertService alertService,
-        ISupervisorService superviorService,
+        ISupervisorService supervisorService,
         IMessengerService messengerService)
         : base(navigationService)
     {
         this.alertService = alertService;
-        this.superviorService = superviorService;
+        this.supervisorService = supervisorService;
         this.messengerService = messengerService;
     }
 
@@ -53,7 +53,7 @@ public partial class SupervisorListItemViewModel : BaseContentViewModel
     /// caller.
     /// </summary>
     private async void CheckDelete(SupervisorDTO? supervisor)
-        => CanDelete = await superviorService.CanDeleteSupervisor(supervisor);
+        => CanDelete = await supervisorService.CanDeleteSupervisor(supervisor);
 
     [RelayCommand]
     private async Task Edit()
@@ -90,7 +90,7 @@ public partial class SupervisorListItemViewModel : BaseContentViewModel
         }
 
         // Checked again rather than trusting CanDelete, which may be stale or not yet set.
-        if (!await superviorService.CanDeleteSupervisor(Supervisor))
+        if (!await supervisorService.CanDeleteSupervisor(Supervisor))
         {
             await alertService.ShowAlertAsync(SupervisorResources.SupervisorCantDeleteAlertTitle,
                 SupervisorResources.SupervisorCantDeleteAlertMessage, CommonResources.Ok);
@@ -103,7 +103,7 @@ public partial class SupervisorListItemViewModel : BaseContentViewModel
             SupervisorResources.SupervisorDeleteMessage, CommonResources.Yes,
             CommonResources.No))
         {
-            await superviorService.DeleteSupervisorAsync(Supervisor);
+            await supervisorService.DeleteSupervisorAsync(Supervisor);
         }
     }
 }

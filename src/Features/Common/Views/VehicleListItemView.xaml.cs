@@ -39,7 +39,7 @@ public partial class VehicleListItemView : SwipeView
     {
         get
         {
-            var command = new Command((parameter) =>
+            return new Command((parameter) =>
             {
                 // A tap on a swiped-open row should only close it. Without this check, the same
                 // tap would also select the vehicle.
@@ -47,7 +47,6 @@ public partial class VehicleListItemView : SwipeView
                     return;
                 VehicleSelectedCommand.Execute(parameter);
             });
-            return command;
         }
     }
 }
