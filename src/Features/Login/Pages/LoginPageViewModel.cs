@@ -77,13 +77,13 @@ public partial class LoginPageViewModel(
     private bool _isPassword;
 
     /// <summary>
-    /// Gets or sets a value indicating whether  [back button visible].
+    /// Gets or sets a value indicating whether  [hide back button].
     /// </summary>
     /// <value>
-    ///   <c>true</c> if [back button visible]; otherwise, <c>false</c>.
+    ///   <c>true</c> if [hide back button]; otherwise, <c>false</c>.
     /// </value>
     [ObservableProperty]
-    private bool _backButtonVisible;
+    private bool _hideBackButton;
 
     /// <summary>
     /// Gets or sets a value indicating whether [keep me logged in].
@@ -117,7 +117,7 @@ public partial class LoginPageViewModel(
     public override void OnAppearing()
     {
         base.OnAppearing();
-        BackButtonVisible = preferenceService.UsedAppBefore == "yes";
+        HideBackButton = preferenceService.UsedAppBefore == "yes";
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ public partial class LoginPageViewModel(
                 //Save values in sharedpref
                 await secureStorageService.SetAsync("user_id", loginResponse.UserId);
                 preferenceService.RememberUser = KeepMeLoggedIn;
-                // On the next appearance, BackButtonVisible compares against this exact literal.
+                // On the next appearance, HideBackButton compares against this exact literal.
                 preferenceService.UsedAppBefore = "yes";
 
                 //Reset the password so if they logout, login back in and select remember me it wont remember the old password
@@ -239,8 +239,7 @@ public partial class LoginPageViewModel(
 
                 // A route starting with "///" is absolute in Shell and replaces the navigation
                 // stack, so going back does not return to the login page.
-                var navigationPath = "///DashboardPage";
-                await NavigationService.NavigateToAsync(navigationPath, false, null);
+                await NavigationService.NavigateToAsync("///DashboardPage", false, null);
 
                 // Sent only after the preferences hold the new name and email.
                 messengerService.Send(new FlyoutHeaderRefreshMessage());
@@ -254,7 +253,7 @@ public partial class LoginPageViewModel(
             {
                 await ShowConnectivityError();
             }
-            else if (ex is ApiException apiException)
+            else if (ex is ApiException)
             {
                 await alertService.ShowAlertAsync(CommonResources.Error, LoginResources.ValidationErrorText,
                     CommonResources.Ok);
@@ -286,12 +285,12 @@ public partial class LoginPageViewModel(
         {
             await syncService.ReSyncAsync();
         }
-        catch (NoConnectivityException ex)
+        catch (NoConnectivityException)
         {
             await ShowConnectivityError();
 
         }
-        catch (Exception ex)
+        catch (Exception)
         {
             //Left blank intentionally
         }
