@@ -104,7 +104,6 @@ public partial class RegisterPageViewModel : CommonPageViewModel
         _secureStorageService = secureStorageService;
         _preferenceService = preferenceService;
         _termsRepository = termsRepository;
-        _preferenceService = preferenceService;
         _syncService = syncService;
 
         // Initialize child ViewModels
@@ -276,8 +275,7 @@ public partial class RegisterPageViewModel : CommonPageViewModel
         // moves back one step.
         if (CurrentStepIndex == 0)
         {
-            string route = "///LoginPage";
-            await _navigationService.NavigateToAsync(route);
+            await _navigationService.NavigateToAsync("///LoginPage");
         }
         else
         {
@@ -478,8 +476,7 @@ public partial class RegisterPageViewModel : CommonPageViewModel
 
             _preferenceService.UsedAppBefore = "yes";
 
-            string route = "///DashboardPage";
-            await _navigationService.NavigateToAsync(route);
+            await _navigationService.NavigateToAsync("///DashboardPage");
 
             // This is sent after the preferences above are set and navigation has started.
             _messengerService.Send(new FlyoutHeaderRefreshMessage());

@@ -286,9 +286,9 @@ namespace Logbook.MAUI.Features.Register.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Licence Details.
         /// </summary>
-        public static string StepThreeTItle {
+        public static string StepThreeTitle {
             get {
-                return ResourceManager.GetString("StepThreeTItle", resourceCulture);
+                return ResourceManager.GetString("StepThreeTitle", resourceCulture);
             }
         }
         

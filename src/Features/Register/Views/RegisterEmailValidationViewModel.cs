@@ -26,35 +26,35 @@ public partial class RegisterEmailValidationViewModel : BaseRegisterStepViewMode
 
     public override bool CheckData()
     {
-        bool vContinue = true;
-        string vMessage = string.Empty;
+        bool allValid = true;
+        string validationMessage = string.Empty;
         // A null MainViewModel or an empty address fails with the address message.
         if (!string.IsNullOrEmpty(MainViewModel?.EmailAddress))
         {
             if (!MAUI.Core.Helpers.ValidationHelper.IsEmailValid(MainViewModel.EmailAddress.Trim()))
             {
-                vMessage = RegisterResources.StepEmailValidationEmailMessage;
-                vContinue = false;
+                validationMessage = RegisterResources.StepEmailValidationEmailMessage;
+                allValid = false;
             }
         }
         else
         {
-            vMessage = RegisterResources.StepEmailValidationEmailMessage;
-            vContinue = false;
+            validationMessage = RegisterResources.StepEmailValidationEmailMessage;
+            allValid = false;
         }
         // The code is checked only once the address passes, so the address message wins when both
         // fail.
-        if (vContinue)
+        if (allValid)
         {
             // A code of only spaces passes.
             if (string.IsNullOrEmpty(EmailValidationCode))
             {
-                vMessage = RegisterResources.StepEmailValidationCodeMessage;
-                vContinue = false;
+                validationMessage = RegisterResources.StepEmailValidationCodeMessage;
+                allValid = false;
             }
         }
         // Assigned on every call, so a passing check replaces the previous message.
-        ValidationMessage = MAUI.Core.Helpers.ValidationHelper.GetValidationMessage(vMessage);
-        return vContinue;
+        ValidationMessage = MAUI.Core.Helpers.ValidationHelper.GetValidationMessage(validationMessage);
+        return allValid;
     }
 }
