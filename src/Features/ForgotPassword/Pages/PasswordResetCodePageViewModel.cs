@@ -25,10 +25,10 @@ namespace Logbook.MAUI.Features.ForgotPassword.Pages
         /// <summary>
         /// Each edit re-evaluates IsValid, which refreshes the validation message.
         /// </summary>
-        [ObservableProperty, NotifyPropertyChangedFor(nameof(IsValid)), NotifyPropertyChangedFor(nameof(ShowValididationMessage))]
+        [ObservableProperty, NotifyPropertyChangedFor(nameof(IsValid)), NotifyPropertyChangedFor(nameof(ShowValidationMessage))]
         private string _code;
 
-        [ObservableProperty, NotifyPropertyChangedFor(nameof(IsValid)), NotifyPropertyChangedFor(nameof(ShowValididationMessage))]
+        [ObservableProperty, NotifyPropertyChangedFor(nameof(IsValid)), NotifyPropertyChangedFor(nameof(ShowValidationMessage))]
         private string _newPassword;
 
         [ObservableProperty]
@@ -55,7 +55,7 @@ namespace Logbook.MAUI.Features.ForgotPassword.Pages
         /// This depends on ValidationMessage, which only the IsValid getter fills, so it is
         /// accurate only after IsValid has been read.
         /// </summary>
-        public bool ShowValididationMessage => !string.IsNullOrEmpty(ValidationMessage);
+        public bool ShowValidationMessage => !string.IsNullOrEmpty(ValidationMessage);
 
         public bool IsValid
         {
@@ -114,7 +114,7 @@ namespace Logbook.MAUI.Features.ForgotPassword.Pages
                         await _alertService.ShowAlertAsync(CommonResources.Error, ForgotPasswordResources.IncorrectCodeMessage, CommonResources.Ok);
                 }
             }
-            catch (NoConnectivityException nocax)
+            catch (NoConnectivityException)
             {
                 // Lost connectivity gets its own message instead of the wrong-code one.
                 await _alertService.ShowAlertAsync(CommonResources.Error, CommonResources.InternetOutageMessage, CommonResources.Ok);

@@ -10,7 +10,7 @@ public partial class PasswordResetPage : BaseContentPage
 #pragma warning restore CS0618 // Type or member is obsolete
 {
 	/// <summary>
-	/// The view model is injected and passed to the base page, which presumably sets it as
+	/// The view model is injected and passed to the base page, which sets it as
 	/// BindingContext.
 	/// </summary>
 	public PasswordResetPage(PasswordResetPageViewModel viewModel) : base(viewModel)
