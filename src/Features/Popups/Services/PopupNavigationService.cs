@@ -8,25 +8,25 @@ namespace Logbook.MAUI.Features.Popups.Services;
 /// </summary>
 public class PopupNavigationService : IPopupNavigationService
 {
-    IPopupNavigation cts;
+    IPopupNavigation _popupNavigation;
 
     public PopupNavigationService(IPopupNavigation popupNavigation)
     {
-        cts = popupNavigation;
+        _popupNavigation = popupNavigation;
     }
 
     public async Task Show(PopupPage page)
     {
-        await cts.PushAsync(page, true);
+        await _popupNavigation.PushAsync(page, true);
     }
 
     public async Task Hide()
     {
-        await cts.PopAsync(true);
+        await _popupNavigation.PopAsync(true);
     }
 
     public async Task HideAll()
     {
-		await cts.PopAllAsync(true);
+		await _popupNavigation.PopAllAsync(true);
 	}
 }
