@@ -42,7 +42,7 @@ public partial class DashboardWarningPageViewModel : BaseWebPageViewModel
         await _authService.LogoutAsync();
         // The absolute Shell route replaces the navigation stack, so going back cannot return to
         // the dashboard after sign-out.
-        await NavigationService.NavigateToAsync($"///LoginPage");
+        await NavigationService.NavigateToAsync("///LoginPage");
     }
     
     [RelayCommand]

@@ -7,7 +7,6 @@ namespace Logbook.MAUI.Features.Dashboard.Views.Gauge;
 [ExcludeFromCodeCoverage]
 public partial class GaugeBadgeView : ContentView
 {
-    // 🧱 Properties - focusing cohesion and encapsulation
     public static readonly BindableProperty CurrentHoursProperty =
         BindableProperty.Create(
             nameof(CurrentHours), typeof(double), typeof(GaugeBadgeView), 0d, BindingMode.OneWay);
@@ -34,7 +33,6 @@ public partial class GaugeBadgeView : ContentView
         set => SetValue(CurrentMinutesProperty, value);
     }
 
-    // 🧑 Constructors
     public GaugeBadgeView()
     {
         InitializeComponent();
